@@ -1,0 +1,27 @@
+namespace sollaRia.Model
+{
+    public class CircularthisWeekListModel
+    {
+        #region Properties
+
+        public string Serial { get; set; }
+
+        public string Subject { get; set; }
+
+        public string Agenda { get; set; }
+
+        public string Behaviour { get; set; }
+
+        public string Date { get; set; }
+
+        public string Agenda_File { get; set; }
+
+        public string Extra_File { get; set; }
+
+        public string Option { get; set; }
+
+        public string Remarks { get; set; }
+
+        #endregion
+    }
+}

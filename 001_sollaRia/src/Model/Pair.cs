@@ -1,0 +1,9 @@
+namespace sollaRia.Model
+{
+    public class Pair
+    {
+        public string Key { get; set; }
+
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,638 @@
+using sollaRia.Common;
+using sollaRia.Helpers;
+using sollaRia.Model;
+using sollaRia.Models;
+using sollaRia.Pages.Attachment;
+using sollaRia.Services;
+using MediaManager;
+using MediaManager.Forms;
+using MediaManager.Video;
+using Plugin.Connectivity;
+using Syncfusion.SfDataGrid.XForms;
+using Syncfusion.XForms.AvatarView;
+using Syncfusion.XForms.PopupLayout;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace sollaRia.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LiveClassPage : ContentPage
+    {
+        SfPopupLayout popupLayout;
+        TimeTableList timeTableList;
+        bool liveclass = true;
+        int sec = 0;
+        string path;
+        string videopath;
+        bool once = true;
+        /// <summary>
+        /// One WebView instance is reused across appearances, which is why its handlers are
+        /// detached before being attached again.
+        /// </summary>
+        private WebView webview = new WebView();
+        string filePath;
+        private ObservableCollection<OnlineLessonList> onlineLessonLists = new ObservableCollection<OnlineLessonList>();
+        public LiveClassPage(TimeTableList timeTableList1, string videopaths)
+        {
+            InitializeComponent();
+            videopath = videopaths;
+            timeTableList = timeTableList1;
+            // App.GlobalDuration is a seconds offset added to the device clock. The countdown at
+            // line 135 uses the same offset, so the date shown here and the remaining time agree.
+            DateTime dateTime = DateTime.Now.AddSeconds(App.GlobalDuration);
+            classtitle.Text = "Class Lesson of " + dateTime.ToString("dd MMMM, yyyy");
+            st.Text = timeTableList.start_time;
+            et.Text = timeTableList.end_time;
+            subject.Text = timeTableList.subject;
+            teacher.Text = timeTableList.teacher;
+            StartClass();
+            loadLessonList();
+            LoadUserData();
+        }
+        /// <summary>
+        /// Returning true suppresses the default back handling. The page is popped explicitly
+        /// instead.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            Navigation.PopAsync();
+            return true;
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            liveclass = true;
+            if (Device.Idiom == TargetIdiom.Phone)
+            {
+                DisplayAlert(ServiceConstants.ApplicationName, "For best view please use Tablet", "OK");
+            }
+            PageName.Title = timeTableList.subject + "'s Class Room";
+            try
+            {
+                // Child 0 of chatstack is kept. Child 1 is the chat view or label added on the
+                // previous appearance, and it is removed so repeated appearances don't stack
+                // copies.
+                if (chatstack.Children.Count > 1)
+                {
+                    chatstack.Children.RemoveAt(1);
+                }
+            }
+            catch (Exception) { }
+            try
+            {
+                if (Device.RuntimePlatform == "Android")
+                {
+                    // The Android major version is read from the text before the first dot.
+                    // Versions below 5 get an explanatory label instead of the chat view.
+                    if (int.Parse(DeviceInfo.VersionString.Split('.')[0]) >=5)
+                    {
+                        webview.HorizontalOptions = new LayoutOptions
+                        { Alignment = LayoutAlignment.Fill, Expands = true };
+                        webview.VerticalOptions = new LayoutOptions { Alignment = LayoutAlignment.Fill, Expands = true };
+                        webview.Source = "https://chat.example:8888/chat/renlelio/" + App.SelectedUnitID + "/student/" + App.studentInfo.student_id + "/" + timeTableList.class_id + "/" + timeTableList.section_id + "/" +
+                            timeTableList.subject_id + "/" + timeTableList.p_id;
+                        // Removing the handlers before adding them keeps exactly one subscription
+                        // each, even when OnAppearing runs many times on the same WebView.
+                        webview.Navigating -= chatRoom_Navigating;
+                        webview.Navigated -= chatRoom_Navigated;
+                        webview.Navigating += chatRoom_Navigating;
+                        webview.Navigated += chatRoom_Navigated;
+                        // Reload makes the chat page load again even when the same source URL is
+                        // set on a later appearance.
+                        webview.Reload();
+                        chatstack.Children.Add(webview);
+                    }
+                    else
+                    {
+                        Label label = new Label();
+                        label.HorizontalOptions = new LayoutOptions { Alignment = LayoutAlignment.Center, Expands = true };
+                        label.VerticalOptions = new LayoutOptions { Alignment = LayoutAlignment.Center, Expands = true };
+                        label.BackgroundColor = Color.LightPink;
+                        label.TextColor = Color.Black;
+                        label.HorizontalTextAlignment = TextAlignment.Center;
+                        label.VerticalTextAlignment = TextAlignment.Center;
+                        label.Padding = new Thickness(3, 3, 3, 3);
+                        label.Text = "Your device have older version of Android. Chat feature needs Android 5.0 or later. Please update your device to use chat.";
+                        label.FontSize = 16;
+                        chatstack.Children.Add(label);
+                    }
+                }
+                else
+                {
+                    webview.HorizontalOptions = new LayoutOptions
+                    { Alignment = LayoutAlignment.Fill, Expands = true };
+                    webview.VerticalOptions = new LayoutOptions { Alignment = LayoutAlignment.Fill, Expands = true };
+                    webview.Source = "https://chat.example:8888/chat/renlelio/" + App.SelectedUnitID + "/student/" + App.studentInfo.student_id + "/" + timeTableList.class_id + "/" + timeTableList.section_id + "/" +
+                        timeTableList.subject_id + "/" + timeTableList.p_id;
+                    webview.Navigating -= chatRoom_Navigating;
+                    webview.Navigated -= chatRoom_Navigated;
+                    webview.Navigating += chatRoom_Navigating;
+                    webview.Navigated += chatRoom_Navigated;
+                    webview.Reload();
+                    chatstack.Children.Add(webview);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            
+            // A new timer starts on every appearance. It keeps firing only while the callback
+            // returns true, so clearing liveclass (time over, or OnDisappearing) stops it on its
+            // next tick.
+            Device.StartTimer(TimeSpan.FromSeconds(1), () => {
+                try
+                {
+                    if (liveclass)
+                    {
+                        try
+                        {
+                            DateTime dateTime = DateTime.Now.AddSeconds(App.GlobalDuration);
+                            double timeSec = Helpers.Helpers.TimeConvertToSec(dateTime.ToString("HH:mm:ss"));
+                            // end_time is taken as "HH:mm" and padded to seconds. For example, an
+                            // end of 10:45 gives 38700 s; at 10:43:30 (38610 s) this leaves 90 s
+                            // remaining.
+                            double remainingtime = Helpers.Helpers.TimeConvertToSec(timeTableList.end_time + ":00") - timeSec;
+                            if (remainingtime > 0)
+                            {
+                                rt.Text = remainingtime.SecondsToTimeConvert();
+                                // The countdown turns dark red for the last 90 seconds. At exactly
+                                // 90 s it still uses the theme colour.
+                                if (remainingtime < 90)
+                                {
+                                    rt.TextColor = Color.DarkRed;
+                                }
+                                else
+                                {
+                                    rt.TextColor = Palette.AltTheme;
+                                }
+                            }
+                            else
+                            {
+                                rt.Text = "Time Over";
+                                liveclass = false;
+                                DisplayAlert("Alert!", "Class Time is Over", "OK!");
+                                webview.IsEnabled = false;
+                                dataGrid.IsEnabled = false;
+                                LoaderBackground.IsVisible = true;
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        // sec counts one-second ticks, so the lesson list reloads about every 6
+                        // seconds while the class is live.
+                        sec++;
+                        if (sec >= 6)
+                        {
+                            sec = 0;
+                            loadLessonList();
+                        }
+                        // Returning false here ends the timer, which happens right after the "Time
+                        // Over" branch clears liveclass.
+                        return liveclass;
+                    }
+                }
+                catch (Exception)
+                {
+                }
+                // This is reached only when liveclass is already false or an exception escaped, so
+                // the value returned decides whether the timer keeps running.
+                return liveclass;
+            });
+            CrossMediaManager.Current.Init();
+            // With no video link, only the "no video" text is shown.
+            if (String.IsNullOrEmpty(timeTableList.videoLink))
+            {
+                novideo.IsVisible = true;
+                videostack.IsVisible = false;
+            }
+            else
+            {
+                videostack.IsVisible = true;
+                // The stack is cleared first so each appearance holds a single player and link.
+                videostack.Children.Clear();
+                novideo.IsVisible = false;
+                try
+                {
+                    var VideoView = new VideoView();
+
+                    // The full video URL is videopath followed by the lesson's videoLink. The
+                    // full-screen page at line 214 receives the same concatenation.
+                    VideoView.Source = (videopath + timeTableList.videoLink);
+                    VideoView.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    VideoView.VerticalOptions = LayoutOptions.FillAndExpand;
+                    VideoView.ShowControls = true;
+                    VideoView.VideoAspect = VideoAspectMode.AspectFit;
+
+                    Label label = new Label();
+                    label.Margin = 3;
+                    label.Text = "Click here to view Full Screen";
+                    label.FontAttributes = FontAttributes.Italic;
+                    label.TextDecorations = TextDecorations.Underline;
+                    label.TextColor = Color.Blue;
+                    label.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    label.VerticalOptions = LayoutOptions.End;
+                    label.HorizontalTextAlignment = TextAlignment.Center;
+                    label.VerticalTextAlignment = TextAlignment.Center;
+
+                    var gestureRecogniser = new TapGestureRecognizer();
+                    gestureRecogniser.Tapped += async (s, e) =>
+                    {
+                        // handle the tap
+                        StopVideo();
+                        await Navigation.PushAsync(new AttachmentPage(videopath + timeTableList.videoLink,""));
+                    };
+                    label.GestureRecognizers.Add(gestureRecogniser);
+
+                    videostack.Children.Add(VideoView);
+                    // The embedded player is paused right after its view is added, so the lesson
+                    // video does not start on its own.
+                    CrossMediaManager.Current.MediaPlayer.Pause();
+                    videostack.Children.Add(label);
+                }
+                catch (Exception)
+                {
+                    // If building the player throws, the "no video" text is shown with a message
+                    // instead.
+                    novideo.IsVisible = true;
+                    novideo.Text = "Video Link is not Supporting.";
+                }
+            }
+        }
+        public void LoadUserData()
+        { 
+            // Split() with no arguments splits on whitespace. When a name has three or more parts,
+            // only the first two are shown before the school id.
+            string[] name = App.studentInfo.name.Split();
+            if (name.Count() > 2)
+            {
+                UserName.Text = name[0] + " " + name[1] + " - " + App.studentInfo.school_id;
+            }
+            else
+            {
+                UserName.Text = App.studentInfo.name + " - " + App.studentInfo.school_id;
+            }
+            UserGrade.Text = "Grade: " + App.studentInfo.classs + " " + App.studentInfo.section;
+            SchoolName.Text = App.studentInfo.school_name;
+            // A photo value of "avatar.jpg" means no uploaded photo, so initials from the name are
+            // shown instead.
+            if (!App.studentInfo.photo.Equals("avatar.jpg"))
+            {
+                UserImage.ContentType = ContentType.Image;
+                // For the "renlelio" system type, the photo path includes the selected unit id.
+                if (App.systemType.Equals("renlelio"))
+                {
+                    // The downloaded photo is cached for one day (TimeSpan of 1 day, 0 h, 0 m, 0
+                    // s).
+                    UserImage.ImageSource = new UriImageSource { Uri = new Uri(App.systemURL + ServiceConstants.studentphotoURL + App.SelectedUnitID + "/" + App.studentInfo.photo), CachingEnabled = true, CacheValidity = new TimeSpan(1, 0, 0, 0) };
+                }
+                else
+                {
+                    UserImage.ImageSource = new UriImageSource { Uri = new Uri(App.systemURL + ServiceConstants.studentphotoURL + App.studentInfo.photo), CachingEnabled = true, CacheValidity = new TimeSpan(1, 0, 0, 0) };
+                }
+            }
+            else
+            {
+                UserImage.ContentType = ContentType.Default;
+                UserImage.InitialsType = InitialsType.SingleCharacter;
+                UserImage.AvatarName = App.studentInfo.name;
+            }
+            if (Device.Idiom == TargetIdiom.Phone)
+            {
+                // On phones, a corner radius of 25 on every side rounds the avatar.
+                UserImage.CornerRadius = new Thickness(25, 25, 25, 25);
+            }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            try
+            {
+                webview.Navigating -= chatRoom_Navigating;
+                webview.Navigated -= chatRoom_Navigated;
+            }
+            catch (Exception)
+            {
+            }
+            // Clearing liveclass lets the running timer stop at its next tick.
+            liveclass = false;
+            StopVideo();
+        }
+        async private void StopVideo()
+        {
+            await CrossMediaManager.Current.MediaPlayer.Stop();
+            CrossMediaManager.Current.MediaPlayer.Dispose();
+        }
+        private void IsLiveClassLoader(bool val)
+        {
+            LoaderBackground.IsVisible = val;
+            Loader.IsVisible = val;
+        }
+        private void IsLiveClassLoader1(bool val)
+        {
+            LoaderBackground1.IsVisible = val;
+            Loader1.IsVisible = val;
+        }
+        private void chatRoom_Navigating(object sender, WebNavigatingEventArgs e)
+        {
+            IsLiveClassLoader(true);
+        }
+        private void chatRoom_Navigated(object sender, WebNavigatedEventArgs e)
+        {
+            IsLiveClassLoader(false);
+        }
+        private void chatRoom_Navigating1(object sender, WebNavigatingEventArgs e)
+        {
+            IsLiveClassLoader1(true);
+        }
+        private void chatRoom_Navigated1(object sender, WebNavigatedEventArgs e)
+        {
+            IsLiveClassLoader1(false);
+        }
+        /// <summary>
+        /// This runs at construction and again every 6 seconds from the timer. Each time, it
+        /// rebuilds the whole list from the server response.
+        /// </summary>
+        private async void loadLessonList()
+        {
+            // Connectivity is checked in two stages. The device's own flag comes first, and if
+            // that reports false the code probes a host on port 443 with a 5000 ms timeout.
+            bool internet = CrossConnectivity.Current.IsConnected;
+            if (!internet)
+            {
+                internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443, 5000);
+            }
+            if (internet)
+            {
+                // The second stage repeats the check against RemoteHost. The server error message
+                // is shown only if that probe also fails.
+                internet = CrossConnectivity.Current.IsConnected;
+                if (!internet)
+                {
+                    internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                }
+                if (internet)
+                {
+                    try
+                    {
+                        OnlineLessonModel onlineLesson = await Services.Services.OnlineLession(timeTableList.section_id, App.studentInfo.student_id, timeTableList.subject_id, timeTableList.p_id);
+                        if (onlineLesson != null)
+                        {
+                            if (onlineLesson.Status.ToLower().Equals("success"))
+                            {
+                                // An empty path becomes "N/A", and file URLs built at line 516 use
+                                // this stored value.
+                                if (String.IsNullOrEmpty(onlineLesson.path))
+                                {
+                                    onlineLesson.path = "N/A";
+                                }
+                                path = onlineLesson.path;
+                                if (onlineLesson.online_lesson.Count() > 0)
+                                {
+                                    // The grid is made visible only while stackForfile has at most
+                                    // 4 children.
+                                    if (stackForfile.Children.Count <= 4)
+                                    {
+                                        dataGrid.IsVisible = true;
+                                    }
+                                    nolist.IsVisible = false;
+                                    // Items and columns are both cleared before refilling. Since
+                                    // this runs on every poll, skipping the clear would duplicate
+                                    // rows.
+                                    onlineLessonLists.Clear();
+                                    dataGrid.Columns.Clear();
+                                    foreach (var values in onlineLesson.online_lesson)
+                                    {
+                                        // Empty fields get placeholders so the grid and popup
+                                        // never show blanks. A missing time becomes "00:00:00".
+                                        if (String.IsNullOrEmpty(values.work))
+                                        {
+                                            values.work = "N/A";
+                                        }
+                                        if (String.IsNullOrEmpty(values.file))
+                                        {
+                                            values.file = "N/A";
+                                        }
+                                        if (String.IsNullOrEmpty(values.file_name))
+                                        {
+                                            values.file_name = "N/A";
+                                        }
+                                        if (String.IsNullOrEmpty(values.time))
+                                        {
+                                            values.time = "00:00:00";
+                                        }
+                                        onlineLessonLists.Add(
+                                        new OnlineLessonList
+                                        { work = values.work, file = values.file, file_name = values.file_name, time = values.time, fileimage = "Open" }
+                                        );
+                                    }
+                                    dataGrid.ItemsSource = onlineLessonLists;
+                                    AddColumns();
+                                    // Detach-then-attach keeps a single tap handler across
+                                    // repeated polls.
+                                    dataGrid.GridTapped -= DataGrid_GridTapped;
+                                    dataGrid.GridTapped += DataGrid_GridTapped;
+                                }
+                                else
+                                {
+                                    dataGrid.IsVisible = false;
+                                    nolist.IsVisible = true;
+                                }
+                            }
+                            else
+                            {
+                                // A non-success status shows the server's own status and message,
+                                // and the current list is left unchanged.
+                                await DisplayAlert(onlineLesson.Status, onlineLesson.Message, "OK!");
+                            }
+                        }
+                        else
+                        {
+                            await DisplayAlert("Load Lesson Exception", "Null Exception in Response\nPlease Contacr Administration.", "OK!");
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        await DisplayAlert("Load Lesson Exception", e.Message + "\nPlease Contacr Administration.", "OK!");
+                    }
+                }
+                else
+                {
+                    await DisplayAlert("Alert!", ServiceConstants.ServerErrorMessage, "OK!");
+                }
+            }
+            else
+            {
+                await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
+            }
+        }
+        /// <summary>
+        /// This registers the start of the class for this student and period. Every failure path,
+        /// including a non-success status, shows an alert and pops the page.
+        /// </summary>
+        private async void StartClass()
+        {
+
+            bool internet = CrossConnectivity.Current.IsConnected;
+            if (!internet)
+            {
+                internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443, 5000);
+            }
+            if (internet)
+            {
+                internet = CrossConnectivity.Current.IsConnected;
+                if (!internet)
+                {
+                    internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                }
+                if (internet)
+                {
+                    try
+                    {
+                        Response onlineLessonM = await Services.Services.StartClass(App.studentInfo.student_id, timeTableList.p_id);
+                        if (onlineLessonM != null)
+                        {
+                            // Success needs no further action, because the page is already
+                            // populated.
+                            if (onlineLessonM.Status.ToLower().Equals("success"))
+                            {
+
+                            }
+                            else
+                            {
+                                await DisplayAlert(onlineLessonM.Status, onlineLessonM.Message, "OK!");
+                                await Navigation.PopAsync();
+                            }
+                        }
+                        else
+                        {
+                            await DisplayAlert("Load Lesson Exception", "Null Exception in Response\nPlease Contacr Administration.", "OK!");
+                            await Navigation.PopAsync();
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        await DisplayAlert("Load Lesson Exception", e.Message + "\nPlease Contacr Administration.", "OK!");
+                        await Navigation.PopAsync();
+                    }
+                }
+                else
+                {
+                    await DisplayAlert("Alert!", ServiceConstants.ServerErrorMessage, "OK!");
+                    await Navigation.PopAsync();
+                }
+            }
+            else
+            {
+                await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
+                await Navigation.PopAsync();
+            }
+        }
+        private void DataGrid_GridTapped(object sender, GridTappedEventArgs e)
+        {
+            try
+            {
+                // Row 0 is the header row, so data row n maps to list index n - 1.
+                if (e.RowColumnIndex.RowIndex != 0)
+                {
+                    if (onlineLessonLists != null && onlineLessonLists.Count() > 0)
+                    {
+                        try
+                        {
+                            OnlineLessonList onlineLesson = onlineLessonLists[e.RowColumnIndex.RowIndex - 1];
+                            // Any popup that is already open is dismissed before a new one is
+                            // built, so only one is shown at a time.
+                            if (popupLayout != null)
+                            {
+                                popupLayout.Dismiss();
+                            }
+                            popupLayout = new SfPopupLayout();
+                            popupLayout.PopupView.PopupStyle.HeaderBackgroundColor = Palette.MainTheme;
+                            popupLayout.PopupView.AnimationMode = AnimationMode.Zoom;
+                            popupLayout.PopupView.PopupStyle.BorderColor = Palette.MainTheme;
+                            popupLayout.PopupView.PopupStyle.HeaderFontAttribute = FontAttributes.Bold;
+                            popupLayout.PopupView.PopupStyle.HeaderTextAlignment = TextAlignment.Start;
+                            popupLayout.PopupView.PopupStyle.HeaderTextColor = Color.White;
+                            popupLayout.PopupView.PopupStyle.OverlayColor = Color.Gray;
+                            popupLayout.PopupView.PopupStyle.OverlayOpacity = 0.7;
+                            popupLayout.PopupView.AutoSizeMode = AutoSizeMode.Height;
+                            // The header numbers lessons by grid row, which starts at 1.
+                            popupLayout.PopupView.HeaderTitle = "Lesson " + e.RowColumnIndex.RowIndex.ToString() + " Details";
+                            popupLayout.PopupView.ShowFooter = false;
+
+                            StackLayout popupContent = new StackLayout();
+                            popupContent.Orientation = StackOrientation.Vertical;
+
+                            Label label1 = new Label();
+                            label1.TextType = TextType.Html;
+                            label1.Text = "<b>Upload Time:</b> " + onlineLesson.time;
+                            label1.TextColor = Color.Black;
+                            label1.HorizontalTextAlignment = TextAlignment.Start;
+
+                            Label label11 = new Label();
+                            label11.FontAttributes = FontAttributes.Bold;
+                            label11.Text = "Description:";
+                            label11.TextColor = Palette.MainTheme;
+                            label11.HorizontalTextAlignment = TextAlignment.Start;
+
+                            Label label2 = new Label();
+                            label2.Text = onlineLesson.work;
+                            label2.TextColor = Color.Black;
+                            label2.HorizontalTextAlignment = TextAlignment.Start;
+
+                            ImageButton imageButton = new ImageButton();
+                            imageButton.BackgroundColor = Color.Transparent;
+                            imageButton.HeightRequest = 30;
+                            imageButton.WidthRequest = 30;
+                            imageButton.HorizontalOptions = LayoutOptions.End;
+                            imageButton.VerticalOptions = LayoutOptions.End;
+                            // filePath is a field, so the click handler opens the URL of the row
+                            // tapped most recently. The URL is systemURL, then the server path,
+                            // then the file name.
+                            filePath = App.systemURL + path + onlineLessonLists[e.RowColumnIndex.RowIndex - 1].file;
+                            imageButton.Clicked += async (s, ex) =>
+                            {
+                                if (popupLayout != null)
+                                {
+                                    popupLayout.Dismiss();
+                                }
+                                // App.fileurl is set to the same URL before the attachment page
+                                // opens.
+                                App.fileurl = filePath;
+                                await Navigation.PushAsync(new AttachmentPage(filePath,""));
+                            };
+                            imageButton.Source = Helpers.Helpers.GetImageFromResource("Assets/attach.png");
+
+                            popupContent.Children.Add(label1);
+                            popupContent.Children.Add(label11);
+                            popupContent.Children.Add(label2);
+                            popupContent.Children.Add(imageButton);
+                            // The template returns the same prebuilt content each time it is
+                            // invoked, rather than creating new views.
+                            var popuptemplate = new DataTemplate(() =>
+                            {
+                                ScrollView View = new ScrollView() { Padding = 10 };
+                                View.Content = popupContent;
+                                View.BackgroundColor = Color.LightCyan;
+                                return View;
+                            });
+
+                            popupLayout.PopupView.ContentTemplate = popuptemplate;
+                            popupLayout.Show(false);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
