@@ -27,8 +27,9 @@ namespace sollaRia
         public static string AppVersion { get; set; }
         public static double GlobalDuration = 0;
         public static bool singleSchool = false;
+        ToastConfig toastConfig;
 
-        public App(string unit_id)
+        public App(string unit_id = null)
 		{
             // The connectivity handlers dispose the toast built from this config before showing a
             // new one, so it must exist before any connectivity event can fire.
@@ -148,8 +149,8 @@ namespace sollaRia
             if (CrossConnectivity.Current.IsConnected)
             {
                 // Being connected to a network is not enough; the remote host must answer on port
-                // 443 within 5000 ms before the app reports itself online.
-                if (await CrossConnectivity.Current.IsRemoteReachable(sollaRia.Common.ServiceConstants.RemoteHost, 443, 5000))
+                // ServiceConstants.RemotePort within 5000 ms before the app reports itself online.
+                if (await CrossConnectivity.Current.IsRemoteReachable(sollaRia.Common.ServiceConstants.RemoteHost, sollaRia.Common.ServiceConstants.RemotePort, 5000))
                 {
                     // Showing and at once disposing the previous config hides any toast still on
                     // screen, so old and new messages do not stack.

@@ -34,7 +34,9 @@ namespace sollaRia.Common
         public const string ConnectionString = "Endpoint=sb://<service-bus-namespace>.servicebus.windows.net/;SharedAccessKeyName=DefaultListenSharedAccessSignature;SharedAccessKey=<shared-access-key>";
         public const string NotificationHubPath = "iLM 365";
 
-        public static readonly string RemoteHost = "cloud.schoolportal.example";
+        public static string RemoteHost = "cloud.schoolportal.example";
+        public static int RemotePort = 443;
+        public static string SchoolListURL = "https://cloud.example/renlelio/";
         public static readonly string NetworkHost = "www.google.com";
 
         public const string AndroidMapKey = "<android-maps-api-key>";

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using sollaRia.Common;
-using sollaRia.DependencyInjection;
 using sollaRia.Models;
 using sollaRia.Pages.Attachment;
 using sollaRia.Renderer;
@@ -15,6 +14,23 @@ using Xamarin.Forms.Xaml;
 using System.Linq;
 using System.Collections.ObjectModel;
 using sollaRia.Helpers;
+using sollaRia.Views;
+using LabelHtml.Forms.Plugin.Abstractions;
+using Syncfusion.XForms.AvatarView;
+using Syncfusion.XForms.Cards;
+using Xamarin.Forms.Internals;
+using Syncfusion.XForms.Buttons;
+using Syncfusion.XForms.PopupLayout;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Xamarin.Essentials;
+using sollaRia.Extensions;
+using Newtonsoft.Json.Linq;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Animations;
+using Plugin.FilePicker;
+using Plugin.FilePicker.Abstractions;
+using Syncfusion.XForms.BadgeView;
 
 namespace sollaRia.Pages
 {
@@ -31,6 +47,23 @@ namespace sollaRia.Pages
         private List<Models.Circular_ViewModel> sorted;
         private ObservableCollection<Models.GroupedCircular_Model> GroupedCircular_Models { get; set; }
         private List<string> fileid = new List<string>();
+        private Grid grid;
+        private ResizeableFontLabel classtitle;
+        private Picker picker;
+        private ListView CircularView;
+        private Label nolist;
+        private SfAvatarView UserImage;
+        private ResizeableFontLabel UserName;
+        private ResizeableFontLabel SchoolName;
+        private ResizeableFontLabel UserGrade;
+        private SfCardView details;
+        private Image icon;
+        private Label DueDate;
+        private new Label Title;
+        private HtmlLabel desc;
+        private Label desc1;
+        private Label attachement;
+        private Label notap;
         public CircularPage()
         {
             InitializeComponent();
@@ -570,6 +603,552 @@ namespace sollaRia.Pages
                 else
                     this.Navigation.PushAsync(new AttachmentPage(App.fileurl, selectedItem.fileName));
             }
+        }
+        private void lr()
+        {
+            // Refreshing is cleared before reloading so the pull indicator stops even if
+            // LoadCircular takes time or fails.
+            CircularView.IsRefreshing = false;
+            LoadCircular();
+        }
+        /// <summary>
+        /// Builds the page in code; details card and description labels start hidden until a
+        /// circular is tapped.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            var pageBackground = Color.FromRgb(240, 240, 241);
+
+            SetValue(Page.TitleProperty, "Circular");
+            BackgroundColor = pageBackground;
+
+            grid = new Grid
+            {
+                BackgroundColor = pageBackground,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            // Left column: list of circulars
+            var listStack = new StackLayout
+            {
+                BackgroundColor = pageBackground,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Vertical,
+                Spacing = 1,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetColumn(listStack, 0);
+
+            classtitle = new ResizeableFontLabel
+            {
+                Margin = new Thickness(5),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalTextAlignment = TextAlignment.Center,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblLargeNavyBold"],
+                Text = "Circular List",
+                VerticalOptions = LayoutOptions.Start,
+                VerticalTextAlignment = TextAlignment.Center,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 18d : 20d
+            };
+            listStack.Children.Add(classtitle);
+
+            picker = new Picker
+            {
+                Title = "Select Attached File",
+                TitleColor = (Color)Application.Current.Resources["MainTheme"],
+                IsVisible = false
+            };
+            listStack.Children.Add(picker);
+
+            CircularView = new ListView
+            {
+                BackgroundColor = pageBackground,
+                GroupDisplayBinding = new Binding("Date"),
+                HasUnevenRows = true,
+                IsPullToRefreshEnabled = true,
+                HorizontalOptions = LayoutOptions.Fill,
+                IsGroupingEnabled = true,
+                SelectionMode = ListViewSelectionMode.Single,
+                SeparatorVisibility = SeparatorVisibility.None,
+                VerticalOptions = LayoutOptions.Fill
+            };
+            Grid.SetRow(CircularView, 2);
+            CircularView.ItemTapped += AgendaView_ItemTapped;
+
+            var itemTemplate = CreateCircularItemTemplate();
+            CircularView.ItemTemplate = itemTemplate;
+
+            var groupHeaderTemplate = DateItemTemplate;
+            CircularView.GroupHeaderTemplate = groupHeaderTemplate;
+            listStack.Children.Add(CircularView);
+
+            nolist = new Label
+            {
+                BackgroundColor = Color.Transparent,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                IsVisible = false,
+                Text = "No Circular Available",
+                TextColor = Color.Black,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 11d : 13d
+            };
+            listStack.Children.Add(nolist);
+            grid.Children.Add(listStack);
+
+            // Middle column: divider
+            var divider = new BoxView
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                WidthRequest = 1,
+                BackgroundColor = Color.Gray
+            };
+            Grid.SetColumn(divider, 1);
+            grid.Children.Add(divider);
+
+            // Right column: profile header and circular details
+            var detailColumn = new StackLayout
+            {
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                VerticalOptions = LayoutOptions.StartAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetColumn(detailColumn, 2);
+
+            var header = new StackLayout
+            {
+                BackgroundColor = (Color)Application.Current.Resources["MainTheme"],
+                Margin = new Thickness(0, 1, 0, 0),
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                VerticalOptions = LayoutOptions.Start
+            };
+
+            var profileRow = new StackLayout
+            {
+                Padding = new Thickness(1),
+                Spacing = 0,
+                Orientation = StackOrientation.Horizontal,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent
+            };
+
+            UserImage = new SfAvatarView
+            {
+                ContentType = ContentType.AvatarCharacter,
+                BackgroundColor = Color.White,
+                BorderColor = Color.Black,
+                InitialsColor = (Color)Application.Current.Resources["AlternateTheme"],
+                ShadowColor = Color.Gray,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Start,
+                Margin = new Thickness(3),
+                CornerRadius = new Thickness(30),
+                HeightRequest = Device.Idiom == TargetIdiom.Phone ? 50d : 60d,
+                WidthRequest = Device.Idiom == TargetIdiom.Phone ? 50d : 60d
+            };
+            profileRow.Children.Add(UserImage);
+
+            var profileInfo = new StackLayout
+            {
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                Padding = new Thickness(0),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent
+            };
+
+            UserName = new ResizeableFontLabel
+            {
+                Margin = new Thickness(2),
+                HorizontalOptions = LayoutOptions.Start,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblMediumNavy"],
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 14d : 16d
+            };
+            profileInfo.Children.Add(UserName);
+
+            SchoolName = new ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                TextColor = Color.White,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblMediumNavy"],
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 10d : 12d
+            };
+            profileInfo.Children.Add(SchoolName);
+
+            UserGrade = new ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblSmallNavy"],
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 10d : 12d
+            };
+            profileInfo.Children.Add(UserGrade);
+
+            profileRow.Children.Add(profileInfo);
+            header.Children.Add(profileRow);
+            detailColumn.Children.Add(header);
+
+            details = new SfCardView
+            {
+                Margin = new Thickness(0, 5, 5, 0),
+                BackgroundColor = Color.White,
+                IsVisible = false,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            var detailScroll = new ScrollView
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            var detailContent = new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.Start
+            };
+
+            var iconRow = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            icon = new Image
+            {
+                HeightRequest = 30,
+                WidthRequest = 30,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Start
+            };
+            iconRow.Children.Add(icon);
+
+            DueDate = new Label
+            {
+                FontSize = 10,
+                Padding = new Thickness(1),
+                TextColor = Color.Red,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalTextAlignment = TextAlignment.End
+            };
+            iconRow.Children.Add(DueDate);
+            detailContent.Children.Add(iconRow);
+
+            Title = new Label
+            {
+                FontSize = 16,
+                Padding = new Thickness(1),
+                TextColor = (Color)Application.Current.Resources["MainTheme"],
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalTextAlignment = TextAlignment.Start,
+                FontAttributes = FontAttributes.Bold
+            };
+            detailContent.Children.Add(Title);
+
+            var descriptionGrid = new Grid
+            {
+                BackgroundColor = Color.Transparent,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Start
+            };
+
+            desc = new HtmlLabel
+            {
+                FontSize = 14,
+                IsVisible = false,
+                Padding = new Thickness(1),
+                TextColor = Color.Black,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalTextAlignment = TextAlignment.Start
+            };
+            descriptionGrid.Children.Add(desc);
+
+            desc1 = new Label
+            {
+                IsVisible = false,
+                FontSize = 14,
+                Padding = new Thickness(1),
+                TextColor = Color.Black,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalTextAlignment = TextAlignment.Start
+            };
+            descriptionGrid.Children.Add(desc1);
+            detailContent.Children.Add(descriptionGrid);
+
+            attachement = new Label
+            {
+                LineBreakMode = LineBreakMode.WordWrap,
+                Padding = new Thickness(1),
+                Margin = new Thickness(1),
+                BackgroundColor = Color.Transparent,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Text = "Click to view Attached File",
+                FontAttributes = FontAttributes.Italic,
+                TextDecorations = TextDecorations.Underline,
+                MaxLines = 1,
+                TextColor = Color.Black,
+                VerticalOptions = LayoutOptions.Center,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 11d : 13d
+            };
+            var attachmentTap = new TapGestureRecognizer();
+            attachmentTap.Tapped += attached_Tapped;
+            attachement.GestureRecognizers.Add(attachmentTap);
+            detailContent.Children.Add(attachement);
+
+            detailScroll.Content = detailContent;
+            details.Content = detailScroll;
+            detailColumn.Children.Add(details);
+            grid.Children.Add(detailColumn);
+
+            notap = new Label
+            {
+                BackgroundColor = Color.Transparent,
+                TextColor = Color.Black,
+                Text = "Click Circular to view details",
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                FontSize = Device.Idiom == TargetIdiom.Phone ? 11d : 13d
+            };
+            Grid.SetColumn(notap, 2);
+            grid.Children.Add(notap);
+
+            Content = grid;
+        }
+
+        private DataTemplate CreateCircularItemTemplate()
+        {
+            // The factory runs once per realized cell, so every control, handler and binding below
+            // is created anew for each row and binds to that row's item as BindingContext.
+            return new DataTemplate(() =>
+            {
+                var grid = new Grid();
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                // The star column takes the width left after the icon column and the due-date and
+                // button column, so long titles truncate instead of pushing the date off the card.
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+                var tileImage = new Image
+                {
+                    Margin = new Thickness(2),
+                    BackgroundColor = Color.Transparent,
+                    HeightRequest = 35,
+                    HorizontalOptions = LayoutOptions.Center,
+                    VerticalOptions = LayoutOptions.Center,
+                    WidthRequest = 35
+                };
+                Grid.SetRow(tileImage, 0);
+                // Spans the first three rows so the icon stays beside due date, title and summary;
+                // row 3 is left to the full-width hint.
+                Grid.SetRowSpan(tileImage, 3);
+                Grid.SetColumn(tileImage, 0);
+                tileImage.SetBinding(Image.SourceProperty, "TileImage");
+                grid.Children.Add(tileImage);
+
+                var dueDateLabel = new ResizeableFontLabel
+                {
+                    LineNumber = 1,
+                    Margin = new Thickness(0, 5, 5, 0),
+                    FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
+                    HorizontalOptions = LayoutOptions.EndAndExpand,
+                    VerticalOptions = LayoutOptions.Center,
+                    VerticalTextAlignment = TextAlignment.Center
+                };
+                Grid.SetRow(dueDateLabel, 0);
+                Grid.SetColumn(dueDateLabel, 2);
+                dueDateLabel.SetBinding(Label.TextProperty, "DueDate");
+                dueDateLabel.SetBinding(Label.TextColorProperty, "TEXTcolor");
+                // Replaces the named size set in the initializer, so the named size has no effect;
+                // phones get 11 and every other idiom 13.
+                dueDateLabel.FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 };
+                grid.Children.Add(dueDateLabel);
+
+                var titleLabel = new ResizeableFontLabel
+                {
+                    LineNumber = 1,
+                    FontAttributes = FontAttributes.Bold,
+                    FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
+                    HorizontalOptions = LayoutOptions.Start,
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                Grid.SetRow(titleLabel, 1);
+                Grid.SetColumn(titleLabel, 1);
+                titleLabel.SetBinding(Label.TextProperty, "Title");
+                titleLabel.SetBinding(Label.TextColorProperty, "TEXTcolor");
+                // As with the due date, this idiom value replaces the Medium size: 14 on phones,
+                // 16 elsewhere.
+                titleLabel.FontSize = new OnIdiom<double> { Default = 16, Tablet = 16, Phone = 14 };
+                grid.Children.Add(titleLabel);
+
+                // HtmlLabel renders the bound Text as markup, and MaxLines with tail truncation
+                // keeps the summary to one line so card heights stay uniform.
+                var textLabel = new HtmlLabel
+                {
+                    Margin = new Thickness(0, 0, 0, 10),
+                    FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
+                    MaxLines = 1,
+                    HorizontalOptions = LayoutOptions.Start,
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                Grid.SetRow(textLabel, 2);
+                Grid.SetColumn(textLabel, 1);
+                textLabel.SetBinding(Label.TextProperty, "Text");
+                textLabel.SetBinding(Label.TextColorProperty, "TEXTcolor");
+                textLabel.FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 };
+                grid.Children.Add(textLabel);
+
+                var attachmentButton = new ImageButton
+                {
+                    Margin = new Thickness(2),
+                    BackgroundColor = Color.Transparent,
+                    HeightRequest = 35,
+                    HorizontalOptions = LayoutOptions.End,
+                    Source = (ImageSource)new ImageExtension { Source = "Assets.attach.png" }.ProvideValue(null),
+                    VerticalOptions = LayoutOptions.End,
+                    WidthRequest = 35
+                };
+                Grid.SetRow(attachmentButton, 3);
+                Grid.SetColumn(attachmentButton, 2);
+                // Each cell gets its own subscription to the same page handler; the clicked item's
+                // file arrives through CommandParameter, not through the sender's position.
+                attachmentButton.Clicked += ImageButton_Clicked;
+                attachmentButton.SetBinding(ImageButton.CommandParameterProperty, "file");
+                // Row 3 holds both this button and the details hint, which spans all three
+                // columns, so when visible the button sits over the hint's right end.
+                attachmentButton.SetBinding(VisualElement.IsVisibleProperty, "hasAttachment");
+                grid.Children.Add(attachmentButton);
+
+                var detailsLabel = new Label
+                {
+                    LineBreakMode = LineBreakMode.WordWrap,
+                    BackgroundColor = Color.Transparent,
+                    Margin = new Thickness(1),
+                    FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
+                    HorizontalOptions = LayoutOptions.Center,
+                    Text = "Click to view details",
+                    FontAttributes = FontAttributes.Italic,
+                    TextDecorations = TextDecorations.Underline,
+                    MaxLines = 1,
+                    TextColor = Color.Black,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                Grid.SetRow(detailsLabel, 3);
+                Grid.SetColumn(detailsLabel, 0);
+                Grid.SetColumnSpan(detailsLabel, 3);
+                detailsLabel.FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 };
+                grid.Children.Add(detailsLabel);
+
+                var card = new SfCardView
+                {
+                    Margin = new Thickness(2),
+                    Padding = new Thickness(5)
+                };
+                // The card background comes from the item, while the hint's black text below is
+                // fixed, so a dark BGcolor lowers the hint's contrast.
+                card.SetBinding(SfCardView.BackgroundColorProperty, "BGcolor");
+                card.SetValue(SfCardView.HasShadowProperty, true);
+                card.SetValue(SfCardView.ContentProperty, grid);
+
+                var badgeView = new SfBadgeView
+                {
+                    Margin = new Thickness(1),
+                    Padding = new Thickness(1),
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    Content = card
+                };
+                // The badge shows whatever text the item's newone holds; BadgeType None leaves the
+                // fill to the green set in BadgeSettings.
+                badgeView.SetBinding(SfBadgeView.BadgeTextProperty, "newone");
+                badgeView.BadgeSettings = new BadgeSetting
+                {
+                    BackgroundColor = Color.Green,
+                    BadgeAlignment = BadgeAlignment.End,
+                    BadgePosition = BadgePosition.BottomRight,
+                    BadgeType = BadgeType.None
+                };
+
+                // The badge view wraps the card so the badge is drawn at the card's bottom-right
+                // corner rather than inside the grid.
+                return new ViewCell { View = badgeView };
+            });
+        }
+
+        /// <summary>
+        /// Each access creates a new DataTemplate, and the list calls CreateDateItemCell once per
+        /// row it builds.
+        /// </summary>
+        public DataTemplate DateItemTemplate => new DataTemplate(CreateDateItemCell);
+
+        private object CreateDateItemCell()
+        {
+            var cell = new ViewCell();
+            cell.Height = 50d;
+
+            var card = new SfCardView();
+            card.Margin = new Thickness(5d, 10d, 5d, 0d);
+            card.Padding = new Thickness(0d);
+            // The cast throws if the MainTheme resource is not a Color.
+            card.BackgroundColor = (Color)FindThemeResource("MainTheme");
+
+            var dateLabel = new ResizeableFontLabel();
+            dateLabel.FontAttributes = FontAttributes.Bold;
+            dateLabel.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(ResizeableFontLabel));
+            dateLabel.HorizontalOptions = LayoutOptions.Center;
+            dateLabel.HorizontalTextAlignment = TextAlignment.Center;
+            dateLabel.LineNumber = 1;
+            dateLabel.SetBinding(Label.TextProperty, "Date");
+            dateLabel.TextColor = Color.White;
+            dateLabel.VerticalTextAlignment = TextAlignment.Center;
+            // Overrides the Medium named size set above, so the final size is 14 on phones and 16
+            // on tablets and desktops.
+            dateLabel.FontSize = Device.Idiom == TargetIdiom.Phone ? 14d : 16d;
+
+            card.Content = dateLabel;
+            cell.View = card;
+            return cell;
+        }
+
+        private object FindThemeResource(string key)
+        {
+            // Page resources take precedence over application resources; a key missing from both
+            // makes the application dictionary indexer throw.
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+            return Application.Current.Resources[key];
         }
     }
 }

@@ -17,9 +17,22 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using sollaRia.Models;
+using System.Linq.Expressions;
+using sollaRia.View;
+using sollaRia.Views;
+using Syncfusion.XForms.Cards;
+using Syncfusion.Licensing;
+using System.Globalization;
+using System.Threading.Tasks;
+using System.Diagnostics;
+using Acr.UserDialogs;
+using System.Net.Http.Headers;
+using System.Net.Http;
 
 namespace sollaRia.Pages
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Dasboard : ContentPage
     {
         SfPopupLayout popupLayout;
@@ -35,6 +48,28 @@ namespace sollaRia.Pages
          ObservableCollection<TimeTableList> liveClassModels = new ObservableCollection<TimeTableList>();
         ObservableCollection<Models.DashboardListModel> dashboardListModels = new ObservableCollection<Models.DashboardListModel>();
         List<Models.Noticboard> noticeboardList = new List<Models.Noticboard>();
+        #endregion
+        #region Parameters
+        ToolbarItem intConc;
+        Grid MainGrid;
+        StackLayout stack;
+        sollaRia.Views.ResizeableFontLabel DateAndTime;
+        Grid calenderstack;
+        Syncfusion.SfCalendar.XForms.SfCalendar calendar;
+        ListView EventView;
+        Grid header;
+        Label selecteddate;
+        Label nolist;
+        Syncfusion.XForms.AvatarView.SfAvatarView UserImage;
+        sollaRia.Views.ResizeableFontLabel UserName;
+        sollaRia.Views.ResizeableFontLabel SchoolName;
+        sollaRia.Views.ResizeableFontLabel UserGrade;
+        sollaRia.Views.ResizeableFontLabel QuizAlert;
+        sollaRia.Views.ResizeableFontLabel classtitle;
+        Syncfusion.SfDataGrid.XForms.SfDataGrid dataGrid;
+        Label nolist1;
+        BoxView LoaderBackground;
+        ActivityIndicator Loader;
         #endregion
         #region Constructor
         public Dasboard()
@@ -813,6 +848,945 @@ namespace sollaRia.Pages
         {
             LoaderBackground.IsVisible = val;
             Loader.IsVisible = val;
+        }
+        private  void DataGrid_GridTapped(object sender, Syncfusion.SfDataGrid.XForms.GridTappedEventArgs e)
+        {
+            try
+            {
+
+                // Only taps on the third column (status) act, and only while run is set; run is
+                // cleared before navigating so a second tap cannot push the class page twice.
+                if (e.RowColumnIndex.ColumnIndex == 2 && run == true && liveClassModels != null && liveClassModels.Count() > 0)
+                {
+                    // Row 0 is the header row and carries no TimeTableList.
+                    if (e.RowColumnIndex.RowIndex != 0)
+                    {
+                        TimeTableList timeTableList = e.RowData as TimeTableList;
+
+                        if (timeTableList.status.Equals("Enter Class"))
+                        {
+                            run = false;
+                            Navigation.PushAsync(new LiveClassPage(timeTableList, videopath));
+
+                        }
+                    }
+
+                }
+
+            }
+            catch (Exception ex)
+            {
+               
+               
+            }
+        }
+        private void AddColumns()
+        {
+            dataGrid.ColumnSizer = ColumnSizer.Star;
+            // Adding text column to grid
+            GridTextColumn textColumn1 = new GridTextColumn()
+            {
+                MappingName = "Subject",
+                HeaderText = "Subject"
+            };
+            dataGrid.Columns.Add(textColumn1);
+
+            GridTextColumn textColumn2 = new GridTextColumn()
+            {
+                MappingName = "Time",
+                HeaderText = "Time"
+            };
+            dataGrid.Columns.Add(textColumn2);
+
+            GridTextColumn textColumn4 = new GridTextColumn()
+            {
+                MappingName = "status",
+                HeaderText = "Status"
+            };
+            dataGrid.Columns.Add(textColumn4);
+            // Index 2 is the status column added just above; it sizes to its content while the
+            // other columns share the remaining width.
+            dataGrid.Columns[2].ColumnSizer = ColumnSizer.SizeToCells;
+
+        }
+
+
+        private void calendar_SelectionChanged(object sender, Syncfusion.SfCalendar.XForms.SelectionChangedEventArgs e)
+        {
+            try
+            {
+               
+
+                Noticboard noticboard = new Noticboard();
+                // The list is shared across selections and cleared first, so a date with no
+                // notices ends with an empty list and the "nothing here" label.
+                noticeboardList.Clear();
+                // Detaching the source before refilling keeps the list view from showing the
+                // previous date's entries while the loop runs.
+                EventView.ItemsSource = null;
+                SfCalendar sfCalendar = sender as SfCalendar;
+              
+                
+                for (int i = 0; i < this.CalendarInlineEvents.Count; i++)
+                {
+                    noticboard = new Noticboard();
+                    // A notice belongs to the selected day when that day equals its start or end
+                    // date; StartTime and EndTime are compared as full DateTimes against a
+                    // midnight date, so a non-midnight time on either end misses this equality
+                    // test.
+                    if (DateTime.Compare(Convert.ToDateTime(sfCalendar.SelectedDate.ToString()).Date, this.CalendarInlineEvents[i].StartTime) == 0 || DateTime.Compare(Convert.ToDateTime(sfCalendar.SelectedDate.ToString()).Date, this.CalendarInlineEvents[i].EndTime) == 0)
+                    {
+                        // Subject packs three fields as "title+type+text"; fewer than two '+'
+                        // separators makes the index lookups throw, which aborts the whole refresh
+                        // and leaves the list cleared.
+                        string[] data = this.CalendarInlineEvents[i].Subject.Split('+');
+                        noticboard.notice_title = data[0];
+                        noticboard.notice_type = data[1];
+                        noticboard.notice = data[2];
+                        noticboard.date = this.CalendarInlineEvents[i].StartTime.ToString();
+                        noticboard.end_date = this.CalendarInlineEvents[i].EndTime.ToString();
+                        selecteddate.Text=Convert.ToDateTime(sfCalendar.SelectedDate.ToString()).Date.ToString("dd MMMM, yyyy");
+
+                        noticeboardList.Add(noticboard);
+                    }
+                    else
+                    {
+                        // Strictly between start and end: covers the days inside a multi-day
+                        // notice that the equality test above does not.
+                        if (DateTime.Compare(Convert.ToDateTime(sfCalendar.SelectedDate.ToString()).Date, this.CalendarInlineEvents[i].StartTime) > 0 && DateTime.Compare(Convert.ToDateTime(sfCalendar.SelectedDate.ToString()).Date, this.CalendarInlineEvents[i].EndTime) < 0)
+                        {
+                            string[] data = this.CalendarInlineEvents[i].Subject.Split('+');
+                            noticboard.notice_title = data[0];
+                            noticboard.notice_type = data[1];
+                            noticboard.notice = data[2];
+                            noticboard.date = this.CalendarInlineEvents[i].StartTime.ToString();
+                            noticboard.end_date = this.CalendarInlineEvents[i].EndTime.ToString();
+                            selecteddate.Text = Convert.ToDateTime(sfCalendar.SelectedDate.ToString()).Date.ToString("dd MMMM, yyyy");
+                            noticeboardList.Add(noticboard);
+                        }
+
+
+                    }
+
+                }
+                if (noticeboardList.Count > 0)
+                {
+                    EventView.IsVisible = true;
+                    EventView.ItemsSource = noticeboardList;
+                    nolist.IsVisible = false;
+                }
+                else
+                {
+                    EventView.IsVisible = false;
+                    nolist.IsVisible = true;
+                  
+                }
+                
+
+            }
+        
+            catch (Exception ex)
+            {
+                
+
+
+            }
+
+
+        }
+
+
+        private void EventView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            try
+            {
+              Noticboard noticeModel = e.Item as Noticboard;
+
+                // Only one popup is kept; any previous one is dismissed before a new one replaces
+                // it.
+                if (popupLayout != null)
+                {
+
+                    popupLayout.Dismiss();
+                }
+
+
+                popupLayout = new SfPopupLayout();
+                popupLayout.PopupView.PopupStyle.HeaderBackgroundColor = Palette.MainTheme;
+                popupLayout.PopupView.AnimationMode = AnimationMode.Zoom;
+                popupLayout.PopupView.PopupStyle.BorderColor = Palette.MainTheme;
+                popupLayout.PopupView.PopupStyle.HeaderFontAttribute = FontAttributes.Bold;
+                popupLayout.PopupView.PopupStyle.HeaderTextAlignment = TextAlignment.Start;
+                popupLayout.PopupView.PopupStyle.HeaderTextColor = Color.White;
+                popupLayout.PopupView.PopupStyle.OverlayColor = Color.Gray;
+                popupLayout.PopupView.PopupStyle.OverlayOpacity = 0.7;
+                popupLayout.PopupView.HeaderTitle = noticeModel.notice_title;
+       
+
+              
+                popupLayout.PopupView.ShowFooter = false;
+                popupContent = new Label();
+                popupContent.Padding = new Thickness(5, 5, 5, 5);
+                popupContent.Text = noticeModel.notice;
+                popupContent.TextColor = Color.Black;
+                popupContent.HorizontalTextAlignment = TextAlignment.Start;
+
+                // The template returns the same Label instance each time it is invoked, so the
+                // content reflects the notice tapped last.
+                templateView = new DataTemplate(() =>
+                {
+                    ScrollView scrollView = new ScrollView();
+                    scrollView.Padding = 10;
+                    scrollView.Content = popupContent;
+                    scrollView.BackgroundColor = Color.LightCyan;
+                    return scrollView;
+                });
+                popupLayout.PopupView.ContentTemplate = templateView;
+                popupLayout.Show(false);
+            }
+            catch (Exception ex)
+            {
+               
+               
+            }
+        }
+
+    
+      
+
+        private void dataGrid_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
+        {
+            try
+            {
+                TimeTableList timeTableList = e.RowData as TimeTableList;
+
+                if (e.RowIndex != 0)
+                {
+                    // App.GlobalDuration shifts the clock in seconds before matching against the
+                    // period; e.g. 120 makes 09:58 count as 10:00.
+                    DateTime todaysTime = DateTime.Now.AddSeconds(App.GlobalDuration);
+                    // Both bounds are exclusive, so at exactly the start or end time the row is
+                    // not highlighted.
+                    if (TimeSpan.Compare(todaysTime.TimeOfDay, Convert.ToDateTime(timeTableList.start_time).TimeOfDay) > 0 && TimeSpan.Compare(todaysTime.TimeOfDay, Convert.ToDateTime(timeTableList.end_time).TimeOfDay) < 0)
+                    {
+                        e.Style.ForegroundColor = Color.White;
+                        e.Style.BackgroundColor = Color.FromHex("#54B948");
+
+                    }
+
+                    // Status colours are set after the period highlight, so in the status cell
+                    // they override the green current-period background.
+                    if (e.Column.MappingName == "status")
+                    {
+                  
+                        if (timeTableList.status.Equals("Enter Class"))
+                        {
+                            e.Style.ForegroundColor = Color.White;
+                            e.Style.BackgroundColor = Color.DarkGreen;
+                        }
+                        else if (timeTableList.status.Equals("Not Live"))
+                        {
+                            e.Style.ForegroundColor = Color.White;
+                            e.Style.BackgroundColor = Color.DarkRed;
+                        }
+                      
+                    }
+                }
+                // Marking handled tells the grid to use the style set here for every cell,
+                // including the header row.
+                e.Handled = true;
+            }
+            catch (Exception ex)
+            {
+              
+
+
+            }
+
+        }
+        private void DataGrid_QueryRowHeight(object sender, QueryRowHeightEventArgs e)
+        {
+            try
+            {
+                GridRowSizingOptions gridRowResizingOptions = new GridRowSizingOptions();
+                gridRowResizingOptions.ExcludeColumns.Add("Subject");
+                gridRowResizingOptions.ExcludeColumns.Add("Time");
+                gridRowResizingOptions.ExcludeColumns.Add("Status");
+                // Only the header row gets a fixed height of 35; other rows are marked handled
+                // without a height being set here.
+                if (e.RowIndex == 0)
+                {
+                    e.Height = 35;
+                }
+                e.Handled = true;
+            }
+            catch (Exception ex)
+            {
+               
+               
+            }
+        }
+
+        void calendar_OnMonthCellLoaded(object sender, Syncfusion.SfCalendar.XForms.MonthCellLoadedEventArgs e)
+        {
+        }
+
+        async void LoadNoticeboard()
+        {
+            // The page counts as offline only when the device reports no connection and the host
+            // also cannot be reached on port 443 within 5000 ms.
+            if (!CrossConnectivity.Current.IsConnected && !await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443, 5000))
+            {
+                intConc.Text = "No Internet";
+            }
+            else
+            {
+                intConc.Text = "";
+                // A second host is checked the same way before the request is made, and failing it
+                // also leads to the stored notices.
+                if (!CrossConnectivity.Current.IsConnected && !await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000))
+                {
+                    intConc.Text = "No Internet";
+                }
+                else
+                {
+                    intConc.Text = "";
+                    try
+                    {
+                        Noticeboard_Model geNoticeboard_Model = await Services.Services.NoticeBoardService(App.SelectedUnitID);
+                        if (geNoticeboard_Model != null)
+                        {
+                            if (geNoticeboard_Model.Status.Equals("success") && geNoticeboard_Model.notice.Count > 0)
+                            {
+                                // The old events, the list and both view bindings are cleared
+                                // first, so a reload replaces the earlier data and does not append
+                                // to it.
+                                CalendarInlineEvents.Clear();
+                                noticeboardList.Clear();
+                                EventView.ItemsSource = null;
+                                calendar.DataSource = null;
+                                foreach (Noticboard noticBoard in geNoticeboard_Model.notice)
+                                {
+                                    CalendarInlineEvent calendarInlineEvent = new CalendarInlineEvent();
+                                    calendarInlineEvent.StartTime = Convert.ToDateTime(noticBoard.date).Date;
+                                    calendarInlineEvent.EndTime = Convert.ToDateTime(noticBoard.end_date).Date;
+                                    // The notice id is carried in TabIndex so the event can be
+                                    // traced back to its notice.
+                                    calendarInlineEvent.TabIndex = noticBoard.id;
+                                    // The title, type and body are joined with "+" into one
+                                    // subject, so any reader that splits the subject relies on
+                                    // this order.
+                                    calendarInlineEvent.Subject = noticBoard.notice_title + "+" + noticBoard.notice_type + "+" + noticBoard.notice;
+                                    calendarInlineEvent.Color = Xamarin.Forms.Color.FromHex(Palette.AltTheme.ToHex().ToString());
+                                    CalendarInlineEvents.Add(calendarInlineEvent);
+                                    // The reference date is the current time moved by
+                                    // App.GlobalDuration seconds, and only its date part is
+                                    // compared, so that shift alone decides which day counts as
+                                    // "today".
+                                    var date = DateTime.Now.AddSeconds(App.GlobalDuration);
+                                    // A notice is listed when the reference date falls inside its
+                                    // range, both ends included: on its start date, on its end
+                                    // date, or strictly between them. For example, with a start of
+                                    // 3 May and an end of 5 May, a reference date of 4 May lists
+                                    // it and 6 May does not.
+                                    if (DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.date).Date) == 0 || DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.end_date).Date) == 0)
+                                    {
+                                        // The heading date is set only when at least one notice
+                                        // matches, so with no matches it keeps its earlier text.
+                                        selecteddate.Text = date.ToString("dd MMMM, yyyy");
+                                        noticeboardList.Add(noticBoard);
+                                    }
+                                    else if (DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.date).Date) > 0)
+                                    {
+                                        if (DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.end_date).Date) < 0)
+                                        {
+                                            selecteddate.Text = date.ToString("dd MMMM, yyyy");
+                                            noticeboardList.Add(noticBoard);
+                                        }
+                                    }
+                                }
+                                if (noticeboardList.Count > 0)
+                                {
+                                    EventView.IsVisible = true;
+                                    EventView.ItemsSource = noticeboardList;
+                                    nolist.IsVisible = false;
+                                }
+                                else
+                                {
+                                    EventView.IsVisible = false;
+                                    nolist.IsVisible = true;
+                                }
+
+                                // The calendar is rebound only when events exist, and it stays
+                                // cleared when there are none.
+                                if (CalendarInlineEvents.Count > 0)
+                                {
+                                    calendar.DataSource = CalendarInlineEvents;
+                                }
+                            }
+                            else
+                            {
+                                // A non-success status or an empty notice list shows the "no list"
+                                // label but leaves the earlier bindings in place.
+                                EventView.IsVisible = false;
+                                nolist.IsVisible = true;
+                            }
+                        }
+                        // Any response, including a null model or a non-success status, returns
+                        // here, so the stored notices are read only when the device is offline or
+                        // the request throws.
+                        return;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+            // Reached when both reachability checks fail or the online request throws. The stored
+            // JSON is expected to have the same shape as the service response.
+            if ((PersistentStorage.Load("Noticeboard") != null) && (!string.IsNullOrEmpty(PersistentStorage.Load("Noticeboard"))))
+            {
+                // An empty or missing stored value is skipped by the check above.
+                Noticeboard_Model geNoticeboard_Model = JsonConvert.DeserializeObject<Noticeboard_Model>(PersistentStorage.Load("Noticeboard"));
+                if (geNoticeboard_Model != null)
+                {
+                    if (geNoticeboard_Model.Status.Equals("success") && geNoticeboard_Model.notice.Count > 0)
+                    {
+                        CalendarInlineEvents.Clear();
+                        noticeboardList.Clear();
+                        EventView.ItemsSource = null;
+                        calendar.DataSource = null;
+                        foreach (Noticboard noticBoard in geNoticeboard_Model.notice)
+                        {
+                            CalendarInlineEvent calendarInlineEvent = new CalendarInlineEvent();
+                            calendarInlineEvent.StartTime = Convert.ToDateTime(noticBoard.date).Date;
+                            calendarInlineEvent.EndTime = Convert.ToDateTime(noticBoard.end_date).Date;
+                            calendarInlineEvent.TabIndex = noticBoard.id;
+                            calendarInlineEvent.Subject = noticBoard.notice_title + "+" + noticBoard.notice_type + "+" + noticBoard.notice;
+                            calendarInlineEvent.Color = Xamarin.Forms.Color.FromHex(Palette.AltTheme.ToHex().ToString());
+                            CalendarInlineEvents.Add(calendarInlineEvent);
+                            var date = DateTime.Now.AddSeconds(App.GlobalDuration);
+                            if (DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.date).Date) == 0 || DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.end_date).Date) == 0)
+                            {
+                                selecteddate.Text = date.ToString("dd MMMM, yyyy");
+                                noticeboardList.Add(noticBoard);
+                            }
+                            else if (DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.date).Date) > 0)
+                            {
+                                if (DateTime.Compare(date.Date, Convert.ToDateTime(noticBoard.end_date).Date) < 0)
+                                {
+                                    selecteddate.Text = date.ToString("dd MMMM, yyyy");
+                                    noticeboardList.Add(noticBoard);
+                                }
+                            }
+                        }
+                        if (noticeboardList.Count > 0)
+                        {
+                            EventView.IsVisible = true;
+                            EventView.ItemsSource = noticeboardList;
+                            calendar.DataSource = CalendarInlineEvents;
+                            nolist.IsVisible = false;
+                        }
+                        else
+                        {
+                            EventView.IsVisible = false;
+                            nolist.IsVisible = true;
+                        }
+                    }
+                    else
+                    {
+                        EventView.IsVisible = false;
+                        nolist.IsVisible = true;
+                    }
+                }
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            Resources = new ResourceDictionary();
+            Resources.Add("dark", new CustomGridStyle());
+            Title = "Home";
+            BackgroundColor = Color.FromHex("#F0F0F1");
+
+            intConc = new ToolbarItem { Text = "" };
+            ToolbarItems.Add(intConc);
+
+            Grid rootGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                ColumnSpacing = 2,
+                RowSpacing = 1
+            };
+            rootGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
+            rootGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+            rootGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            MainGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                ColumnSpacing = 0,
+                RowSpacing = 0
+            };
+            MainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            MainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            MainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            MainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            MainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+
+            stack = new StackLayout
+            {
+                Padding = new Thickness(2),
+                Margin = new Thickness(2, 3, 2, 2)
+            };
+            Grid.SetColumnSpan(stack, 2);
+            Grid.SetRow(stack, 0);
+            MainGrid.Children.Add(stack);
+
+            Grid titleGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.White
+            };
+            Grid.SetRow(titleGrid, 1);
+            Grid.SetColumnSpan(titleGrid, 2);
+
+            var eventScheduleLabel = new sollaRia.Views.ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Text = "Event Schedule",
+                Style = (Style)Application.Current.Resources["lblLargeNavyBold"],
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Margin = new Thickness(1),
+                Padding = new Thickness(5),
+                BackgroundColor = Color.Transparent,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = new OnIdiom<double> { Default = 20, Tablet = 20, Phone = 15 }
+            };
+            titleGrid.Children.Add(eventScheduleLabel);
+
+            DateAndTime = new sollaRia.Views.ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblLargeNavyBold"],
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Start,
+                Margin = new Thickness(1),
+                Padding = new Thickness(5),
+                BackgroundColor = Color.Transparent,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 10 }
+            };
+            titleGrid.Children.Add(DateAndTime);
+            MainGrid.Children.Add(titleGrid);
+
+            calenderstack = new Grid
+            {
+                Padding = new Thickness(1),
+                RowSpacing = 0,
+                ColumnSpacing = 2,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetRow(calenderstack, 2);
+            Grid.SetColumnSpan(calenderstack, 2);
+            calenderstack.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            calenderstack.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(8) });
+            calenderstack.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            calendar = new Syncfusion.SfCalendar.XForms.SfCalendar
+            {
+                BackgroundColor = Color.White,
+                SelectionMode = Syncfusion.SfCalendar.XForms.SelectionMode.SingleSelection,
+                ToggleDaySelection = true,
+                HorizontalOptions = LayoutOptions.Start,
+                HeaderHeight = 25,
+                NavigationButtonHeight = 10,
+                NavigationButtonWidth = 6,
+                VerticalOptions = LayoutOptions.Start,
+                ShowInlineEvents = false,
+                MaximumEventIndicatorCount = 1,
+                ShowNavigationButtons = true,
+                ViewMode = Syncfusion.SfCalendar.XForms.ViewMode.MonthView
+            };
+            Grid.SetColumn(calendar, 0);
+            calendar.OnMonthCellLoaded += calendar_OnMonthCellLoaded;
+            calendar.SelectionChanged += calendar_SelectionChanged;
+
+            calendar.MonthViewSettings = new Syncfusion.SfCalendar.XForms.MonthViewSettings
+            {
+                CurrentMonthBackgroundColor = Color.White,
+                CurrentMonthTextColor = Color.Black,
+                BlackoutColor = Color.Red,
+                PreviousMonthBackgroundColor = Color.FromHex("#F0F0F1"),
+                PreviousMonthTextColor = Color.Gray,
+                TodayBorderColor = Color.Green,
+                DateSelectionColor = (Color)Application.Current.Resources["AlternateTheme"],
+                SelectedDayTextColor = Color.White,
+                DayHeaderFormat = "EEE",
+                CellGridOptions = Syncfusion.SfCalendar.XForms.CellGridOptions.HorizontalLines,
+                DayHeaderBackgroundColor = (Color)Application.Current.Resources["pickupcolor"],
+                SelectionRadius = 14,
+                TodaySelectionTextColor = Color.White,
+                TodaySelectionBackgroundColor = Color.Green,
+                DayHeaderTextColor = Color.Black,
+                DayHeaderFontAttributes = FontAttributes.Bold,
+                HeaderBackgroundColor = (Color)Application.Current.Resources["AlternateTheme"],
+                HeaderTextColor = Color.White,
+                HeaderFontAttributes = FontAttributes.Bold,
+                HeaderFontSize = new OnIdiom<double> { Default = 10, Tablet = 10, Phone = 10 },
+                DayFontSize = new OnIdiom<double> { Default = 10, Tablet = 10, Phone = 6 },
+                DayHeaderFontSize = new OnIdiom<double> { Default = 10, Tablet = 10, Phone = 6 }
+            };
+
+            calendar.YearViewSettings = new Syncfusion.SfCalendar.XForms.YearViewSettings
+            {
+                HeaderBackground = (Color)Application.Current.Resources["AlternateTheme"],
+                YearHeaderTextColor = Color.White
+            };
+            calenderstack.Children.Add(calendar);
+
+            BoxView calendarSeparator = new BoxView
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                WidthRequest = 1,
+                HorizontalOptions = LayoutOptions.Center,
+                BackgroundColor = Color.Gray
+            };
+            Grid.SetColumn(calendarSeparator, 1);
+            calenderstack.Children.Add(calendarSeparator);
+
+            header = new Grid
+            {
+                BackgroundColor = (Color)Application.Current.Resources["pickupcolor"],
+                HeightRequest = 24,
+                Padding = new Thickness(0),
+                Margin = new Thickness(0),
+                ColumnSpacing = 0,
+                RowSpacing = 0
+            };
+            selecteddate = new Label
+            {
+                TextColor = Color.Black,
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            header.Children.Add(selecteddate);
+
+            EventView = new ListView
+            {
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                IsVisible = false,
+                SelectionMode = ListViewSelectionMode.None,
+                SeparatorVisibility = SeparatorVisibility.None,
+                BackgroundColor = Color.FromHex("#F0F0F1"),
+                HasUnevenRows = true,
+                Header = header
+            };
+            Grid.SetColumn(EventView, 2);
+            EventView.ItemTapped += EventView_ItemTapped;
+            EventView.ItemTemplate = new DataTemplate(LoadNoticeTemplate);
+            calenderstack.Children.Add(EventView);
+
+            nolist = new Label
+            {
+                BackgroundColor = Color.Transparent,
+                TextColor = Color.Black,
+                Text = "No Event Available",
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                IsVisible = true
+            };
+            Grid.SetColumn(nolist, 2);
+            calenderstack.Children.Add(nolist);
+
+            MainGrid.Children.Add(calenderstack);
+            rootGrid.Children.Add(MainGrid);
+
+            BoxView pageSeparator = new BoxView
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                WidthRequest = 1,
+                BackgroundColor = Color.Gray
+            };
+            Grid.SetColumn(pageSeparator, 1);
+            rootGrid.Children.Add(pageSeparator);
+
+            Grid cardGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+
+            StackLayout cardStack = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical
+            };
+
+            StackLayout profileStack = new StackLayout
+            {
+                Padding = new Thickness(1),
+                Spacing = 0,
+                Orientation = StackOrientation.Horizontal,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = (Color)Application.Current.Resources["AlternateTheme"]
+            };
+
+            UserImage = new Syncfusion.XForms.AvatarView.SfAvatarView
+            {
+                ContentType = Syncfusion.XForms.AvatarView.ContentType.AvatarCharacter,
+                BackgroundColor = Color.White,
+                BorderColor = Color.Black,
+                InitialsColor = (Color)Application.Current.Resources["AlternateTheme"],
+                ShadowColor = Color.Gray,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Start,
+                Margin = new Thickness(3),
+                CornerRadius = new Thickness(30),
+                HeightRequest = new OnIdiom<double> { Default = 60, Tablet = 60, Phone = 50 },
+                WidthRequest = new OnIdiom<double> { Default = 60, Tablet = 60, Phone = 50 }
+            };
+            profileStack.Children.Add(UserImage);
+
+            StackLayout profileTextStack = new StackLayout
+            {
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                Padding = new Thickness(0),
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent
+            };
+
+            UserName = new sollaRia.Views.ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblMediumNavy"],
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = new OnIdiom<double> { Default = 14, Tablet = 14, Phone = 12 }
+            };
+            profileTextStack.Children.Add(UserName);
+
+            SchoolName = new sollaRia.Views.ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                TextColor = Color.White,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblMediumNavy"],
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = new OnIdiom<double> { Default = 12, Tablet = 12, Phone = 10 }
+            };
+            profileTextStack.Children.Add(SchoolName);
+
+            UserGrade = new sollaRia.Views.ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblSmallNavy"],
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = new OnIdiom<double> { Default = 12, Tablet = 12, Phone = 10 }
+            };
+            profileTextStack.Children.Add(UserGrade);
+
+            profileStack.Children.Add(profileTextStack);
+            cardStack.Children.Add(profileStack);
+
+            QuizAlert = new sollaRia.Views.ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Style = (Style)Application.Current.Resources["lblMediumNavyBold"],
+                VerticalTextAlignment = TextAlignment.Center,
+                TextColor = Color.DarkRed,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Padding = new Thickness(5),
+                IsVisible = false,
+                Text = "⚠ It is Quiz Time. Tap Here to Open Quiz.",
+                BackgroundColor = Color.LightPink,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = new OnIdiom<double> { Default = 18, Tablet = 18, Phone = 16 }
+            };
+            TapGestureRecognizer quizAlertTapped = new TapGestureRecognizer();
+            quizAlertTapped.Tapped += OpenQuiz;
+            QuizAlert.GestureRecognizers.Add(quizAlertTapped);
+            cardStack.Children.Add(QuizAlert);
+
+            classtitle = new sollaRia.Views.ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Text = "Live Class",
+                Style = (Style)Application.Current.Resources["lblMediumNavyBold"],
+                VerticalTextAlignment = TextAlignment.Center,
+                BackgroundColor = (Color)Application.Current.Resources["pickupcolor"],
+                HorizontalTextAlignment = TextAlignment.Center,
+                Padding = new Thickness(5),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = new OnIdiom<double> { Default = 16, Tablet = 16, Phone = 12 }
+            };
+            cardStack.Children.Add(classtitle);
+
+            dataGrid = new Syncfusion.SfDataGrid.XForms.SfDataGrid
+            {
+                BackgroundColor = Color.White,
+                VerticalOverScrollMode = Syncfusion.SfDataGrid.XForms.VerticalOverScrollMode.None,
+                AutoGenerateColumnsForCustomType = false,
+                AllowEditing = false,
+                Margin = new Thickness(0),
+                ColumnSizer = Syncfusion.SfDataGrid.XForms.ColumnSizer.Star,
+                NavigationMode = Syncfusion.SfDataGrid.XForms.NavigationMode.Row,
+                AllowPullToRefresh = false,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                AlternationCount = 2,
+                AutoGenerateColumns = false,
+                SelectionMode = Syncfusion.SfDataGrid.XForms.SelectionMode.SingleDeselect,
+                AllowResizingColumn = false,
+                GridStyle = (Syncfusion.SfDataGrid.XForms.DataGridStyle)Resources["dark"],
+                AllowSorting = false
+            };
+            dataGrid.SetValue(Layout.PaddingProperty, new Thickness(0));
+            RelativeLayout.SetWidthConstraint(dataGrid, Constraint.RelativeToParent(parent => parent.Width));
+            RelativeLayout.SetHeightConstraint(dataGrid, Constraint.RelativeToParent(parent => parent.Height));
+            dataGrid.QueryRowHeight += DataGrid_QueryRowHeight;
+            dataGrid.QueryCellStyle += dataGrid_QueryCellStyle;
+            dataGrid.GridTapped += DataGrid_GridTapped;
+            cardStack.Children.Add(dataGrid);
+
+            nolist1 = new Label
+            {
+                BackgroundColor = Color.Transparent,
+                TextColor = Color.White,
+                Text = "No Class Available",
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                IsVisible = false
+            };
+            cardStack.Children.Add(nolist1);
+
+            cardGrid.Children.Add(cardStack);
+
+            LoaderBackground = new BoxView
+            {
+                IsVisible = false,
+                BackgroundColor = Color.Black,
+                Opacity = 0.6,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            cardGrid.Children.Add(LoaderBackground);
+
+            Loader = new ActivityIndicator
+            {
+                IsVisible = false,
+                IsRunning = true,
+                Visual = VisualMarker.Default,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            cardGrid.Children.Add(Loader);
+
+            Syncfusion.XForms.Cards.SfCardView cardView = new Syncfusion.XForms.Cards.SfCardView
+            {
+                BackgroundColor = Color.White,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Content = cardGrid
+            };
+            Grid.SetColumn(cardView, 2);
+            rootGrid.Children.Add(cardView);
+
+            Content = rootGrid;
+        }
+
+        /// <summary>
+        /// Builds the row for the notice list: a card holding a bold title, a one-line type and a
+        /// one-line preview, each bound by name to notice_title, notice_type and notice. Returns a new
+        /// ViewCell per call, so it suits a DataTemplate factory.
+        /// </summary>
+        private object LoadNoticeTemplate()
+        {
+            ViewCell cell = new ViewCell();
+
+            SfCardView card = new SfCardView();
+            card.Margin = new Thickness(2);
+            card.Padding = new Thickness(5);
+            card.BackgroundColor = Color.White;
+
+            StackLayout stack = new StackLayout();
+            stack.Orientation = StackOrientation.Vertical;
+            stack.HorizontalOptions = LayoutOptions.FillAndExpand;
+            stack.VerticalOptions = LayoutOptions.Start;
+
+            Label titleLabel = new Label();
+            titleLabel.FontAttributes = FontAttributes.Bold;
+            titleLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
+            titleLabel.VerticalOptions = LayoutOptions.FillAndExpand;
+            titleLabel.HorizontalTextAlignment = TextAlignment.Start;
+            titleLabel.VerticalTextAlignment = TextAlignment.Start;
+            titleLabel.LineBreakMode = LineBreakMode.TailTruncation;
+            titleLabel.SetBinding(Label.TextProperty, "notice_title");
+            // The page's own resources are checked first and the application's only as a fallback; the
+            // title keeps the default text color if neither holds an AlternateTheme Color.
+            object themeColor;
+            if (!Resources.TryGetValue("AlternateTheme", out themeColor) && Application.Current != null)
+                Application.Current.Resources.TryGetValue("AlternateTheme", out themeColor);
+            // The type test guards the cast, so a missing key or a non-Color value leaves the color
+            // unset instead of throwing.
+            if (themeColor is Color)
+                titleLabel.TextColor = (Color)themeColor;
+            // Phones get fonts two points smaller than other idioms: 14 against 16 for the title, 11
+            // against 13 for the lines below.
+            titleLabel.FontSize = Device.Idiom == TargetIdiom.Phone ? 14d : 16d;
+            stack.Children.Add(titleLabel);
+
+            ResizeableFontLabel typeLabel = new ResizeableFontLabel();
+            typeLabel.LineNumber = 1;
+            typeLabel.FontAttributes = FontAttributes.Bold;
+            typeLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
+            typeLabel.LineBreakMode = LineBreakMode.TailTruncation;
+            typeLabel.SetBinding(Label.TextProperty, "notice_type");
+            typeLabel.TextColor = Color.Black;
+            typeLabel.VerticalOptions = LayoutOptions.Start;
+            typeLabel.FontSize = Device.Idiom == TargetIdiom.Phone ? 11d : 13d;
+            stack.Children.Add(typeLabel);
+
+            Label noticeLabel = new Label();
+            noticeLabel.LineBreakMode = LineBreakMode.TailTruncation;
+            // The bottom margin of 10 is the only spacing between the last line and the card's lower
+            // edge.
+            noticeLabel.Margin = new Thickness(0, 0, 0, 10);
+            noticeLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
+            noticeLabel.SetBinding(Label.TextProperty, "notice");
+            noticeLabel.MaxLines = 1;
+            noticeLabel.TextColor = Color.Black;
+            noticeLabel.VerticalOptions = LayoutOptions.Start;
+            noticeLabel.FontSize = Device.Idiom == TargetIdiom.Phone ? 11d : 13d;
+            stack.Children.Add(noticeLabel);
+
+            card.Content = stack;
+            cell.View = card;
+            return cell;
         }
     }
 }

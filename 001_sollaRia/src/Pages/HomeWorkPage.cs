@@ -37,6 +37,13 @@ namespace sollaRia.Pages
             LoadUserData();
         }
 
+        private async void op()
+        {
+            // Clears the pull-down spinner first, so it is hidden while the list reloads.
+            HomeWorkView.IsRefreshing = false;
+            await LoadHomeWork();
+        }
+
         private async Task LoadHomeWork()
         {
             // Either an active connection or a reachable NetworkHost on port 443 within 5000 ms

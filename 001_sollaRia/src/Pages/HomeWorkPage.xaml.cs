@@ -6,6 +6,7 @@ using sollaRia.Views;
 using Acr.UserDialogs;
 using System.IO;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
 using System.Linq;
@@ -14,12 +15,15 @@ using Syncfusion.XForms.AvatarView;
 using Syncfusion.XForms.Cards;
 using LabelHtml.Forms.Plugin.Abstractions;
 using Xamarin.Essentials;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Syncfusion.SfPdfViewer.XForms;
+using sollaRia.Extensions;
 
 namespace sollaRia.Pages
 {
     public partial class HomeWorkPage : ContentPage
     {
-        List<HomeWorkmodel> homeWorkdetails;
         string path, extension;
         bool loading;
 
@@ -40,45 +44,6 @@ namespace sollaRia.Pages
         Label uploaded;
         Label remarks;
         Label notap;
-
-        public HomeWorkPage()
-        {
-			try
-			{
-                InitializeComponent();
-                
-                // An empty or English language setting keeps the English texts set in
-                // InitializeComponent.
-                if (string.IsNullOrEmpty(AppConstants.Language) || AppConstants.Language == "English")
-                {
-
-                }
-                else
-                {
-					UserDialogs.Instance.ShowLoading();
-					// Blocks the constructor until the keyword table is loaded, so the lookup at
-					// index 477 below reads filled data. The loading dialog is shown first because
-					// the UI waits here.
-					Task.Run(async () =>
-					{
-						await Languageservices.Languageservice.GetStringLanguageKeyword();
-					}).Wait();
-                    nolist.Text = AppConstants.DynamicLanguages[477];
-					UserDialogs.Instance.HideLoading();
-                }
-                // These values come from the logged-in student and school details, which must be
-                // set before this page is built.
-                SchoolName.Text = AppConstants.schooldetails.SchoolName;
-                UserName.Text = AppConstants.StudentLoginDetails.StudentName;
-                UserGrade.Text = AppConstants.StudentLoginDetails.GradeClass;
-                userimagelogic();
-
-            }
-			catch (Exception ex)
-			{
-                UserDialogs.Instance.HideLoading();
-			}
-        }
 
         private static double ForIdiom(double phone, double other)
         {
@@ -137,8 +102,8 @@ namespace sollaRia.Pages
                 IsGroupingEnabled = true,
                 GroupDisplayBinding = new Binding("Date"),
                 SelectedItem = "0",
-                ItemTemplate = new DataTemplate(LoadHomeWorkItemTemplate),
-                GroupHeaderTemplate = new DataTemplate(LoadHomeWorkGroupHeaderTemplate)
+                ItemTemplate = DataTemplate(),
+                GroupHeaderTemplate = CreateDateHeaderTemplate()
             };
             HomeWorkView.ItemSelected += HomeWorkView_ItemSelected;
             HomeWorkView.ItemTapped += AgendaView_ItemTapped;
@@ -449,250 +414,6 @@ namespace sollaRia.Pages
             Content = grid;
         }
 
-        async void userimagelogic()
-        {
-			try
-			{
-                switch (Device.RuntimePlatform)
-                {
-                    case Device.Android:
-                        UserImage.ImageSource = AppConstants.StudentLoginDetails.StudentProfile;
-                        break;
-
-                    case Device.iOS:
-                        UserImage.ImageSource = AppConstants.StudentLoginDetails.StudentProfile;
-                        break;
-                }
-            }
-			catch (Exception ex)
-			{
-                
-			}
-           
-        }
-        private void HomeWorkView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-			try
-			{
-                // Clearing the selection below raises this event again with null. This return
-                // stops that second pass.
-                if (e.SelectedItem == null)
-                {
-                    return;
-                }
-                ((ListView)sender).SelectedItem = null;
-            }
-			catch (Exception ex)
-			{
-                
-			}
-          
-        }
-        protected override void OnAppearing()
-        {
-           
-			try
-			{
-                // Runs the fetch only on the first appearance. The flag is set before the queued
-                // work runs, so returning to the page does not reload the list.
-                if (!loading)
-                {
-                    Device.BeginInvokeOnMainThread(async () =>
-                    {
-                        base.OnAppearing();
-                        await GetHomeWork();
-                    });
-                    loading = true;
-                }
-            }
-			catch (Exception ex)
-			{
-                
-			}
-        }
-
-        /// <summary>
-        /// List item tap event; clears the selection.
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private void AgendaView_ItemTapped(object sender, ItemTappedEventArgs e)
-        {
-			try
-			{
-                // Tapping clears the selection, so the same row can be tapped again and still
-                // raise the event.
-                HomeWorkmodel homeWorkmodel = (HomeWorkmodel)e.Item;
-                ((ListView)sender).SelectedItem = null;
-            }
-			catch (Exception ex)
-			{
-                
-			}
-            
-        }
-
-        /// <summary>
-        /// Click event to show the details card with the description.
-        /// </summary>
-        private void descclick_Tapped(object sender, System.EventArgs e)
-        {
-			try
-			{
-                details.IsVisible = true;
-                // Gives the card a fixed size when it is shown from the description tap.
-                details.HeightRequest = 100;
-                details.WidthRequest = 300;
-                desc.IsVisible = true;
-                desc1.IsVisible = false;
-                description.IsVisible = false;
-            }
-			catch (Exception ex)
-			{
-                
-			}
-           
-        }
-
-        /// <summary>
-        /// Async method to get the homework details from the API.
-        /// </summary>
-        /// <returns>The home work.</returns>
-        async public Task GetHomeWork()
-        {
-			try
-			{
-                UserDialogs.Instance.ShowLoading();
-                if (CrossConnectivity.Current.IsConnected)
-                {
-                    HomeWorkModel homeWorkmodel = new HomeWorkModel();
-                    homeWorkmodel.Studentid = AppConstants.StudentLoginDetails.StudentID;
-                    LookupService lookupService = new LookupService();
-                    homeWorkdetails = await lookupService.GetStudentHomeWorkDetails(homeWorkmodel);
-					// Takes the group with the latest due date, only to decide whether the
-					// empty-list label shows. An empty result from the service gives an empty
-					// sequence through the ?? fallback, so the label appears instead of an
-					// exception.
-					IEnumerable<HomeWorkmodel> dailyHomework = homeWorkdetails
-					   .OrderByDescending(list => list.HWDetails.DueDate)
-					   .GroupBy(x => x.HWDetails.DueDate)
-					   .FirstOrDefault()?
-					   .Select(x => x) ?? Enumerable.Empty<HomeWorkmodel>();
-
-					if (dailyHomework.Any())
-					{
-						nolist.IsVisible = false;
-					}
-					else
-					{
-						nolist.IsVisible = true;
-					}
-                    // Due dates are converted to local time after the grouping above, so that
-                    // check used the unconverted values. Items with null HWDetails keep their date
-                    // untouched.
-                    foreach (var item in homeWorkdetails)
-                    {
-                        if (item.HWDetails != null)
-                        {
-                            item.HWDetails.DueDate = AppConstants.GetLocalDateTime(item.HWDetails.DueDate);
-                        }
-                    }
-                    HomeWorkView.ItemsSource = homeWorkdetails;
-                }
-                UserDialogs.Instance.HideLoading();
-            }
-			catch (Exception ex)
-			{
-                UserDialogs.Instance.HideLoading();
-			}
-        }
-
-        /// <summary>
-        /// Uploaded homeworks click event
-        /// </summary>
-        private async void uploaded_Tapped(object sender, System.EventArgs e)
-        {
-			try
-            {
-                
-                attached.IsVisible = false;
-                SelectedimageFrm.IsVisible = false;
-                galleryimage.Source = null;
-                gallerypdf.Source = null;
-                UserDialogs.Instance.ShowLoading();
-                HomeWorkmodel homeWorkmodel = (HomeWorkmodel)((Label)sender).BindingContext;
-                string path = homeWorkmodel.HWDetails.HomeWorkAttachment;
-                // The extension is everything after the last dot, for example "x/y/task.pdf" gives
-                // "pdf". A path with no dot yields the whole path. It is kept in a field because
-                // DownloadimageStream reads it to choose its renaming.
-                extension = path.Substring(path.LastIndexOf('.') + 1);
-                // Only all-lowercase or all-uppercase "pdf" is matched. Any other extension goes
-                // to the image branch.
-                if (extension == "pdf" || extension == "PDF")
-                {
-                    galleryimage.IsVisible = false;
-                    gallerypdf.IsVisible = true;
-                    // Result blocks until the download finishes. On failure the download returns
-                    // null, and the viewer gets no address. The loading dialog is hidden inside
-                    // the download method.
-                    gallerypdf.Uri = Task.Run(async () => await DownloadPdfStream(path))?.Result;
-                    PopUp.IsVisible = true;
-                }
-                else
-                {
-                    galleryimage.IsVisible = true;
-                    gallerypdf.IsVisible = false;
-                    galleryimage.Source = Task.Run(async () => await DownloadimageStream(path))?.Result;
-                    PopUp.IsVisible = true;
-                }
-            }
-            catch (Exception ex)
-            {
-                UserDialogs.Instance.HideLoading();
-            }
-        }
-
-        /// <summary>
-        /// Attached homeworks click event
-        /// </summary>
-        private async void attached_Tapped(object sender, System.EventArgs e)
-        {
-			try
-			{
-                
-                attached.IsVisible = false;
-                SelectedimageFrm.IsVisible = false;
-                galleryimage.Source = null;
-                gallerypdf.Source = null;
-                UserDialogs.Instance.ShowLoading();
-                // The label's binding context must be a HomeWorkmodel with HWDetails set.
-                // Otherwise the cast or the path read throws and only the dialog is hidden.
-                HomeWorkmodel homeWorkmodel = (HomeWorkmodel)((Label)sender).BindingContext;
-                string path = homeWorkmodel.HWDetails.Attachment;
-                // Attached and uploaded files use the same branching. Only the source property
-                // differs: Attachment here, HomeWorkAttachment in uploaded_Tapped.
-                extension = path.Substring(path.LastIndexOf('.') + 1);
-                if (extension == "pdf" || extension == "PDF")
-                {
-                    galleryimage.IsVisible = false;
-                    gallerypdf.IsVisible = true;
-                    gallerypdf.Uri = Task.Run(async () => await DownloadPdfStream(path))?.Result;
-                    PopUp.IsVisible = true;
-                }
-                else
-                {
-                    galleryimage.IsVisible = true;
-                    gallerypdf.IsVisible = false;
-                    galleryimage.Source = Task.Run(async () => await DownloadimageStream(path))?.Result;
-                    PopUp.IsVisible = true;
-                }
-            }
-			catch (Exception ex)
-			{
-                UserDialogs.Instance.HideLoading();
-            }
-        }
-
         #region Pdf Section
         private async Task<Uri> DownloadPdfStream(string filename)
         {
@@ -770,26 +491,217 @@ namespace sollaRia.Pages
             }
         }
 
-
-        private void closeiamg_Clicked(object sender, EventArgs e)
-        {
-			try
-			{
-                // Closing also drops both sources, so the next open does not briefly show the
-                // previous file.
-                PopUp.IsVisible = false;
-                galleryimage.Source = null;
-                gallerypdf.Source = null;
-            }
-			catch (Exception ex)
-			{
-                
-			}
-           
-        }
-
         #endregion
 
+        /// <summary>
+        /// Builds the card template for one homework item; each item's properties are bound by
+        /// name, so renaming a model property silently blanks that part of the card instead of
+        /// failing.
+        /// </summary>
+        DataTemplate DataTemplate()
+        {
+            // The factory runs once per realized cell, so every card gets its own controls and its
+            // own Clicked handlers.
+            return new DataTemplate(() =>
+            {
+                // Four auto-sized rows: dates, title, text, then the shared action row.
+                Grid pGrid = new Grid() { HorizontalOptions = LayoutOptions.FillAndExpand };
+                pGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+                pGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+                pGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+                pGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
+
+                var PrnnameFrame = new StackLayout { HorizontalOptions = LayoutOptions.EndAndExpand, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Start };
+                Grid.SetRow(PrnnameFrame, 0);
+                var AccNo = new Views.ResizeableFontLabel { LineNumber = 1, LineBreakMode = LineBreakMode.WordWrap, MaxLines = 1, Margin = new Thickness(0, 5, 5, 0), TextColor = Color.Green, VerticalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "Center"), HorizontalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "End"), HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Start,
+                    FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
+                };
+                // The upload date is shown only when allowDownload is true, so a hidden upload
+                // date leaves the due date alone at the end of the row.
+                AccNo.SetBinding(VisualElement.IsVisibleProperty, new Binding("allowDownload"));
+                AccNo.SetBinding(Label.TextProperty, new Binding("homework_upload_date"));
+                var admissionFee = new Views.ResizeableFontLabel { LineNumber = 1, Margin = new Thickness(0, 5, 5, 0), HorizontalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "End"), HorizontalOptions = LayoutOptions.EndAndExpand, TextColor = Color.Red, VerticalOptions = LayoutOptions.Start, VerticalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "Center"),
+                    FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
+                };
+                admissionFee.SetBinding(Label.TextProperty, new Binding("DueDate"));
+                PrnnameFrame.Children.Add(AccNo);
+                PrnnameFrame.Children.Add(admissionFee);
+                pGrid.Children.Add(PrnnameFrame);
+
+                // Reads the AlternateTheme resource while the template is built; building a cell
+                // throws if the application resources lack that key.
+                var Name = new Views.ResizeableFontLabel { LineNumber = 1, FontAttributes = (FontAttributes)Enum.Parse(typeof(FontAttributes), "Bold"), HorizontalOptions = LayoutOptions.Start, LineBreakMode = LineBreakMode.TailTruncation, TextColor = (Color)Application.Current.Resources["AlternateTheme"], VerticalOptions = LayoutOptions.Center,
+                    FontSize = new OnIdiom<double> { Default = 16, Tablet = 16, Phone = 14 }
+                };
+                Grid.SetRow(Name, 1);
+                Name.SetBinding(Label.TextProperty, new Binding("Title"));
+                pGrid.Children.Add(Name);
+                // The text is rendered as HTML but cut to one line, so long bodies show only their
+                // start here.
+                var Class = new HtmlLabel
+                {
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    Margin = new Thickness(0, 0, 0, 10),
+                    MaxLines = 1, HorizontalOptions = LayoutOptions.Start, TextColor = Color.Black, VerticalOptions = LayoutOptions.Center,
+                    FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
+                };
+                Grid.SetRow(Class, 2);
+                Class.SetBinding(Label.TextProperty, new Binding("Text"));
+                pGrid.Children.Add(Class);
+
+
+                // The ProvideValue call is given null for the service provider, so ImageExtension
+                // must not depend on one to resolve "Assets.attach.png".
+                var attachmentButton = new ImageButton()
+                {
+                    VerticalOptions = LayoutOptions.End,
+                    HorizontalOptions = LayoutOptions.End,
+                    Margin = new Thickness(2),
+                    HeightRequest = 35,
+                    WidthRequest = 35,
+                    Source = (ImageSource)((IMarkupExtension)new sollaRia.Extensions.ImageExtension { Source = "Assets.attach.png" }).ProvideValue(null),
+                    BackgroundColor = Color.Transparent
+
+                };
+                // Row 3 holds the attachment button, the upload button and the hint label
+                // together; their Start, End and Center horizontal options keep them from covering
+                // one another.
+                Grid.SetRow(attachmentButton, 3);
+                // The handler gets the bound file value through CommandParameter rather than from
+                // the binding context.
+                attachmentButton.SetBinding(ImageButton.CommandParameterProperty, new Binding("file"));
+                attachmentButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("hasAttachment"));
+                // Handlers are attached inside the factory, so each created cell adds its own
+                // subscription to the page's methods.
+                attachmentButton.Clicked += ImageButton_Clicked;
+                pGrid.Children.Add(attachmentButton);
+                var btnUpload = new Button
+                {
+                    HorizontalOptions = LayoutOptions.Start,
+                    VerticalOptions = LayoutOptions.End,
+                    Margin = new Thickness(2),
+                    HeightRequest = 40,
+                    CornerRadius = 5,
+                    FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Button)),
+                    WidthRequest = 100,
+                    BackgroundColor = Color.DarkRed,
+                    TextColor = Color.White,
+                    Text = "Upload"
+                };
+                Grid.SetRow(btnUpload, 3);
+                // The upload handler receives homework_id through CommandParameter to know which
+                // homework the upload belongs to.
+                btnUpload.SetBinding(Button.CommandParameterProperty, new Binding("homework_id"));
+                btnUpload.SetBinding(VisualElement.IsVisibleProperty, new Binding("allowUpload"));
+                btnUpload.Clicked += ImageButton_Clicked_1;
+                pGrid.Children.Add(btnUpload);
+
+                var cardCol = new Label
+                {
+                    LineBreakMode = LineBreakMode.WordWrap,
+                    Margin = new Thickness(1),
+                    Padding = new Thickness(1),
+                    HorizontalOptions = LayoutOptions.Center,
+                    Text = "Click to view details",
+                    BackgroundColor = Color.LightCyan,
+
+                    TextColor = Color.Black,
+                    FontAttributes = (FontAttributes)Enum.Parse(typeof(FontAttributes), "Italic"),
+                    TextDecorations = (TextDecorations)Enum.Parse(typeof(TextDecorations), "Underline"),
+                    MaxLines = 1,
+                    VerticalOptions = LayoutOptions.Center,
+                    FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
+                };
+                Grid.SetRow(cardCol, 3);
+                pGrid.Children.Add(cardCol);
+
+                SfCardView cardView = new SfCardView
+                {
+                    Margin = new Thickness(2),
+                    Padding = new Thickness(5),
+                    BackgroundColor = Color.White,
+                    Content = pGrid
+                };
+
+
+                // The badge wraps the whole card; BadgeType None with a green background gives a
+                // plain badge whose text comes only from the newone binding.
+                var badgeAppIssues = new Syncfusion.XForms.BadgeView.SfBadgeView
+                {
+                    Margin = new Thickness(1),
+                    Padding = new Thickness(1),
+                    Content = cardView,
+                    BadgeSettings = new Syncfusion.XForms.BadgeView.BadgeSetting
+                    {
+                        BadgeType = Syncfusion.XForms.BadgeView.BadgeType.None,
+                        BadgeAlignment = Syncfusion.XForms.BadgeView.BadgeAlignment.End,
+                        BadgePosition = Syncfusion.XForms.BadgeView.BadgePosition.BottomRight,
+                        BackgroundColor = Color.Green
+                    },
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.FillAndExpand
+                };
+                badgeAppIssues.SetBinding(Syncfusion.XForms.BadgeView.SfBadgeView.BadgeTextProperty, new Binding { Path = "newone" });
+                var viewCell = new ViewCell
+                {
+                    View = badgeAppIssues
+
+                };
+                return viewCell;
+            });
+
+
+        }
+
+        private DataTemplate CreateDateHeaderTemplate()
+        {
+            // The factory runs once per header row, so each row gets its own label and card rather
+            // than sharing one view instance.
+            return new DataTemplate(() =>
+            {
+                var dateLabel = new ResizeableFontLabel
+                {
+                    LineNumber = 1,
+                    FontAttributes = FontAttributes.Bold,
+                    HorizontalOptions = LayoutOptions.Center,
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    TextColor = Color.White,
+                    VerticalTextAlignment = TextAlignment.Center,
+                    FontSize = Device.Idiom == TargetIdiom.Phone ? 14d : 16d
+                };
+                // The binding path is resolved against each row's item, so header items need a
+                // "Date" property.
+                dateLabel.SetBinding(Label.TextProperty, "Date");
+
+                var card = new SfCardView
+                {
+                    Margin = new Thickness(5d, 10d, 5d, 0d),
+                    Padding = new Thickness(0d),
+                    BackgroundColor = ResolveResourceColor("MainTheme"),
+                    Content = dateLabel
+                };
+
+                // The fixed 50-unit height holds the 10-unit top margin plus the card.
+                return new ViewCell
+                {
+                    Height = 50d,
+                    View = card
+                };
+            });
+        }
+
+        private Color ResolveResourceColor(string key)
+        {
+            // Page-level resources win over application-level ones, so this page can override a
+            // theme colour. If neither dictionary has the key, the application lookup throws, and
+            // a non-Color value fails the cast.
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+            {
+                return (Color)value;
+            }
+
+            return (Color)Application.Current.Resources[key];
+        }
 
         public class BackPopup : Rg.Plugins.Popup.Pages.PopupPage
         {

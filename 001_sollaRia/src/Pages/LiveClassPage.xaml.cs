@@ -1,4 +1,8 @@
 using sollaRia.Common;
+using sollaRia.Renderer;
+using sollaRia.Views;
+using Acr.UserDialogs;
+using CardViewNetStandard;
 using sollaRia.Helpers;
 using sollaRia.Model;
 using sollaRia.Models;
@@ -17,6 +21,15 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Newtonsoft.Json;
+using System.ComponentModel;
+using System.IO;
+using System.Threading.Tasks;
+using MediaManager.Library;
+using Rg.Plugins.Popup.Contracts;
+using Rg.Plugins.Popup.Services;
+using Syncfusion.SfPdfViewer.XForms;
+using Syncfusion.XForms.Buttons;
 namespace sollaRia.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -35,7 +48,35 @@ namespace sollaRia.Pages
         /// </summary>
         private WebView webview = new WebView();
         string filePath;
+        string id, schoolId, userId;
         private ObservableCollection<OnlineLessonList> onlineLessonLists = new ObservableCollection<OnlineLessonList>();
+        private LiveClassPage PageName;
+        private Grid grid;
+        private StackLayout stackForfile;
+        private Label st;
+        private Label rt;
+        private Label et;
+        private ResizeableFontLabel classtitle;
+        private SfDataGrid dataGrid;
+        private Label nolist;
+        private StackLayout videostack;
+        private Label novideo;
+        private StackLayout chatstack;
+        private SfAvatarView UserImage;
+        private ResizeableFontLabel UserName;
+        private ResizeableFontLabel SchoolName;
+        private ResizeableFontLabel UserGrade;
+        private Label subject;
+        private Label teacher;
+        private BoxView LoaderBackground;
+        private ActivityIndicator Loader;
+        private BoxView LoaderBackground1;
+        private ActivityIndicator Loader1;
+        public LiveClassPage()
+        {
+            InitializeComponent();
+        }
+
         public LiveClassPage(TimeTableList timeTableList1, string videopaths)
         {
             InitializeComponent();
@@ -632,6 +673,796 @@ namespace sollaRia.Pages
             }
             catch (Exception)
             {
+            }
+        }
+        private void Download_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                IDownloader downloader = DependencyService.Get<IDownloader>();
+                UserDialogs.Instance.ShowLoading("Downloading Lesson File... ", MaskType.Black);
+
+                // Removing the handler before adding it keeps exactly one subscription on the
+                // shared downloader, so repeated taps do not show the result alert more than once.
+                downloader.OnFileDownloaded -= Downloader_OnFileDownloaded;
+                downloader.OnFileDownloaded += Downloader_OnFileDownloaded;
+
+                downloader.DownloadFile(filePath, "Download");
+            }
+            catch (Exception downloadException)
+            {
+            }
+        }
+        private void Cross_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                // The file view is only removed when the stack holds more than four children; the
+                // child at index 2 is taken to be that view, and the grid is shown again either
+                // way.
+                if (stackForfile.Children.Count > 4)
+                {
+                    stackForfile.Children.RemoveAt(2);
+                }
+                dataGrid.IsVisible = true;
+            }
+            catch (Exception crossException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Raised by the downloader when a save attempt finishes; it closes the loading mask opened
+        /// in Download_Clicked before showing the outcome.
+        /// </summary>
+        private async void Downloader_OnFileDownloaded(object sender, DownloadEventArgs e)
+        {
+            UserDialogs.Instance.HideLoading();
+            if (e.FileSaved)
+            {
+                await DisplayAlert("Downloaded", "File Saved Successfully", "Close");
+            }
+            else
+            {
+                await DisplayAlert("Error", "Error while saving the file", "Close");
+            }
+        }
+
+        private void DataGrid_QueryRowHeight(object sender, QueryRowHeightEventArgs e)
+        {
+            try
+            {
+                GridRowSizingOptions rowSizingOptions = new GridRowSizingOptions();
+                rowSizingOptions.ExcludeColumns.Add("Description");
+                rowSizingOptions.ExcludeColumns.Add("Time");
+                rowSizingOptions.ExcludeColumns.Add("Files");
+
+
+                // Row 0 is the header row; it gets a fixed height of 35, and other rows keep the
+                // height the grid assigns, since the event is marked handled without setting one.
+                if (e.RowIndex == 0)
+                {
+                    e.Height = 35.0;
+                }
+                e.Handled = true;
+            }
+            catch (Exception queryrowHeightException)
+            {
+            }
+        }
+        private void AddColumns()
+        {
+            dataGrid.ColumnSizer = ColumnSizer.Star;
+            GridTextColumn descCol = new GridTextColumn() { MappingName = "work", HeaderText = "Description" };
+            dataGrid.Columns.Add(descCol);
+
+            GridTextColumn timeCol = new GridTextColumn() { MappingName = "time", HeaderText = "Time" };
+            dataGrid.Columns.Add(timeCol);
+
+            GridTextColumn fileCol = new GridTextColumn() { MappingName = "fileimage", HeaderText = "Files" };
+            dataGrid.Columns.Add(fileCol);
+
+            // Indexes follow the order of the Add calls above: 1 is Time and 2 is Files, which
+            // size to their content while Description takes the remaining width.
+            dataGrid.Columns[1].ColumnSizer = ColumnSizer.Auto;
+            dataGrid.Columns[2].ColumnSizer = ColumnSizer.Auto;
+        }
+        private void dataGrid_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
+        {
+            try
+            {
+                // Row 0 is the header, so only data cells in the file column get the highlight
+                // colours.
+                if ((e.RowIndex > 0) && (e.Column.MappingName == "fileimage"))
+                {
+                    e.Style.ForegroundColor = Color.White;
+                    e.Style.BackgroundColor = Palette.AltTheme;
+                }
+            }
+            catch (Exception propertychangedExp)
+            {
+            }
+            e.Handled = true;
+        }
+        private void dataGrid_QueryRowHeight(object sender, QueryRowHeightEventArgs e)
+        {
+            try
+            {
+                GridRowSizingOptions rowSizingOptions = new GridRowSizingOptions();
+
+
+                if (e.RowIndex == 0)
+                {
+                    e.Height = 35.0;
+                }
+                e.Handled = true;
+            }
+            catch (Exception queryrowHeightException)
+            {
+            }
+        }
+
+
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                // Any failure to get or call the keyboard helper is swallowed, so a tap never
+                // throws.
+                DependencyService.Get<IKeyboardHelper>().HideKeyboard();
+            }
+            catch (Exception logOutTapException)
+            {
+            }
+        }
+        /// <summary>
+        /// Tick handler. It returns liveclass, so the result turns false once time is over and
+        /// stays false after that.
+        /// </summary>
+        private bool si()
+        {
+            try
+            {
+                if(liveclass)
+                {
+                    try
+                    {
+                        DateTime now = DateTime.Now;
+                        // Shifts the local clock by App.GlobalDuration seconds before comparing it
+                        // with the timetable.
+                        now = now.AddSeconds(App.GlobalDuration);
+                        double sec = Helpers.Helpers.TimeConvertToSec(now.ToString("HH:mm:ss"));
+                        // end_time carries no seconds, so ":00" is appended. For example, "10:30"
+                        // gives 37800 s; at 10:28:45 (37725 s) dt is 75.
+                        double dt = Helpers.Helpers.TimeConvertToSec(timeTableList.end_time + ":00") - sec;
+                        if (dt > 0)
+                        {
+                            rt.Text = Helpers.Helpers.SecondsToTimeConvert(dt);
+                            // Under 90 seconds left, the countdown turns dark red as a warning.
+                            if (dt < 90)
+                            {
+                                rt.TextColor = Color.DarkRed;
+                            }
+                            else
+                            {
+                                rt.TextColor = Palette.AltTheme;
+                            }
+                        }
+                        else
+                        {
+                            rt.Text = "Time Over";
+                            liveclass = false;
+                            DisplayAlert("Alert!", "Class Time is Over", "OK!");
+                            webview.IsEnabled = false;
+                            dataGrid.IsEnabled = false;
+                            // Shows the loader overlay, which together with the disabled controls
+                            // locks the page.
+                            LoaderBackground.IsVisible = true;
+                        }
+                    }
+                    catch(Exception)
+                    {
+
+                    }
+                    sec++;
+                    // Reloads the lesson list on every sixth tick, then resets the counter.
+                    if (sec >= 6)
+                    {
+                        sec = 0;
+                        loadLessonList();
+                    }
+                    return liveclass;
+                }
+            }
+            catch(Exception)
+            {
+            }
+            return liveclass;
+        }
+        private async void Btn_Click(object s, EventArgs e)
+        {
+            // Stops playback before opening the attachment page.
+            StopVideo();
+            await Navigation.PushAsync(new Attachment.AttachmentPage(videopath + timeTableList.videoLink, ""));
+        }
+        private async void Toogle_Click(object s, EventArgs e)
+        {
+            if (popupLayout != null)
+            {
+                popupLayout.Dismiss();
+            }
+            App.fileurl = filePath;
+            await Navigation.PushAsync(new Attachment.AttachmentPage(filePath, ""));
+        }
+
+        /// <summary>
+        /// Casts the application resource stored under the key to T, so a key of another type
+        /// throws InvalidCastException.
+        /// </summary>
+        private static T AppResource<T>(string key)
+        {
+            return (T)Application.Current.Resources[key];
+        }
+
+        /// <summary>
+        /// Returns the first value on phones and the second on every other idiom.
+        /// </summary>
+        private static double IdiomSize(double phone, double other)
+        {
+            return Device.Idiom == TargetIdiom.Phone ? phone : other;
+        }
+
+        private void InitializeComponent()
+        {
+            var pageBackground = Color.FromRgb(240, 240, 241);
+
+            PageName = this;
+            Resources = new ResourceDictionary();
+            Resources.Add("dark", new sollaRia.View.CustomGridStyle());
+            BackgroundColor = pageBackground;
+            Title = "Class Room";
+
+            grid = new Grid
+            {
+                BackgroundColor = pageBackground,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            var tapGesture = new TapGestureRecognizer();
+            tapGesture.Tapped += TapGestureRecognizer_Tapped;
+            grid.GestureRecognizers.Add(tapGesture);
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            // Left column: class times, lesson files and class video
+            stackForfile = new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                Spacing = 0,
+                BackgroundColor = pageBackground,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetColumn(stackForfile, 0);
+
+            var timeCard = new CardView
+            {
+                CardViewHorizontalOptions = LayoutOptions.Fill,
+                CardViewInnerFrameOutlineColor = Color.LightGray,
+                CardViewInnerFrameOutlineColorThickness = new Thickness(5),
+                CardViewHasShadow = true
+            };
+            var timeStack = new StackLayout
+            {
+                Padding = new Thickness(0),
+                Spacing = 0,
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+
+            var startStack = new StackLayout
+            {
+                Padding = new Thickness(5),
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.StartAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+            startStack.Children.Add(new Label
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                Text = "Start Time",
+                VerticalOptions = LayoutOptions.End,
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.Black,
+                FontSize = IdiomSize(10, 12)
+            });
+            st = new Label
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.End,
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.ForestGreen,
+                FontSize = IdiomSize(14, 16)
+            };
+            startStack.Children.Add(st);
+            timeStack.Children.Add(startStack);
+
+            var remainingStack = new StackLayout
+            {
+                Padding = new Thickness(5),
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+            remainingStack.Children.Add(new Label
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Text = "Remaining Class Time",
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.Black,
+                FontSize = IdiomSize(10, 12)
+            });
+            rt = new Label
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Text = "00:00:00",
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.DarkBlue,
+                FontSize = IdiomSize(16, 18)
+            };
+            remainingStack.Children.Add(rt);
+            timeStack.Children.Add(remainingStack);
+
+            var endStack = new StackLayout
+            {
+                Padding = new Thickness(5),
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+            endStack.Children.Add(new Label
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                Text = "End Time",
+                VerticalOptions = LayoutOptions.End,
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.Black,
+                FontSize = IdiomSize(10, 12)
+            });
+            et = new Label
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.End,
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.Red,
+                FontSize = IdiomSize(14, 16)
+            };
+            endStack.Children.Add(et);
+            timeStack.Children.Add(endStack);
+
+            timeCard.CardViewContent = timeStack;
+            stackForfile.Children.Add(timeCard);
+
+            var contentGrid = new Grid { BackgroundColor = Color.Transparent };
+            contentGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+            contentGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+
+            // Lesson files
+            var filesStack = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Vertical,
+                BackgroundColor = Color.Transparent,
+                Padding = new Thickness(0),
+                Spacing = 0
+            };
+            Grid.SetRow(filesStack, 1);
+
+            classtitle = new ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Style = AppResource<Style>("lblLargeNavyBold"),
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Padding = new Thickness(5),
+                TextColor = Color.White,
+                BackgroundColor = AppResource<Color>("AlternateTheme"),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = IdiomSize(14, 16)
+            };
+            filesStack.Children.Add(classtitle);
+
+            var filesScroll = new ScrollView
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Padding = new Thickness(0)
+            };
+            var filesContent = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Vertical,
+                BackgroundColor = Color.Transparent,
+                Padding = new Thickness(0),
+                Spacing = 0
+            };
+
+            dataGrid = new SfDataGrid
+            {
+                AllowPullToRefresh = true,
+                CanMaintainScrollPosition = true,
+                VerticalOverScrollMode = Syncfusion.SfDataGrid.XForms.VerticalOverScrollMode.None,
+                AutoGenerateColumnsForCustomType = false,
+                AllowEditing = false,
+                ColumnSizer = Syncfusion.SfDataGrid.XForms.ColumnSizer.Star,
+                NavigationMode = Syncfusion.SfDataGrid.XForms.NavigationMode.Row,
+                BackgroundColor = Color.White,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                AlternationCount = 2,
+                AutoGenerateColumns = false,
+                SelectionMode = Syncfusion.SfDataGrid.XForms.SelectionMode.SingleDeselect,
+                AllowResizingColumn = false,
+                AllowSorting = true
+            };
+            dataGrid.QueryRowHeight += dataGrid_QueryRowHeight;
+            dataGrid.QueryCellStyle += dataGrid_QueryCellStyle;
+            RelativeLayout.SetWidthConstraint(dataGrid, Constraint.RelativeToParent(parent => parent.Width));
+            RelativeLayout.SetHeightConstraint(dataGrid, Constraint.RelativeToParent(parent => parent.Height));
+            dataGrid.GridStyle = (DataGridStyle)Resources["dark"];
+            filesContent.Children.Add(dataGrid);
+
+            nolist = new Label
+            {
+                BackgroundColor = Color.Transparent,
+                TextColor = Color.Black,
+                Text = "No Lesson File Available",
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                IsVisible = false,
+                FontSize = IdiomSize(11, 13)
+            };
+            filesContent.Children.Add(nolist);
+
+            filesScroll.Content = filesContent;
+            filesStack.Children.Add(filesScroll);
+            contentGrid.Children.Add(filesStack);
+
+            // Class video
+            var videoSection = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Orientation = StackOrientation.Vertical,
+                BackgroundColor = Color.Transparent,
+                Padding = new Thickness(0),
+                Spacing = 0
+            };
+            Grid.SetRow(videoSection, 0);
+
+            videoSection.Children.Add(new ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Style = AppResource<Style>("lblLargeNavyBold"),
+                VerticalTextAlignment = TextAlignment.Center,
+                Text = "Class Video",
+                HorizontalTextAlignment = TextAlignment.Center,
+                Padding = new Thickness(5),
+                TextColor = Color.White,
+                BackgroundColor = AppResource<Color>("AlternateTheme"),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = IdiomSize(14, 16)
+            });
+
+            videostack = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Padding = new Thickness(0),
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical
+            };
+            videoSection.Children.Add(videostack);
+
+            novideo = new Label
+            {
+                BackgroundColor = Color.Transparent,
+                TextColor = Color.Black,
+                Text = "No Lesson Video Available",
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                FontSize = IdiomSize(11, 13)
+            };
+            videoSection.Children.Add(novideo);
+
+            contentGrid.Children.Add(videoSection);
+            stackForfile.Children.Add(contentGrid);
+            grid.Children.Add(stackForfile);
+
+            // Separator
+            var separator = new BoxView
+            {
+                BackgroundColor = Color.Black,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Fill,
+                WidthRequest = 1
+            };
+            Grid.SetColumn(separator, 1);
+            grid.Children.Add(separator);
+
+            // Right column: profile, subject and teacher, chat
+            chatstack = new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                Spacing = 1,
+                BackgroundColor = pageBackground,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetColumn(chatstack, 2);
+
+            var profileStack = new StackLayout
+            {
+                BackgroundColor = AppResource<Color>("MainTheme"),
+                Margin = new Thickness(0, 1, 0, 0),
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                VerticalOptions = LayoutOptions.Start
+            };
+            var profileRow = new StackLayout
+            {
+                Padding = new Thickness(1),
+                Spacing = 0,
+                Orientation = StackOrientation.Horizontal,
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent
+            };
+
+            UserImage = new SfAvatarView
+            {
+                ContentType = ContentType.AvatarCharacter,
+                BackgroundColor = Color.White,
+                BorderColor = Color.Black,
+                InitialsColor = AppResource<Color>("AlternateTheme"),
+                ShadowColor = Color.Gray,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Start,
+                Margin = new Thickness(3),
+                CornerRadius = new Thickness(30),
+                HeightRequest = IdiomSize(50, 60),
+                WidthRequest = IdiomSize(50, 60)
+            };
+            profileRow.Children.Add(UserImage);
+
+            var profileText = new StackLayout
+            {
+                Spacing = 0,
+                Orientation = StackOrientation.Vertical,
+                Padding = new Thickness(0),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent
+            };
+            UserName = new ResizeableFontLabel
+            {
+                Margin = new Thickness(2),
+                HorizontalOptions = LayoutOptions.Start,
+                LineNumber = 1,
+                Style = AppResource<Style>("lblMediumNavy"),
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = IdiomSize(14, 16)
+            };
+            profileText.Children.Add(UserName);
+            SchoolName = new ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                TextColor = Color.White,
+                LineNumber = 1,
+                Style = AppResource<Style>("lblMediumNavy"),
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = IdiomSize(10, 12)
+            };
+            profileText.Children.Add(SchoolName);
+            UserGrade = new ResizeableFontLabel
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                LineNumber = 1,
+                Style = AppResource<Style>("lblSmallNavy"),
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Start,
+                FontSize = IdiomSize(10, 12)
+            };
+            profileText.Children.Add(UserGrade);
+
+            profileRow.Children.Add(profileText);
+            profileStack.Children.Add(profileRow);
+            chatstack.Children.Add(profileStack);
+
+            var classCard = new CardView
+            {
+                CardViewHorizontalOptions = LayoutOptions.Fill,
+                CardViewInnerFrameOutlineColor = Color.LightGray,
+                CardViewInnerFrameOutlineColorThickness = new Thickness(5),
+                CardViewHasShadow = true
+            };
+            var classInfo = new StackLayout
+            {
+                Spacing = 1,
+                Padding = new Thickness(5),
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+
+            var subjectStack = new StackLayout
+            {
+                Spacing = 1,
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+            subjectStack.Children.Add(new Label
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.End,
+                Text = "Subject: ",
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.Black,
+                FontSize = IdiomSize(12, 14)
+            });
+            subject = new Label
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.End,
+                Text = "",
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = AppResource<Color>("MainTheme"),
+                FontSize = IdiomSize(16, 20)
+            };
+            subjectStack.Children.Add(subject);
+            classInfo.Children.Add(subjectStack);
+
+            var teacherStack = new StackLayout
+            {
+                Spacing = 1,
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.LightGray
+            };
+            teacherStack.Children.Add(new Label
+            {
+                HorizontalOptions = LayoutOptions.End,
+                Text = "Teacher: ",
+                VerticalOptions = LayoutOptions.End,
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = Color.Black,
+                FontSize = IdiomSize(12, 14)
+            });
+            teacher = new Label
+            {
+                HorizontalOptions = LayoutOptions.End,
+                Text = "",
+                VerticalOptions = LayoutOptions.End,
+                Style = AppResource<Style>("SelectSchoolLable"),
+                TextColor = AppResource<Color>("MainTheme"),
+                FontSize = IdiomSize(16, 20)
+            };
+            teacherStack.Children.Add(teacher);
+            classInfo.Children.Add(teacherStack);
+
+            classCard.CardViewContent = classInfo;
+            chatstack.Children.Add(classCard);
+
+            chatstack.Children.Add(new ResizeableFontLabel
+            {
+                LineNumber = 1,
+                Style = AppResource<Style>("lblLargeNavyBold"),
+                VerticalTextAlignment = TextAlignment.Center,
+                Text = "Chat Box",
+                HorizontalTextAlignment = TextAlignment.Center,
+                Padding = new Thickness(5),
+                TextColor = Color.White,
+                BackgroundColor = AppResource<Color>("AlternateTheme"),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = IdiomSize(14, 16)
+            });
+            grid.Children.Add(chatstack);
+
+            // Loading overlays
+            LoaderBackground = new BoxView
+            {
+                IsVisible = false,
+                BackgroundColor = Color.Black,
+                Opacity = 0.6,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetColumn(LoaderBackground, 2);
+            grid.Children.Add(LoaderBackground);
+
+            Loader = new ActivityIndicator
+            {
+                IsVisible = false,
+                IsRunning = true,
+                Visual = VisualMarker.Default,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.Center
+            };
+            Grid.SetColumn(Loader, 2);
+            grid.Children.Add(Loader);
+
+            LoaderBackground1 = new BoxView
+            {
+                IsVisible = false,
+                BackgroundColor = Color.Black,
+                Opacity = 0.6,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetColumn(LoaderBackground1, 0);
+            grid.Children.Add(LoaderBackground1);
+
+            Loader1 = new ActivityIndicator
+            {
+                IsVisible = false,
+                IsRunning = true,
+                Visual = VisualMarker.Default,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.Center
+            };
+            Grid.SetColumn(Loader1, 0);
+            grid.Children.Add(Loader1);
+
+            Content = grid;
+        }
+        /// <summary>
+        /// All three branches set the same header colour, bold and white text. The only difference
+        /// is alignment: VideoTitle, LessonName and Description headers are start aligned, and all
+        /// other headers are centred.
+        /// </summary>
+        private void dataGrid_QueryColumnHeaderStyle(object sender, Syncfusion.SfDataGrid.XForms.QueryColumnHeaderStyleEventArgs e)
+        {
+            if (e.Column.MappingName.Equals("VideoTitle") || e.Column.MappingName.Equals("LessonName"))
+            {
+                e.BackgroundColor = Color.FromHex("#2D6186");
+                e.TextAlignment = Xamarin.Forms.TextAlignment.Start;
+                e.FontAttribute = FontAttributes.Bold;
+                e.TextColor = Color.White;
+            }
+            else if (e.Column.MappingName.Equals("Description"))
+            {
+                e.BackgroundColor = Color.FromHex("#2D6186");
+                e.TextAlignment = Xamarin.Forms.TextAlignment.Start;
+                e.FontAttribute = FontAttributes.Bold;
+                e.TextColor = Color.White;
+            }
+            else
+            {
+                e.BackgroundColor = Color.FromHex("#2D6186");
+                e.TextAlignment = Xamarin.Forms.TextAlignment.Center;
+                e.FontAttribute = FontAttributes.Bold;
+                e.TextColor = Color.White;
             }
         }
     }

@@ -12,8 +12,15 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Newtonsoft.Json;
+using Rg.Plugins.Popup.Extensions;
+using Syncfusion.XForms.BadgeView;
+using Syncfusion.XForms.Cards;
+using System.Net.Http;
+using System.Net.Http.Headers;
 
 namespace sollaRia.Pages
 {
@@ -35,6 +42,13 @@ namespace sollaRia.Pages
         ObservableCollection<ImagesQuestionModel> imagesQuestionModels = new ObservableCollection<ImagesQuestionModel>();
         bool shiftstart = true;
         ObservableCollection<questionCountModel> questionCounts = new ObservableCollection<questionCountModel>();
+        StackLayout a;
+
+        public Quiz()
+        {
+
+            InitializeComponent();
+        }
 
         public Quiz(QuizList quizLists)
         {
@@ -535,6 +549,742 @@ namespace sollaRia.Pages
                 }
             }
             catch (Exception ex) { }
+        }
+        private async void FinishQuizBtn_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                if (!questionModels[indexer].useranswer.Equals("0") && !string.IsNullOrEmpty(questionModels[indexer].useranswer) && changeAnswer)
+                {
+                    SubmitAnswer();
+                }
+                if (!shiftstart)
+                {
+                    await DisplayAlert("Alert!", "Quiz Time is Over.", "OK!");
+                }
+                if (int.Parse(notAttempt.Text.ToString()) > 0 && quizListModels.quiz_type.Equals("a") && shiftstart)
+                {
+                    if (!(await DisplayAlert("Alert!", "You have " + notAttempt.Text.ToString() + " Question(s) left. Are you sure to finish Exam", "Yes", "No")))
+                    {
+                        return;
+                    }
+                    else
+                    {
+                        shiftstart = false;
+                    }
+                }
+                shiftstart = false;
+                bool hostReachable = CrossConnectivity.Current.IsConnected;
+                if (!hostReachable)
+                {
+                    hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.NetworkHost, 443, 5000);
+                }
+                if (hostReachable)
+                {
+                    hostReachable = CrossConnectivity.Current.IsConnected;
+                    if (!hostReachable)
+                    {
+                        hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+                    }
+                    if (hostReachable)
+                    {
+                        try
+                        {
+                            IsLoader(true);
+                            Models.Response response = await Services.Services.QuizSubmitService(quizListModels.exam_id, App.studentInfo.student_id);
+                            if (response != null)
+                            {
+                                if (response.Status.ToLower().Equals("success"))
+                                {
+                                    IsLoader(false);
+                                    finishQuizTime();
+                                }
+                                else
+                                {
+                                    IsLoader(false);
+                                    await DisplayAlert(response.Status, response.Message, "OK!");
+                                }
+                            }
+                            else
+                            {
+                                IsLoader(false);
+                                await DisplayAlert("Quiz Submit Exception", "Null Exception in Response\nPlease Contacr Administration.", "OK!");
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            IsLoader(false);
+                            await DisplayAlert("Quiz Submit Exception", ex.Message + "\nPlease Contacr Administration.", "OK!");
+
+                        }
+                    }
+                    else
+                    {
+                        await DisplayAlert("Alert!", Common.ServiceConstants.ServerErrorMessage, "OK!");
+                    }
+                }
+                else
+                {
+                    await DisplayAlert("Alert!", Common.ServiceConstants.DataErrorMessage, "OK!");
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void radioGroup_CheckedChanged(object sender, Syncfusion.XForms.Buttons.CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (!questionModels[indexer].Done)
+                {
+                    attempted++;
+                }
+                Attempted.Text = attempted.ToString();
+                int notAttmVal = totalQuestions - attempted;
+                notAttempt.Text = notAttmVal.ToString();
+                if (!questionModels[indexer].Done)
+                {
+                    attempts += Double.Parse(questionModels[indexer].marks);
+                }
+                quizObtainedMarks.Text = ("Attemped Marks: " + attempts.ToString());
+                questionModels[indexer].Done = true;
+                for (int i = 0; i < questionModels[indexer].choices.Count; i++)
+                {
+                    if ((e.CurrentItem as Syncfusion.XForms.Buttons.ToggleButton).Text.Equals(questionModels[indexer].choices[i]))
+                    {
+                        questionModels[indexer].useranswer = questionModels[indexer].options_ids[i];
+                        changeAnswer = true;
+                    }
+                }
+
+                questionCounts[indexer].ChangeColor = "#00ff00";
+                if (questionModels[indexer].answer.Equals(questionModels[indexer].useranswer))
+                {
+                    questionModels[indexer].status = ("1");
+                }
+                else
+                {
+                    questionModels[indexer].status = ("0");
+                }
+                loadQuestionCount();
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void loadQuestionCount()
+        {
+            try
+            {
+                ObservableCollection<questionCountModel> tmpQ = new ObservableCollection<questionCountModel>();
+                foreach (questionCountModel q in questionCounts)
+                {
+                    tmpQ.Add(q);
+                }
+                questionListView.ItemsSource = questionCounts;
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void questionListView_SelectionChanged(object sender, ItemSelectionChangedEventArgs e)
+        {
+            try
+            {
+                if (quizListModels.quiz_type.Equals("a"))
+                {
+                    if (!questionModels[indexer].useranswer.Equals("0") && !string.IsNullOrEmpty(questionModels[indexer].useranswer) && changeAnswer)
+                    {
+                        SubmitAnswer();
+                    }
+                    int index = int.Parse((questionListView.SelectedItem as questionCountModel).Question) - 1;
+                    indexer = index;
+                    loadQuestion();
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void clearSelection_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                if (questionModels[indexer].Done)
+                {
+                    attempted--;
+                    Attempted.Text = attempted.ToString();
+                    int notAttmVal = totalQuestions - attempted;
+                    notAttempt.Text = notAttmVal.ToString();
+                    questionModels[indexer].Done = false;
+                    attempts -= Double.Parse(questionModels[indexer].marks);
+                    quizObtainedMarks.Text = ("Attemped Marks: " + attempts.ToString());
+                    questionModels[indexer].useranswer = "0";
+                    questionModels[indexer].status = "0";
+                    if (questionModels[indexer].review)
+                    {
+                        questionCounts[indexer].ChangeColor = "#FFFF00";
+                    }
+                    else
+                    {
+                        questionCounts[indexer].ChangeColor = "#d3d3d3";
+                    }
+                    SubmitAnswer();
+                    LoadOptions();
+                    loadQuestionCount();
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void CheckBox_CheckedChanged(object sender, Xamarin.Forms.CheckedChangedEventArgs e)
+        {
+            try
+            {
+                if (!questionModels[indexer].review)
+                {
+                    review++;
+                    markedasreview.Text = review.ToString();
+                    questionModels[indexer].review = true;
+                    checkbox.IsChecked = true;
+                    questionCounts[indexer].ChangeColor = "#FFFF00";
+                }
+                else
+                {
+                    review--;
+                    markedasreview.Text = review.ToString();
+                    questionModels[indexer].review = false;
+                    checkbox.IsChecked = false;
+                    if (questionModels[indexer].Done)
+                    {
+                        questionCounts[indexer].ChangeColor = "#00ff00";
+                    }
+                    else
+                    {
+                        questionCounts[indexer].ChangeColor = "#d3d3d3";
+                    }
+
+                }
+                loadQuestionCount();
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+
+        private void StartBTN_Clicked(object sender, EventArgs e)
+        {
+            OptionView.IsVisible = false;
+            StartQuiz();
+        }
+
+        private async void StartQuiz()
+        {
+            bool hostReachable = CrossConnectivity.Current.IsConnected;
+            if (!hostReachable)
+            {
+                hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.NetworkHost, 443, 5000);
+            }
+            if (hostReachable)
+            {
+                hostReachable = CrossConnectivity.Current.IsConnected;
+                if (!hostReachable)
+                {
+                    hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+                }
+                if (hostReachable)
+                {
+                    try
+                    {
+                        IsLoader(true);
+                        QuestionModel response = await Services.Services.QuestionsService(quizListModels.exam_id, App.studentInfo.student_id);
+                        if (response != null)
+                        {
+                            if (response.Status.ToLower().Equals("success"))
+                            {
+                                foreach (Question ques in response.questions)
+                                {
+                                    if (string.IsNullOrEmpty(ques.question))
+                                    {
+                                        ques.question = "N/A";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.question1))
+                                    {
+                                        ques.question1 = "N/A";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.time))
+                                    {
+                                        ques.time = "00:00:00";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.type))
+                                    {
+                                        ques.type = "";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.marks))
+                                    {
+                                        ques.marks = "0.00";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.answer))
+                                    {
+                                        ques.answer = "";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.useranswer))
+                                    {
+                                        ques.useranswer = "0";
+                                    }
+                                    if (string.IsNullOrEmpty(ques.option_type))
+                                    {
+                                        ques.option_type = "";
+                                    }
+                                    if (quizListModels.answer_shuffled.Equals("1"))
+                                    {
+                                        Random rnd = new Random();
+                                        int n = ques.choices.Count;
+                                        string value, opTionValue;
+                                        for (int i = n - 1; i > 0; i--)
+                                        {
+                                            int k = rnd.Next(i + 1); // 0 <= k <= i.
+                                            value = ques.choices[k];
+                                            ques.choices[k] = ques.choices[i];
+                                            ques.choices[i] = value;
+
+                                            opTionValue = ques.options_ids[k];
+                                            ques.options_ids[k] = ques.options_ids[i];
+                                            ques.options_ids[i] = opTionValue;
+                                        }
+                                    }
+                                    questionModels.Add(ques);
+                                }
+                                if (quizListModels.question_shuffled.Equals("1"))
+                                {
+                                    ShuffleMeQuestions();
+                                }
+                                loadData();
+                                loadQuestion();
+                                IsLoader(false);
+                            }
+                            else
+                            {
+                                IsLoader(false);
+                                await DisplayAlert(response.Status, response.Message, "OK!");
+                            }
+                        }
+                        else
+                        {
+                            IsLoader(false);
+                            await DisplayAlert("Start Quiz Exception", "Null Exception in Response\nPlease Contacr Administration.", "OK!");
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        IsLoader(false);
+                        await DisplayAlert("Start Quiz Exception", ex.Message + "\nPlease Contacr Administration.", "OK!");
+                    }
+                }
+                else
+                {
+                    await DisplayAlert("Alert!", Common.ServiceConstants.ServerErrorMessage, "OK!");
+                }
+            }
+            else
+            {
+                await DisplayAlert("Alert!", Common.ServiceConstants.DataErrorMessage, "OK!");
+            }
+        }
+
+        public void ShuffleMeQuestions()
+        {
+            Random rnd = new Random();
+            int n = questionModels.Count;
+            for (int i = n - 1; i > 0; i--)
+            {
+                int k = rnd.Next(i + 1);
+
+                Question valueQ = questionModels[k];
+                questionModels[k] = questionModels[i];
+                questionModels[i] = valueQ;
+            }
+        }
+
+        private async void CloseBtn_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                if (await DisplayAlert("Alert!", "Do you want to exit Exam", "Yes", "No"))
+                {
+                    var mainMenuMasterPage = new MainMenuMasterPage();
+                    var NaveMenuPage = new NavigationPage(new Dasboard());
+                    var mainMenuPage = new MainMenuPage
+                    {
+                        Master = mainMenuMasterPage,
+                        Detail = NaveMenuPage
+                    };
+
+                    Xamarin.Forms.Application.Current.MainPage = mainMenuPage;
+                }
+
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+        private void ImageButton_Clicked(object sender, EventArgs e)
+        {
+            ZoomImage.IsVisible = false;
+        }
+
+        private void imageQuestion_Clicked(object sender, EventArgs e)
+        {
+            object s = (sender as ImageButton).Source.GetValue(UriImageSource.UriProperty);
+            ZoomedImage.Source = null;
+            ZoomImage.IsVisible = true;
+            ZoomedImage.Source = s.ToString();
+        }
+        /// <summary>
+        /// Fills the header, paragraph, picture and review box for the question at indexer, then
+        /// always calls LoadOptions even if a step above threw, since the catch only swallows the
+        /// error.
+        /// </summary>
+        async void loadQuestion()
+        {
+            try
+            {
+                // On the last question Next is hidden, so the student cannot step past the end of
+                // questionModels.
+                if (indexer == questionModels.Count - 1)
+                {
+                    next.IsVisible = false;
+                }
+                else
+                {
+                    next.IsVisible = true;
+                    next.Text = "Next";
+                    next.BackgroundColor = Color.ForestGreen;
+                }
+                // Previous is shown again only when quiz_type is "a"; for any other type it keeps
+                // whatever visibility it had.
+                if (indexer == 0)
+                {
+                    pre.IsVisible = false;
+                }
+                else
+                if (quizListModels.quiz_type.Equals("a"))
+                {
+                    pre.IsVisible = true;
+                }
+
+                // Throws FormatException on a time that is not a number; the empty catch then
+                // skips the rest of this block.
+                counter = Double.Parse(questionModels[indexer].time);
+
+                // The handler is detached while IsChecked is set from the stored review flag
+                // below, so loading a question does not fire CheckBox_CheckedChanged as if the
+                // student had ticked it.
+                checkbox.CheckedChanged -= CheckBox_CheckedChanged;
+                QuestionField.Text = "<b>Question:</b> " + questionModels[indexer].question;
+
+                // Type "c" marks a comprehension question, the only kind that shows the paragraph
+                // from question1.
+                if (questionModels[indexer].type.Equals("c"))
+                {
+                    Comprehensive.IsVisible = true;
+                    ParagraphField.Text = "Paragraph: " + questionModels[indexer].question1;
+                }
+                else
+                {
+                    Comprehensive.IsVisible = false;
+                }
+                // The picture stays hidden here even when a photo exists; LoadOptions reveals it
+                // after its delay.
+                if (!questionModels[indexer].photo.Equals(""))
+                {
+                    imageQuestion.IsVisible = false;
+                    // Cached images stay valid for three hours, so a repeat visit to the question
+                    // does not fetch the picture again.
+                    imageQuestion.Source = new UriImageSource
+                    {
+                        Uri = new System.Uri(App.systemURL + ServiceConstants.questionphotoURL + questionModels[indexer].photo),
+                        CachingEnabled = true,
+                        CacheValidity = new System.TimeSpan(3, 0, 0)
+                    };
+                }
+                else
+                {
+                    imageQuestion.IsVisible = false;
+                }
+                quizremaining.Text = "Question No." + (indexer + 1) + " of " + totalQuestions;
+                questionMarks.Text = "Marks: " + questionModels[indexer].marks;
+                if (questionModels[indexer].review)
+                {
+                    checkbox.IsChecked = true;
+                }
+                else
+                {
+                    checkbox.IsChecked = false;
+                }
+                checkbox.CheckedChanged += CheckBox_CheckedChanged;
+            }
+            catch (Exception)
+            {
+            }
+            LoadOptions();
+        }
+        /// <summary>
+        /// Rebuilds the answer area for the question at indexer: radio buttons for option_type "t",
+        /// two columns of numbered image choices for "i". Any other type leaves both hidden.
+        /// </summary>
+        async void LoadOptions()
+        {
+            try
+            {
+                // Detached before the buttons are cleared and rebuilt, so removing or adding them
+                // does not report a change of answer.
+                radioGroup.CheckedChanged -= radioGroup_CheckedChanged;
+                radioGroup.Children.Clear();
+                radioGroup.IsVisible = false;
+                optionView.IsVisible = false;
+                imageQuestion.IsVisible = false;
+                optionline1.Children.Clear();
+                optionline2.Children.Clear();
+                // Cleared together with both columns so the list always matches the image choices
+                // now shown.
+                imagesQuestionModels.Clear();
+                if (questionModels[indexer].option_type.Equals("t"))
+                {
+                    for (int v = 0; v < questionModels[indexer].choices.Count; v++)
+                    {
+                        // choices and options_ids are read by the same index, so options_ids must
+                        // hold at least as many items as choices or this throws.
+                        radioGroup.Children.Add(addradiobutton(questionModels[indexer].choices[v], questionModels[indexer].options_ids[v]));
+                    }
+                    radioGroup.CheckedChanged += radioGroup_CheckedChanged;
+                    radioGroup.IsVisible = true;
+                    // The picture is shown only after the options have had half a second to
+                    // appear.
+                    await Task.Delay(500);
+                    if (!questionModels[indexer].photo.Equals(""))
+                    {
+                        imageQuestion.IsVisible = true;
+                    }
+                    else
+                    {
+                        imageQuestion.IsVisible = false;
+                    }
+                }
+                else if (questionModels[indexer].option_type.Equals("i"))
+                {
+                    for (int v = 0; v < questionModels[indexer].choices.Count; v++)
+                    {
+
+                        // The choice whose id equals the saved useranswer is built already
+                        // checked, so a revisited question shows the earlier answer.
+                        if (questionModels[indexer].useranswer.Equals(questionModels[indexer].options_ids[v]))
+                        {
+                            a = new StackLayout { TabIndex = v, Orientation = StackOrientation.Horizontal };
+                            SfRadioButton rb = new SfRadioButton { IsChecked = true };
+                            rb.StateChanged += Rb_StateChanged;
+                            // The button text is the one-based choice number; TabIndex keeps the
+                            // zero-based index of the choice.
+                            rb.Text = (v + 1).ToString();
+                            rb.TabIndex = v;
+                            a.Children.Add(rb);
+                            ImageButton img = new ImageButton { HeightRequest = 80, WidthRequest = 80, BackgroundColor = Color.Transparent };
+                            img.Source = new UriImageSource
+                            {
+                                Uri = new System.Uri(App.systemURL + ServiceConstants.optionphotoURL + questionModels[indexer].choices[v]),
+                                CachingEnabled = true,
+                                CacheValidity = new System.TimeSpan(3, 0, 0)
+                            };
+                            img.IsEnabled = true;
+                            img.Clicked += OpImg_Clicked;
+                            a.Children.Add(img);
+                            imagesQuestionModels.Add(new ImagesQuestionModel()
+                            {
+                                number = (v + 1).ToString(),
+                                imageSource = new UriImageSource
+                                {
+                                    Uri = new System.Uri(App.systemURL + ServiceConstants.optionphotoURL + questionModels[indexer].choices[v]),
+                                    CachingEnabled = true,
+                                    CacheValidity = new System.TimeSpan(3, 0, 0)
+                                },
+                                selected = true
+                            });
+                        }
+                        else
+                        {
+                            a = new StackLayout { TabIndex = v, Orientation = StackOrientation.Horizontal };
+                            SfRadioButton rb = new SfRadioButton { IsChecked = false };
+                            rb.StateChanged += Rb_StateChanged;
+                            rb.Text = (v + 1).ToString();
+                            rb.TabIndex = v;
+                            a.Children.Add(rb);
+                            ImageButton img = new ImageButton { HeightRequest = 80, WidthRequest = 80, BackgroundColor = Color.Transparent };
+                            img.Source = new UriImageSource
+                            {
+                                Uri = new System.Uri(App.systemURL + ServiceConstants.optionphotoURL + questionModels[indexer].choices[v]),
+                                CachingEnabled = true,
+                                CacheValidity = new System.TimeSpan(3, 0, 0)
+                            };
+                            img.IsEnabled = true;
+                            img.Clicked += OpImg_Clicked;
+                            a.Children.Add(img);
+
+                            imagesQuestionModels.Add(new ImagesQuestionModel()
+                            {
+                                number = (v + 1).ToString(),
+                                imageSource = new UriImageSource
+                                {
+                                    Uri = new System.Uri(App.systemURL + ServiceConstants.optionphotoURL + questionModels[indexer].choices[v]),
+                                    CachingEnabled = true,
+                                    CacheValidity = new System.TimeSpan(3, 0, 0)
+                                },
+                                selected = false
+                            });
+                        }
+                        // Even indexes go to the first column and odd ones to the second, so
+                        // choices 1, 3, 5 sit left and 2, 4, 6 right.
+                        if (v % 2 == 0)
+                        {
+                            optionline1.Children.Add(a);
+                        }
+                        else
+                        {
+                            optionline2.Children.Add(a);
+                        }
+                    }
+                    await Task.Delay(500);
+                    if (!questionModels[indexer].photo.Equals(""))
+                    {
+                        imageQuestion.IsVisible = true;
+                    }
+                    else
+                    {
+                        imageQuestion.IsVisible = false;
+                    }
+                    // The image options are revealed only after all of them have been added to
+                    // both columns.
+                    optionView.IsVisible = true;
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private sealed partial class QuestionStatusHeaderTemplate
+        {
+            internal object[] parentValues;
+
+            internal object LoadDataTemplate()
+            {
+                Grid grid = new Grid();
+                grid.BackgroundColor = FindColor("AlternateTheme");
+
+                Label label = new Label();
+                label.Padding = new Thickness(5d);
+                label.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
+                label.HorizontalOptions = LayoutOptions.Start;
+                label.Text = "Question Status:";
+                label.TextColor = Color.White;
+                label.VerticalOptions = LayoutOptions.Center;
+                grid.Children.Add(label);
+
+                return grid;
+            }
+
+            /// <summary>
+            /// Looks up a resource colour the way a StaticResource would: each ancestor's resources
+            /// in the order stored in parentValues, then the application's.
+            /// </summary>
+            private Color FindColor(string key)
+            {
+                if (parentValues != null)
+                {
+                    foreach (object parent in parentValues)
+                    {
+                        if (parent is VisualElement element && element.Resources != null && element.Resources.TryGetValue(key, out object value))
+                        {
+                            // The cast throws if the key exists but holds something other than a
+                            // Color.
+                            return (Color)value;
+                        }
+                    }
+                }
+                if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out object appValue))
+                {
+                    return (Color)appValue;
+                }
+                // Failing loudly here surfaces a missing theme key instead of rendering a default
+                // colour.
+                throw new KeyNotFoundException($"StaticResource not found for key {key}");
+            }
+        }
+
+        private sealed class QuestionNumberButtonTemplate
+        {
+            internal object[] parentValues;
+            internal Quiz root;
+
+            internal object LoadDataTemplate()
+            {
+                Button button = new Button();
+                button.Padding = new Thickness(0d);
+                // Background follows the item's ChangeColor, so the button's colour shows the
+                // question's answer state.
+                button.SetBinding(VisualElement.BackgroundColorProperty, new Binding("ChangeColor"));
+                // 17 exceeds half of the 25 width and height, keeping the button fully round.
+                button.CornerRadius = 17;
+                button.FontAttributes = FontAttributes.Bold;
+                button.FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Button));
+                button.HeightRequest = 25d;
+                button.HorizontalOptions = LayoutOptions.Center;
+                // Disabled so the button only displays status and cannot be tapped.
+                button.IsEnabled = false;
+                button.SetBinding(Button.TextProperty, new Binding("Question"));
+                button.TextColor = Color.Black;
+                button.VerticalOptions = LayoutOptions.Center;
+                button.WidthRequest = 25d;
+                return button;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Array-only counterpart of List&lt;T&gt;.FindIndex, so callers holding a T[] need no
+    /// conversion.
+    /// </summary>
+    static class Extensions
+    {
+        /// <summary>
+        /// Returns the first index whose item satisfies the predicate, or -1 when none does or the
+        /// array is empty.
+        /// </summary>
+        public static int FindIndex<T>(this T[] items, Func<T, bool> predicate)
+        {
+            for (int i = 0; i < items.Length; i++)
+            {
+                if (predicate(items[i]))
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
     }
 }

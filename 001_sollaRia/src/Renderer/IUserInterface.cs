@@ -3,8 +3,8 @@ namespace sollaRia.Renderer
     public interface IUserInterface
     {
         /// <summary>
-        /// True shows the status bar, and false hides it.
+        /// Colours the status bar; true shows it, and false hides it.
         /// </summary>
-        void SetStatusBarVisibility(bool visibility);
+        void SetStatusBar(Xamarin.Forms.Color color, bool visibility);
     }
 }

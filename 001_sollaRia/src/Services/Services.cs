@@ -115,7 +115,7 @@ namespace sollaRia.Services
 				{
 					Timeout = TimeSpan.FromSeconds(10)
 				};
-				var httpResponseMessage = await client_page.PostAsync("https://cloud.example/renlelio/" + ServiceConstants.mainURL + "/api_url", formContent);
+				var httpResponseMessage = await client_page.PostAsync(ServiceConstants.SchoolListURL + ServiceConstants.mainURL + "/api_url", formContent);
 				var resultJson = await httpResponseMessage.Content.ReadAsStringAsync();
 				if (string.IsNullOrEmpty(resultJson))
 				{
