@@ -18,7 +18,7 @@ namespace sollaRia
 		Grid MainGrid;
 		public SchoolTripListItem()
 		{
-			// Creates the child elements declared in the paired XAML; named elements are null
+			// Creates the child elements built in code; named elements are null
 			// until this runs.
 			InitializeComponent();
 		}

@@ -31,6 +31,9 @@ using Rg.Plugins.Popup.Animations;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Syncfusion.XForms.BadgeView;
+using FFImageLoading;
+using FFImageLoading.Work;
+using Rg.Plugins.Popup.Extensions;
 
 namespace sollaRia.Pages
 {
@@ -519,7 +522,7 @@ namespace sollaRia.Pages
             { }
         }
 
-        private void AgendaView_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void AgendaView_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
         {
             try
             {

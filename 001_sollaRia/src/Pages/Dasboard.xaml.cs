@@ -29,6 +29,7 @@ using System.Diagnostics;
 using Acr.UserDialogs;
 using System.Net.Http.Headers;
 using System.Net.Http;
+using sollaRia.Pages;
 
 namespace sollaRia.Pages
 {
@@ -1662,7 +1663,7 @@ namespace sollaRia.Pages
                 GridStyle = (Syncfusion.SfDataGrid.XForms.DataGridStyle)Resources["dark"],
                 AllowSorting = false
             };
-            dataGrid.SetValue(Layout.PaddingProperty, new Thickness(0));
+            dataGrid.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             RelativeLayout.SetWidthConstraint(dataGrid, Constraint.RelativeToParent(parent => parent.Width));
             RelativeLayout.SetHeightConstraint(dataGrid, Constraint.RelativeToParent(parent => parent.Height));
             dataGrid.QueryRowHeight += DataGrid_QueryRowHeight;

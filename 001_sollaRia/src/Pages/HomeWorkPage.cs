@@ -305,7 +305,7 @@ namespace sollaRia.Pages
                 // an earlier list.
                 HomeWorkView.SelectedItem = 0;
 
-                // Pull-to-refresh runs op, which is defined in another part of this partial class.
+                // Pull-to-refresh runs op.
                 HomeWorkView.RefreshCommand = new Command(op);
             }
             catch (Exception)

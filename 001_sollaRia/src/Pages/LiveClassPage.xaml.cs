@@ -199,7 +199,7 @@ namespace sollaRia.Pages
                             double remainingtime = Helpers.Helpers.TimeConvertToSec(timeTableList.end_time + ":00") - timeSec;
                             if (remainingtime > 0)
                             {
-                                rt.Text = remainingtime.SecondsToTimeConvert();
+                                rt.Text = Helpers.Helpers.SecondsToTimeConvert(remainingtime);
                                 // The countdown turns dark red for the last 90 seconds. At exactly
                                 // 90 s it still uses the theme colour.
                                 if (remainingtime < 90)

@@ -1,19 +1,19 @@
 // Stand-in for Rg.Plugins.Popup: popup pages shown over the app. Nothing is drawn; the popups on
 // view are PopupNavigation.Instance.PopupStack (last = on top) for the device to print. Pushing a
-// popup parents it to the Application (so app resources reach it), gives it the main page's
-// platform state (so its DisplayAlert reaches the device) and sends it Appearing; removing it
+// popup parents it to the Application (so app resources reach it), platform-enables it through the
+// headless platform (so its DisplayAlert reaches the device) and sends it Appearing; removing it
 // sends Disappearing. Popup.SendBackPressed gives the hardware back key to the top popup first;
 // a popup's background tap is PopupPage.SendBackgroundClicked().
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 namespace Rg.Plugins.Popup
 {
@@ -116,7 +116,7 @@ namespace Rg.Plugins.Popup.Services
                 throw new InvalidOperationException("This popup is on view already.");
             stack.Add(page);
             page.Parent = Application.Current;
-            ShareMainPagePlatform(page);
+            HeadlessPlatform.Enable(page);
             page.SendAppearing();
             return Task.CompletedTask;
         }
@@ -128,17 +128,6 @@ namespace Rg.Plugins.Popup.Services
             page.SendDisappearing();
             page.Parent = null;
             return Task.CompletedTask;
-        }
-
-        // Xamarin.Forms keeps a page's platform (Element.Platform) and IsPlatformEnabled internal;
-        // a popup shares the main page's so that its alerts and lifecycle reach the device.
-        static void ShareMainPagePlatform(Page page)
-        {
-            var main = Application.Current?.MainPage;
-            if (main == null)
-                return;
-            foreach (var property in new[] { typeof(Element).GetProperty("Platform", BindingFlags.Instance | BindingFlags.NonPublic), typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic) })
-                property?.SetValue(page, property.GetValue(main));
         }
     }
 }

@@ -18,8 +18,6 @@ namespace Xamarin.Forms
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
         {
             Context = activity;
-            if (IsInitialized)
-                return;
             Platform.Android.HeadlessPlatform.Init();
             IsInitialized = true;
         }

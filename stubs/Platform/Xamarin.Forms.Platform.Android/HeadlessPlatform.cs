@@ -4,9 +4,10 @@
 //   Forms.Init; BeginInvokeOnMainThread, StartTimer (wall-clock timers), animations and async
 //   continuations all run on it, and only while that thread pumps it: RunUntilIdle(settle) runs work
 //   until, for `settle`, nothing was queued, no HTTP request was in flight (counted from the
-//   "HttpHandlerDiagnosticListener" Start/Stop events) and no animation ran (timers firing alone do
-//   not count as work); Run(duration) pumps for that long, letting timers fire. An exception thrown
-//   by queued work comes out of these calls, as it would crash an Android app.
+//   System.Net.Http event source's RequestStart/RequestStop) and no animation ran (timers firing and
+//   pending Task.Delay alone do not count as work: pick `settle` above the app's short delays);
+//   Run(duration) pumps for that long, letting timers fire. An exception thrown by queued work comes
+//   out of these calls, as it would crash an Android app.
 // - The screen: ShownPages (the pages on view, root first: the top modal page or Application.MainPage,
 //   then NavigationPage/TabbedPage current pages and FlyoutPage flyout and detail), ModalStack,
 //   CurrentPage, ScreenSize (landscape tablet, in dp). Pages are laid out at the screen size.
@@ -25,6 +26,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -44,7 +46,7 @@ namespace Xamarin.Forms.Platform.Android
         static readonly HeadlessPagePlatform platform = new HeadlessPagePlatform();
         static readonly List<Page> modals = new List<Page>();
         static List<Page> shown = new List<Page>();
-        static IDisposable httpSubscription;
+        static HttpCounter httpCounter;
         internal static int HttpInFlight, Animations;
 
         public static UiLoop Loop { get; private set; }
@@ -64,15 +66,19 @@ namespace Xamarin.Forms.Platform.Android
 
         internal static bool Busy => HttpInFlight > 0 || Animations > 0;
 
+        /// <summary>Makes the calling thread the UI thread (again, for a later activity on another thread); the rest is done once.</summary>
         internal static void Init()
         {
-            Loop = new UiLoop();
+            if (Loop?.Thread != Thread.CurrentThread)
+                Loop = new UiLoop();
             SynchronizationContext.SetSynchronizationContext(Loop);
+            if (httpCounter != null)
+                return;
             Device.SetIdiom(TargetIdiom.Tablet);
             Device.PlatformServices = new HeadlessServices();
             Device.Info = new HeadlessDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, HeadlessResources>();
-            httpSubscription = DiagnosticListener.AllListeners.Subscribe(new HttpCounter());
+            httpCounter = new HttpCounter();
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, a) =>
                 Show(new Dialog("alert", page, a.Title, a.Message, new[] { a.Accept, a.Cancel }, t => a.SetResult(t == a.Accept), () => a.SetResult(false))));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, a) =>
@@ -87,6 +93,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             Activity = activity;
             Application = application;
+            modals.Clear();
+            shown = new List<Page>();
+            Dialogs.Clear();
             application.NavigationProxy.Inner = new ModalNavigation();
             application.PropertyChanged += (s, e) =>
             {
@@ -94,7 +103,8 @@ namespace Xamarin.Forms.Platform.Android
                     Refresh();
             };
             application.DescendantAdded += (s, e) => EnableOne(e.Element);
-            Refresh();
+            // Pages come on view once the activity is up, after Application.OnStart.
+            Loop.Post(_ => Refresh(), null);
         }
 
         /// <summary>Platform-enables a page (or any element) and everything under it.</summary>
@@ -212,24 +222,22 @@ namespace Xamarin.Forms.Platform.Android
             public void RemovePage(Page page) => throw new InvalidOperationException(NotGlobal);
         }
 
-        sealed class HttpCounter : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        /// <summary>Counts HttpClient requests from System.Net.Http's RequestStart/RequestStop events (raised on the caller's thread at send and when done).</summary>
+        sealed class HttpCounter : EventListener
         {
-            public void OnNext(DiagnosticListener listener)
+            protected override void OnEventSourceCreated(EventSource source)
             {
-                if (listener.Name == "HttpHandlerDiagnosticListener")
-                    listener.Subscribe(this);
+                if (source.Name == "System.Net.Http")
+                    EnableEvents(source, EventLevel.Informational);
             }
 
-            public void OnNext(KeyValuePair<string, object> e)
+            protected override void OnEventWritten(EventWrittenEventArgs e)
             {
-                if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                if (e.EventName == "RequestStart")
                     Interlocked.Increment(ref HttpInFlight);
-                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                else if (e.EventName == "RequestStop")
                     Interlocked.Decrement(ref HttpInFlight);
             }
-
-            public void OnCompleted() { }
-            public void OnError(Exception error) { }
         }
     }
 

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace Syncfusion.XForms.AvatarView
 {
-    public enum ContentType { Custom, Image, CustomImage, Initials, AvatarCharacter }
+    public enum ContentType { Default, Custom, Image, CustomImage, Initials, AvatarCharacter }
     public enum InitialsType { SingleCharacter }
     public enum AvatarShape { RoundedSquare }
     public enum AvatarCharacter { Avatar5 }

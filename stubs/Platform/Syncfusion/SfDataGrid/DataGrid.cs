@@ -95,8 +95,10 @@ namespace Syncfusion.SfDataGrid.XForms
         public FontAttributes FontAttribute { get; set; }
     }
 
-    public class SfDataGrid : View
+    public class SfDataGrid : Layout
     {
+        // A Layout, as the page sets Layout.PaddingProperty on it; nothing is drawn, so no child is placed.
+        protected override void LayoutChildren(double x, double y, double width, double height) { }
         public static readonly BindableProperty ItemsSourceProperty = Bp.Create<SfDataGrid, object>(nameof(ItemsSource));
         public static readonly BindableProperty ColumnSizerProperty = Bp.Create<SfDataGrid, ColumnSizer>(nameof(ColumnSizer));
         public static readonly BindableProperty GridStyleProperty = Bp.Create<SfDataGrid, DataGridStyle>(nameof(GridStyle));

@@ -35,7 +35,6 @@ namespace Syncfusion.ListView.XForms
     {
         public static readonly BindableProperty ItemsSourceProperty = Bp.Create<SfListView, IEnumerable>(nameof(ItemsSource));
         public static readonly BindableProperty ItemTemplateProperty = Bp.Create<SfListView, DataTemplate>(nameof(ItemTemplate));
-        public static readonly BindableProperty HeaderTemplateProperty = Bp.Create<SfListView, DataTemplate>(nameof(HeaderTemplate));
         public static readonly BindableProperty LayoutManagerProperty = Bp.Create<SfListView, LayoutBase>(nameof(LayoutManager));
         public static readonly BindableProperty SelectionModeProperty = Bp.Create<SfListView, SelectionMode>(nameof(SelectionMode), SelectionMode.Single);
         public static readonly BindableProperty SelectedItemProperty = Bp.Create<SfListView, object>(nameof(SelectedItem));
@@ -46,7 +45,6 @@ namespace Syncfusion.ListView.XForms
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
-        public DataTemplate HeaderTemplate { get => (DataTemplate)GetValue(HeaderTemplateProperty); set => SetValue(HeaderTemplateProperty, value); }
         public LayoutBase LayoutManager { get => (LayoutBase)GetValue(LayoutManagerProperty); set => SetValue(LayoutManagerProperty, value); }
         public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }

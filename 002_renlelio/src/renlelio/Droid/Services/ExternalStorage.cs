@@ -15,7 +15,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using sollaRia.Views;
 using Xamarin.Forms;
 
-
+[assembly: Dependency(typeof(ExternalStorage))]
 namespace renlelio.Droid.Services {
     /// <summary>
     /// Exports a stream to the public Download folder through a MediaStore entry and returns the

@@ -1,0 +1,16 @@
+// Device stand-in: the console device. Starts the app (DeviceHost: SCHOOL_PORTAL_URL, DEVICE_DIR),
+// prints the screen, then runs one command a line from standard input until "quit" or its end.
+using System;
+
+namespace DeviceStandIn
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            var session = DeviceHost.Start(output: Console.Out);
+            for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
+                session.Send(line);
+        }
+    }
+}
