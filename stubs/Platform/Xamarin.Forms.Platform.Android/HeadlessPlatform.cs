@@ -512,7 +512,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public Color GetNamedColor(string name) => Color.Default;
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on this device.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStore();
         public void OpenUriAction(Uri uri) => HeadlessPlatform.OpenedUris.Enqueue(uri);
         public void QuitApplication() => HeadlessPlatform.Activity?.Finish();
 
@@ -540,6 +540,22 @@ namespace Xamarin.Forms.Platform.Android
                 (Device.Styles.ListItemTextStyleKey, NamedSize.Default), (Device.Styles.ListItemDetailTextStyleKey, NamedSize.Small) })
                 resources[key] = new Style(typeof(Label)) { Setters = { new Setter { Property = Label.FontSizeProperty, Value = Device.GetNamedSize(size, typeof(Label)) } } };
             return resources;
+        }
+    }
+
+    /// <summary>The app's isolated storage (Forms' image cache): a folder in the device's cache.</summary>
+    sealed class FolderStore : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(Environment.GetEnvironmentVariable("DEVICE_DIR") ?? "device", "cache", "isolated", path ?? "");
+        public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.CompletedTask; }
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
+            return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
     }
 }

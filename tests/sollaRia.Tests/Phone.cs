@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+
+namespace sollaRia.Tests
+{
+    // Test helper: a replacement portal on a free loopback port, and the app started through
+    // MainActivity on the device stand-in, in a process of its own as an Android start is, driven
+    // by the device's own commands. The device folder lasts for the Phone, so a second Run is the
+    // next start of the app on the same device.
+    public sealed class Phone : IDisposable
+    {
+        public readonly string PortalUrl;
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "sollaRia-device-" + Guid.NewGuid().ToString("N"));
+        readonly Microsoft.AspNetCore.Builder.WebApplication portal;
+
+        public Phone()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            portal = SchoolPortal.Server.Start(port);
+            PortalUrl = "http://127.0.0.1:" + port + "/renlelio/";
+        }
+
+        /// <summary>Starts the app, sends the commands, quits; [0] is the first screen, [i] the screen after command i.</summary>
+        public string[] Run(params string[] commands)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Device.dll") + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            info.Environment["SCHOOL_PORTAL_URL"] = PortalUrl;
+            info.Environment["DEVICE_DIR"] = Dir;
+            using var p = Process.Start(info);
+            var err = p.StandardError.ReadToEndAsync();
+            foreach (var c in commands) p.StandardInput.WriteLine(c);
+            p.StandardInput.WriteLine("quit");
+            p.StandardInput.Close();
+            var output = p.StandardOutput.ReadToEndAsync();
+            if (!p.WaitForExit(180000)) { p.Kill(true); throw new TimeoutException("the device did not quit"); }
+            var screens = ("\n" + output.Result).Split("\n> ").Select(s => s.Trim('\n')).ToArray();
+            if (screens.Length != commands.Length + 1) throw new Exception("the device stopped early:\n" + output.Result + err.Result);
+            return screens;
+        }
+
+        public void Dispose()
+        {
+            portal.DisposeAsync().AsTask().Wait();
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+}
