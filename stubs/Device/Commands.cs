@@ -109,10 +109,25 @@ namespace DeviceStandIn
                 case FlowListView f: f.TapItem(row.Item); return null;
                 case SfListView l: l.TapItem(row.Item); return null;
                 case SfDataGrid g: g.TapCell(row.Row + 1, int.Parse(col ?? "0")); return null;
+                case ListView lv when col != null: return RowButton(lv, row, col);
                 case ListView lv when row.Group >= 0: lv.NotifyRowTapped(row.Group, row.Row, null); return null;
                 case ListView lv: lv.NotifyRowTapped(row.Row, null); return null;
             }
             return "not a list";
+        }
+
+        /// <summary>A tap on a button of a list row ("pick LIST ROW BUTTON-TEXT"): the row's cell realised, as the list shows it.</summary>
+        static string RowButton(ListView lv, Shown row, string text)
+        {
+            var t = lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(row.Item, lv) : lv.ItemTemplate;
+            var cell = (Cell)t.CreateContent();
+            cell.Parent = lv;
+            cell.BindingContext = row.Item;
+            var s = new Screen();
+            s.Walk((cell as ViewCell)?.View, null);
+            var b = s.Lines.FirstOrDefault(l => l.Element is Button && l.Text == text);
+            return b == null ? "no button " + text + " in row " + row.Line.Trim() : Touch(b);
+            string Touch(Shown el) => el.Disabled ? "disabled: " + el.Line.Trim() : Tap(el);
         }
 
         static string Pick(object el, string v, Screen screen)

@@ -67,7 +67,7 @@ namespace DeviceStandIn
             if (UserDialogs.Instance is HeadlessUserDialogs d)
             {
                 if (d.IsLoading) s.Note("Loading", d.LoadingTitle);
-                if (d.CurrentToast is ToastConfig t) s.Note("Toast", t.Message.Trim());
+                if (d.CurrentToast is ToastConfig t) s.Note(t.BackgroundColor is System.Drawing.Color c ? "Toast " + c.Name : "Toast", t.Message.Trim());
             }
             while (Android.Widget.Toast.Shown.TryDequeue(out var toast)) s.Note("Toast", toast);
             while (HeadlessPlatform.OpenedUris.TryDequeue(out var uri)) s.Note("Opened", uri.ToString());

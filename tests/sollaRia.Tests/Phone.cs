@@ -52,6 +52,9 @@ namespace sollaRia.Tests
             return screens;
         }
 
+        /// <summary>The portal stops answering (its host is then unreachable).</summary>
+        public void StopPortal() => portal.StopAsync().Wait();
+
         public void Dispose()
         {
             portal.DisposeAsync().AsTask().Wait();

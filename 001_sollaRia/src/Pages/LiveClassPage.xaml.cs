@@ -114,12 +114,12 @@ namespace sollaRia.Pages
             PageName.Title = timeTableList.subject + "'s Class Room";
             try
             {
-                // Child 0 of chatstack is kept. Child 1 is the chat view or label added on the
+                // Children 0-2 of chatstack are kept. Child 3 is the chat view or label added on the
                 // previous appearance, and it is removed so repeated appearances don't stack
                 // copies.
-                if (chatstack.Children.Count > 1)
+                if (chatstack.Children.Count > 3)
                 {
-                    chatstack.Children.RemoveAt(1);
+                    chatstack.Children.RemoveAt(3);
                 }
             }
             catch (Exception) { }

@@ -53,6 +53,7 @@ namespace sollaRia.Pages
         public Quiz(QuizList quizLists)
         {
             InitializeComponent();
+            questionListView.ItemTemplate = new DataTemplate(() => new QuestionNumberButtonTemplate { root = this }.LoadDataTemplate());
             try
             {
                 DateTime dateTime = DateTime.Now.AddSeconds(App.GlobalDuration);
