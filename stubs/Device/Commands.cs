@@ -36,7 +36,7 @@ namespace DeviceStandIn
                 case "type":
                     {
                         var (el, text) = Two();
-                        return Touch(el, () => { if (!(el.Element is InputView iv)) return "not a text field: " + el.Line.Trim(); iv.Text = text; return null; });
+                        return Touch(el, () => { if (!(el.Element is InputView iv)) return "not a text field: " + el.Line.Trim(); iv.Text = text; Android.Views.InputMethods.InputMethodManager.SoftInputShown = true; return null; });
                     }
                 case "done":
                     {
@@ -77,7 +77,8 @@ namespace DeviceStandIn
             return order.FirstOrDefault(l => l.Name == key && l.Row < 0)
                 ?? order.FirstOrDefault(l => l.Text == key || l.Key == key)
                 ?? order.FirstOrDefault(l => string.Equals(l.Text, key, StringComparison.OrdinalIgnoreCase))
-                ?? order.FirstOrDefault(l => l.Row >= 0 && l.Text.Split(" | ").Contains(key));
+                ?? order.FirstOrDefault(l => l.Row >= 0 && l.Text.Split(" | ").Contains(key))
+                ?? order.FirstOrDefault(l => l.Row < 0 && l.Name == null && l.Kind == key); // an unnamed image button by its kind
         }
 
         static string Tap(Shown s)
@@ -106,6 +107,7 @@ namespace DeviceStandIn
         {
             switch (list)
             {
+                case FlowListView f when col != null: return RowButton(f, row, col);
                 case FlowListView f: f.TapItem(row.Item); return null;
                 case SfListView l: l.TapItem(row.Item); return null;
                 case SfDataGrid g: g.TapCell(row.Row + 1, int.Parse(col ?? "0")); return null;
@@ -116,16 +118,16 @@ namespace DeviceStandIn
             return "not a list";
         }
 
-        /// <summary>A tap on a button of a list row ("pick LIST ROW BUTTON-TEXT"): the row's cell realised, as the list shows it.</summary>
+        /// <summary>A tap on a button of a list row ("pick LIST ROW BUTTON-TEXT", an unnamed image button by "ImageButton"): the row's cell realised, as the list shows it.</summary>
         static string RowButton(ListView lv, Shown row, string text)
         {
-            var t = lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(row.Item, lv) : lv.ItemTemplate;
-            var cell = (Cell)t.CreateContent();
+            var t = (lv as FlowListView)?.FlowColumnTemplate ?? (lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(row.Item, lv) : lv.ItemTemplate);
+            var cell = (Element)t.CreateContent(); // a cell, or a flow list's column view
             cell.Parent = lv;
             cell.BindingContext = row.Item;
             var s = new Screen();
-            s.Walk((cell as ViewCell)?.View, null);
-            var b = s.Lines.FirstOrDefault(l => l.Element is Button && l.Text == text);
+            s.Walk((cell as ViewCell)?.View ?? cell as View, null);
+            var b = s.Lines.FirstOrDefault(l => l.Element is Button && l.Text == text || l.Element is ImageButton && (l.Name ?? l.Kind) == text);
             return b == null ? "no button " + text + " in row " + row.Line.Trim() : Touch(b);
             string Touch(Shown el) => el.Disabled ? "disabled: " + el.Line.Trim() : Tap(el);
         }
@@ -151,7 +153,9 @@ namespace DeviceStandIn
                 var w = v.Split(' ');
                 var r = rows.FirstOrDefault(l => (l.Group >= 0 ? l.Group + "." : "") + l.Row == w[0])
                     ?? rows.FirstOrDefault(l => l.Text == v) ?? rows.FirstOrDefault(l => l.Text.Split(" | ").Contains(v));
-                return r == null ? "no row " + v : Row(el, r, r.Text == v ? null : w.ElementAtOrDefault(1));
+                if (r == null && w.Length > 1 && rows.FirstOrDefault(l => l.Text.Split(" | ").Contains(string.Join(" ", w.SkipLast(1)))) is Shown cellRow)
+                    return Row(el, cellRow, w[^1]); // "TEXT COL": column COL of the row that has a cell TEXT
+                return r == null ? "no row " + v : Row(el, r, r.Text == v || r.Text.Split(" | ").Contains(v) ? null : w.ElementAtOrDefault(1)); // found by a text: no column
             }
             if (el is Layout group)
             {   // a radio group: its button with that text

@@ -38,6 +38,7 @@ namespace DeviceStandIn
             Directory.CreateDirectory(deviceDir);
             Environment.SetEnvironmentVariable("DEVICE_DIR", deviceDir);
             sollaRia.Common.ServiceConstants.SchoolListURL = portal.ToString();
+            sollaRia.App.systemURL = portal.ToString(); // the default school server, before a school code is chosen
             sollaRia.Common.ServiceConstants.RemoteHost = portal.Host;
             sollaRia.Common.ServiceConstants.RemotePort = portal.Port;
             if (Application.Current != null)
@@ -58,6 +59,7 @@ namespace DeviceStandIn
         readonly TextWriter output;
         readonly Dictionary<string, object> seen = new Dictionary<string, object>();
         readonly List<string> notes = new List<string>();
+        Page lastPage;
         public Android.App.Activity Activity { get; private set; }
         /// <summary>The screen last printed.</summary>
         public Screen Screen { get; private set; }
@@ -104,9 +106,17 @@ namespace DeviceStandIn
             if (error != null) notes.Add("! " + error);
             notes.ForEach(s.Raw);
             notes.Clear();
+            var onView = HeadlessPlatform.CurrentPage is Page cp ? Screen.OnView(cp) : null;
+            if (onView != lastPage) Android.Views.InputMethods.InputMethodManager.SoftInputShown = false; // a new page takes the focus: the keyboard goes down
+            lastPage = onView;
             if (HeadlessPlatform.CurrentPage is Page page) s.PrintPage(page, HeadlessPlatform.ModalStack.Count > 0 ? "Modal" : "Page");
             else s.Header("No page");
             if (Activity?.IsFinishing == true) s.Raw("(the app has closed)");
+            if (Activity?.Window is Android.Views.Window w && !Equals(seen.GetValueOrDefault("StatusBar"), (w.StatusBarColor, w.StatusBarVisible)))
+            {   // the status bar, when its colour or visibility changed since the last screen
+                seen["StatusBar"] = (w.StatusBarColor, w.StatusBarVisible);
+                s.Note("StatusBar", w.StatusBarColor + (w.StatusBarVisible ? "" : " (hidden)"));
+            }
             Hooks.Overlays(s, seen);
             var text = s.ToString();
             output.Write(text);

@@ -70,6 +70,7 @@ namespace DeviceStandIn
                 if (d.CurrentToast is ToastConfig t) s.Note(t.BackgroundColor is System.Drawing.Color c ? "Toast " + c.Name : "Toast", t.Message.Trim());
             }
             while (Android.Widget.Toast.Shown.TryDequeue(out var toast)) s.Note("Toast", toast);
+            if (Android.Views.InputMethods.InputMethodManager.SoftInputShown) s.Note("Keyboard", null); // up since a type, till hidden or a new page
             while (HeadlessPlatform.OpenedUris.TryDequeue(out var uri)) s.Note("Opened", uri.ToString());
             void Record(string kind, object now, Func<string> text)
             {

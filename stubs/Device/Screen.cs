@@ -137,7 +137,12 @@ namespace DeviceStandIn
                 case SfDataGrid g:
                     Show(string.Join(" | ", g.Columns.Select(c => c.HeaderText ?? c.MappingName)));
                     int n = (g.ItemsSource as IEnumerable)?.Cast<object>().Count() ?? 0;
-                    for (int r = 1; r <= n; r++) Add(new Shown { Element = g, List = g, Row = r - 1, Text = string.Join(" | ", g.Columns.Select(c => g.GetCellDisplayValue(r, c.MappingName))) });
+                    for (int r = 1; r <= n; r++)
+                    {
+                        Add(new Shown { Element = g, List = g, Row = r - 1, Text = string.Join(" | ", g.Columns.Select(c => g.GetCellDisplayValue(r, c.MappingName))) });
+                        var coloured = g.Columns.Select(c => (c, st: g.GetCellStyle(r, c))).Where(x => x.st != null && x.st.BackgroundColor != Color.Default).ToList();
+                        if (coloured.Count > 0) Raw("      (" + string.Join(", ", coloured.Select(x => (x.c.HeaderText ?? x.c.MappingName) + ": " + ColorName(x.st.BackgroundColor))) + ")"); // the cells' own colours
+                    }
                     return;
                 case SfSegmentedControl sc:
                     int i = 0;
@@ -150,10 +155,21 @@ namespace DeviceStandIn
                         Add(new Shown { Element = se, Kind = se.GetType().Name, Name = se.Label, Text = string.Join("; ", (se.ItemsSource ?? new object[0]).Cast<object>().Select(p => Hooks.Get(p, se.XBindingPath) + "=" + Hooks.Get(p, se.YBindingPath))) });
                     return;
                 case SfPdfViewer pdf: Show(pdf.LoadedDocumentSize < 0 ? "(no document)" : pdf.LoadedDocumentSize + " bytes"); return;
-                case SfCalendar cal: Show(cal.SelectedDate?.ToString("yyyy-MM-dd") ?? "(no date)"); return;
+                case SfCalendar cal: // the selected day, then the days its events mark (first..last)
+                    Show((cal.SelectedDate?.ToString("yyyy-MM-dd") ?? "(no date)") + (cal.DataSource?.Count > 0 ? " marked: " + string.Join(", ", cal.DataSource.OrderBy(ev => ev.StartTime)
+                        .Select(ev => ev.StartTime.ToString("yyyy-MM-dd") + (ev.EndTime.Date > ev.StartTime.Date ? ".." + ev.EndTime.ToString("yyyy-MM-dd") : ""))) : ""));
+                    return;
+                case Grid tg when tg.RowDefinitions.Count == 0 && tg.ColumnDefinitions.Count == 0 && tg.Children.Any(c => Grid.GetRow(c) > 0 && Grid.GetColumn(c) > 0):
+                    // a table laid out cell by cell in code: its rows, each cell as the view on top there shows it
+                    Show(null);
+                    var cells = tg.Children.Where(c => c.IsVisible).GroupBy(c => (Grid.GetRow(c), Grid.GetColumn(c))).ToDictionary(x => x.Key, x => x.Last());
+                    int rows = cells.Keys.Max(k => k.Item1), cols = cells.Keys.Max(k => k.Item2);
+                    for (int r = 0; r <= rows; r++)
+                        Add(new Shown { Element = tg, List = tg, Row = r, Text = string.Join(" | ", Enumerable.Range(0, cols + 1).Select(c => cells.TryGetValue((r, c), out var v) ? RowText(v).Replace(" | ", " / ") : "")) });
+                    return;
                 case SfBadgeView bv when !string.IsNullOrEmpty(bv.BadgeText): Show(bv.BadgeText); break;
                 case View v when !(v is Layout) && !(v is ContentView):
-                    if (name != null) Show(null); // an image or a control of no text: its name only
+                    if (name != null || v is ImageButton) Show(null); // an image or a control of no text: its name only (an image button, unnamed, too: it takes taps)
                     return;
                 default:
                     if (name != null && e is View tv && tv.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) Show("(tap)");
@@ -163,6 +179,10 @@ namespace DeviceStandIn
             hint = (e as Syncfusion.XForms.TextInputLayout.SfTextInputLayout)?.Hint ?? hint;
             foreach (var c in e.LogicalChildren.ToList()) Walk(c, hint);
         }
+
+        /// <summary>A colour by its Color field's name (DarkGreen), else its hex value.</summary>
+        static string ColorName(Color c) =>
+            typeof(Color).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => f.FieldType == typeof(Color) && (Color)f.GetValue(null) == c)?.Name ?? c.ToHex();
 
         static string Input(string t, string hint, bool password) =>
             !string.IsNullOrEmpty(t) ? (password ? new string('*', t.Length) : t) : "(" + hint + ")";

@@ -87,6 +87,8 @@ namespace SchoolPortal
                         if (lo == null) return Err("Class not found.");
                         return Ok(new { path = "uploads/online_lesson/", online_lesson = lo.lessons.Select(x => new { x.work, time = Stamp(x.day, x.time), x.file, x.file_name }) });
                     case "quiz_list":
+                        foreach (var q in Quizzes(s).Where(q => q.start_time.StartsWith("+"))) // "+SECONDS": that long after the list is first asked
+                            (q.start_time, q.end_time) = (Clock(q.start_time), Clock(q.end_time));
                         return Ok(new { quiz = Quizzes(s).Select(q => new { q.exam_id, q.subject_id, q.subject, q.title, marks = Num(q.questions.Sum(x => Dec(x.marks))), q.start_time, q.end_time, q.quiz_type, publish_date = Day(q.day), status = submitted.Contains((q.exam_id, s.student_id)) ? "1" : "0", q.question_shuffled, q.answer_shuffled }) });
                     case "is_student_submit": case "quiz_questions": case "add_point": case "quiz_submit":
                         var quiz = Quizzes(s).FirstOrDefault(q => q.exam_id == F("exam_id"));
@@ -226,10 +228,13 @@ namespace SchoolPortal
             return list;
         }
 
+        // The attendance the app shows as "N%": the share of this month's school days so far on
+        // which the student was present (on time or late), in per cent; 0 before the first one.
         int Present(Student s)
         {
             var t = DateTime.Today;
-            return Days(s, db.schools.First(x => x.unit_id == s.unit_id), new DateTime(t.Year, t.Month, 1)).Count(x => x.s != "a");
+            var days = Days(s, db.schools.First(x => x.unit_id == s.unit_id), new DateTime(t.Year, t.Month, 1));
+            return days.Count == 0 ? 0 : (int)Math.Round(100.0 * days.Count(x => x.s != "a") / days.Count);
         }
 
         object Attendance(Student s, School school, string duration)
@@ -261,11 +266,12 @@ namespace SchoolPortal
         }
 
         IEnumerable<Quiz> Quizzes(Student s) => db.quizzes.Where(q => q.unit_id == s.unit_id && q.class_id == s.class_id);
-        bool IsOpen(Quiz q)
+        bool IsOpen(Quiz q, bool orBefore = false) // orBefore: also before its start, as the app may open it and count down to it
         {
             var now = DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
-            return today.AddDays(q.day) == DateTime.Today && string.CompareOrdinal(now, q.start_time) >= 0 && string.CompareOrdinal(now, q.end_time) < 0;
+            return today.AddDays(q.day) == DateTime.Today && (orBefore || string.CompareOrdinal(now, q.start_time) >= 0) && string.CompareOrdinal(now, q.end_time) < 0;
         }
+        static string Clock(string plus) => DateTime.Now.AddSeconds(int.Parse(plus)).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
         static string Option(Question x, int i) => (int.Parse(x.id) * 10 + i + 1).ToString();
 
         object QuizCall(string name, Quiz q, Student s)
@@ -277,7 +283,7 @@ namespace SchoolPortal
             {
                 case "is_student_submit":
                     if (done) return Err("You have already submitted this quiz.");
-                    return IsOpen(q) ? Ok(new { }, "You may start the quiz.") : Err("This quiz is not open now.");
+                    return IsOpen(q, true) ? Ok(new { }, "You may start the quiz.") : Err("This quiz is not open now.");
                 case "quiz_questions":
                     return Ok(new { questions = q.questions.Select(x => new { x.id, quiz_id = q.exam_id, q.exam_id, e_type_id = "", class_id = s.class_id, s.section_id, q.subject_id, x.photo, x.question, question1 = x.paragraph, x.time, x.type, x.marks, answer = Option(x, x.answer), useranswer = Given(x) ?? "0", x.option_type, x.choices, options_ids = x.choices.Select((c, i) => Option(x, i)), status = Right(x) ? "1" : "0" }) });
                 case "add_point":

@@ -32,7 +32,7 @@ namespace sollaRia.Pages
         }
         int loadCount;
         ActivityIndicator loader = new ActivityIndicator();
-        string filePath = "", url = "",start="";
+        string filePath = "", url = "",start=DateTime.Now.ToString("yyyy-MM-dd");
         public AgendaPage()
         {
             InitializeComponent();
@@ -172,11 +172,13 @@ namespace sollaRia.Pages
                 }
                 else
                 {
+                    loadCount++;
                     await DisplayAlert("Alert!", ServiceConstants.ServerErrorMessage, "OK!");
                 }
             }
             else
             {
+                loadCount++;
                 await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
             }
             // The cached JSON is stored under the "Agenda" key and must deserialize to the same

@@ -117,6 +117,10 @@ namespace sollaRia.Pages
         }
         private async void LoadCircular()
         {
+            // This counts consecutive attempts, online or not, that have not yet produced a
+            // non-empty list. The cache fallback reads it to limit how often it retries.
+            loadCount++;
+
             // This is a two-stage check. If the device reports no connection, NetworkHost is
             // probed on port 443 with a 5000 ms timeout before the page gives up with
             // DataErrorMessage.
@@ -138,10 +142,6 @@ namespace sollaRia.Pages
 
                 if (isReachable)
                 {
-                    // This counts consecutive online attempts that have not yet produced a
-                    // non-empty list. The cache fallback reads it to limit how often it retries.
-                    loadCount++;
-
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Circular ... ", MaskType.Black);
@@ -218,7 +218,7 @@ namespace sollaRia.Pages
                         }
                         // When the cached list is empty, a reload is retried through
                         // Button_Clicked while loadCount is at most 3. loadCount goes up once per
-                        // online attempt and is reset to 0 whenever a non-empty list is shown.
+                        // attempt and is reset to 0 whenever a non-empty list is shown.
                         if (cn.circularLists.Count <= 0 && loadCount <= 3)
                         {
                             Button_Clicked(null, null);
@@ -539,13 +539,15 @@ namespace sollaRia.Pages
                 Title.Text = itemss.Title;
                 Title.TextColor = Xamarin.Forms.Color.FromHex(itemss.TEXTcolor);
 
-                // The due-date label is updated only when the notice has due-date text, so a
-                // notice without one leaves the previous text in place.
+                // The due-date label is updated only when the notice has due-date text; a
+                // notice without one clears it.
                 if (!string.IsNullOrEmpty(itemss.DueDate) || itemss.DueDate.Equals("0000-00-00 00:00:00"))
                 {
                     DueDate.Text = itemss.DueDate;
                     DueDate.TextColor = Xamarin.Forms.Color.FromHex(itemss.TEXTcolor);
                 }
+                else
+                    DueDate.Text = "";
                 if (string.IsNullOrEmpty(itemss.file))
                     attachement.IsVisible = false;
                 else

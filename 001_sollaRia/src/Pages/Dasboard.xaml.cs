@@ -460,7 +460,7 @@ namespace sollaRia.Pages
                                         // pass goes through the append branch instead.
                                         if (liveClassModels.Count() > 0 && playpauseloader && !once)
                                         {
-                                            if (count == liveClassModels.Count() - 1)
+                                            if (count == liveClassModels.Count())
                                             {
                                                 playpauseloader = false;
                                             }
@@ -651,7 +651,7 @@ namespace sollaRia.Pages
 
                                 if (liveClassModels.Count() > 0 && playpauseloader && !once)
                                 {
-                                    if (count == liveClassModels.Count() - 1)
+                                    if (count == liveClassModels.Count())
                                     {
                                         playpauseloader = false;
                                     }
@@ -748,7 +748,7 @@ namespace sollaRia.Pages
                             var ol = liveClassModels.OrderBy(x => x.start_time).ToList();
                             dataGrid.ItemsSource = ol;
                             nolist1.IsVisible = false;
-                            if (LoaderBackground.IsVisible)
+                            if (dataGrid.Columns.Count == 0)
                             {
                                 AddColumns();
                             }

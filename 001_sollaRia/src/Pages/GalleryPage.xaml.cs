@@ -33,7 +33,7 @@ namespace sollaRia.Pages
                 galleryPageModes = new ObservableCollection<Album>();
                 GalleryPageMode obj = null;
                 // A non-empty cached JSON entry under "GalleryPhoto" + album id is used instead of
-                // asking the server, so a cached album is never refreshed here.
+                // asking the server; the refresh after the load updates it for the next visit.
                 if (string.IsNullOrEmpty(PersistentStorage.Load("GalleryPhoto" + id)))
                     obj = await Services.Services.GalleryPhotosService(App.studentInfo.unit_id, id);
                 else
@@ -122,7 +122,7 @@ namespace sollaRia.Pages
             // ignored.
             try
             {
-                Services.Services.GalleryAlbumService(App.studentInfo.unit_id);
+                Services.Services.GalleryPhotosService(App.studentInfo.unit_id, id);
             }
             catch (Exception)
             {

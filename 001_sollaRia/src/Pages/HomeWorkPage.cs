@@ -103,11 +103,13 @@ namespace sollaRia.Pages
                 }
                 else
                 {
+                    loadCount++;
                     await DisplayAlert("Alert!", Common.ServiceConstants.ServerErrorMessage, "OK!");
                 }
             }
             else
             {
+                loadCount++;
                 await DisplayAlert("Alert!", Common.ServiceConstants.DataErrorMessage, "OK!");
             }
 
@@ -131,7 +133,7 @@ namespace sollaRia.Pages
                         }
 
                         // An empty cached list triggers a fresh online load through
-                        // Button_Clicked. loadCount grows by one per online attempt and resets to
+                        // Button_Clicked. loadCount grows by one per attempt and resets to
                         // zero whenever a non-empty list is shown, so this retry loop stops after
                         // a few consecutive empty results.
                         if (aler.homeWorkLists.Count <= 0 && loadCount <= 3)
@@ -658,13 +660,16 @@ namespace sollaRia.Pages
 
                 HomeWork_ViewModel item = e.Item as HomeWork_ViewModel;
                 selectedItem = item;
-                // DueDate is only overwritten when the item has a value, so a row without one
-                // keeps the text from the previously tapped row. A submission date, when present,
+                // DueDate shows the item's due date, or nothing; a submission date, when present,
                 // then replaces it in green.
                 if (!string.IsNullOrEmpty(item.DueDate))
                 {
                     DueDate.Text = item.DueDate;
                     DueDate.TextColor = Color.Red;
+                }
+                else
+                {
+                    DueDate.Text = "";
                 }
                 if (!string.IsNullOrEmpty(selectedItem.remarks))
                 {

@@ -227,6 +227,7 @@ namespace sollaRia.Pages
                     {
                         questionModels[i - 1].Done = true;
                         attempted++;
+                        attempts += double.Parse(questionModels[i - 1].marks);
                         questionCounts.Add(new questionCountModel { id = i, Question = i.ToString(), Color = "#00ff00", ChangeColor = "#00ff00" });
                     }
                 }

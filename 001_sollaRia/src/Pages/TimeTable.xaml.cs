@@ -200,10 +200,9 @@ namespace sollaRia.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Both loaders are async void and start without being awaited, so their network calls
-            // run at the same time. LoadTimeTable reads Days, which LoadDaysPeriods fills.
+            // LoadTimeTable reads Days, which LoadDaysPeriods fills, so LoadDaysPeriods starts it
+            // once its own call is done.
             LoadDaysPeriods();
-            LoadTimeTable();
         }
         #region LoadDaysPeriods
         async void LoadDaysPeriods()
@@ -313,6 +312,7 @@ namespace sollaRia.Pages
                         }
                         // Any path that reached the server returns here, so the cached data below
                         // is read only when a connectivity check failed or the call threw.
+                        LoadTimeTable();
                         return;
                     }
                     catch (Exception exception)
@@ -350,6 +350,7 @@ namespace sollaRia.Pages
                 }
 
             }
+            LoadTimeTable();
         }
         #endregion
         #region Load TimeTable

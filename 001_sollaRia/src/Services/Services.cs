@@ -141,7 +141,7 @@ namespace sollaRia.Services
 				data.Add("email", email);
 				data.Add("type", type);
 				data.Add("details", details);
-				data.Add("company_id", App.studentInfo.company_id);
+				data.Add("company_id", App.studentInfo?.company_id);
 				data.Add("unit_id", App.SelectedUnitID);
 				data.Add("student_id", student_id);
 				data.Add("app", ServiceConstants.ApplicationName);

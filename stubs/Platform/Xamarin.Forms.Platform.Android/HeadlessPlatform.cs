@@ -13,7 +13,8 @@
 //   CurrentPage, ScreenSize (landscape tablet, in dp). Pages are laid out at the screen size.
 // - Dialogs: DisplayAlert, DisplayActionSheet and DisplayPromptAsync arrive (through MessagingCenter,
 //   which this platform owns) in Dialogs, last on top; Dialog.Answer(text) answers one, Dismiss() is
-//   the back key. OpenedUris: Device.OpenUri calls. Activity.IsFinishing: the app closed itself.
+//   the back key; Picker.Focus() opens a "picker" dialog there too. OpenedUris: Device.OpenUri calls.
+//   Activity.IsFinishing: the app closed itself.
 // How pages are made to work headless (Xamarin.Forms 5 leaves this to the renderers): every page
 // shown and every element added under the Application gets IsPlatformEnabled = true (a page queues
 // its DisplayAlert until then) and the roots get Element.Platform; Application.NavigationProxy.Inner
@@ -130,6 +131,26 @@ namespace Xamarin.Forms.Platform.Android
                 page.PropertyChanged -= PageChanged;
                 page.PropertyChanged += PageChanged;
             }
+            if (element is Picker picker)
+            {
+                picker.FocusChangeRequested -= PickerFocus;
+                picker.FocusChangeRequested += PickerFocus;
+            }
+        }
+
+        /// <summary>Picker.Focus(), shown or hidden: Android's picker renderer opens its list dialog (title, items, Cancel); an item picked sets SelectedIndex.</summary>
+        static void PickerFocus(object sender, VisualElement.FocusRequestArgs e)
+        {
+            var picker = (Picker)sender;
+            if (!e.Focus)
+                return;
+            e.Result = true;
+            var items = picker.Items.ToArray();
+            Element owner = picker;
+            while (owner != null && !(owner is Page))
+                owner = owner.Parent;
+            Show(new Dialog("picker", owner as Page, picker.Title, null, items.Append("Cancel").ToArray(),
+                t => { if (Array.IndexOf(items, t) is int i && i >= 0) picker.SelectedIndex = i; }, () => { }));
         }
 
         static void PageChanged(object sender, PropertyChangedEventArgs e)
@@ -260,7 +281,7 @@ namespace Xamarin.Forms.Platform.Android
             this.dismiss = dismiss;
         }
 
-        /// <summary>"alert", "action sheet" or "prompt".</summary>
+        /// <summary>"alert", "action sheet", "prompt" or "picker".</summary>
         public string Kind { get; }
         public Page Page { get; }
         public string Title { get; }

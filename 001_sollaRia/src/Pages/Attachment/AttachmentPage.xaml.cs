@@ -47,7 +47,7 @@ namespace sollaRia.Pages.Attachment
             if (string.IsNullOrEmpty(source))
             {
                 await DisplayAlert("Alert", "Unable to load document.", "OK");
-                await Navigation.PopModalAsync(true);
+                await Navigation.PopAsync(true);
                 return;
             }
 
@@ -86,7 +86,7 @@ namespace sollaRia.Pages.Attachment
                         catch
                         {
                             await DisplayAlert("Alert", "Unable to load document.", "OK");
-                            await Navigation.PopModalAsync(true);
+                            await Navigation.PopAsync(true);
                         }
                         finally
                         {
@@ -119,7 +119,7 @@ namespace sollaRia.Pages.Attachment
                     catch
                     {
                         await DisplayAlert("Alert", "Unable to load document.", "OK");
-                        await Navigation.PopModalAsync(true);
+                        await Navigation.PopAsync(true);
                     }
                     finally
                     {

@@ -2,7 +2,8 @@
 // Row index 0 is the header row; row index r > 0 shows item r - 1 of ItemsSource. Cells show the item's MappingName value.
 // For the device stand-in: TapCell(rowIndex, columnIndex) does what a tap on a cell does: it raises GridTapped with the
 // row/column index and the row's item (none for the header); GetCellDisplayValue reads what a cell shows.
-// Nothing is drawn, so the draw-time queries (QueryCellStyle, QueryRowHeight, QueryColumnHeaderStyle) are held, never raised.
+// Nothing is drawn, so the draw-time queries (QueryRowHeight, QueryColumnHeaderStyle) are held, never raised; GetCellStyle
+// raises QueryCellStyle for one cell, as drawing it would, so the device can show the cells' colours.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,9 +43,9 @@ namespace Syncfusion.SfDataGrid.XForms
 
     public class CellStyle
     {
-        public Color BackgroundColor { get; set; }
-        public Color ForegroundColor { get; set; }
-        public Color TextColor { get; set; }
+        public Color BackgroundColor { get; set; } = Color.Default;
+        public Color ForegroundColor { get; set; } = Color.Default;
+        public Color TextColor { get; set; } = Color.Default;
         public string FontFamily { get; set; }
         public FontAttributes FontAttribute { get; set; }
         public Thickness Padding { get; set; }
@@ -149,6 +150,14 @@ namespace Syncfusion.SfDataGrid.XForms
             foreach (string part in mappingName.Split('.'))
                 value = value?.GetType().GetProperty(part)?.GetValue(value);
             return value?.ToString();
+        }
+
+        /// <summary>The style the cell is drawn with: QueryCellStyle raised for it; null when no handler set it (Handled).</summary>
+        public CellStyle GetCellStyle(int rowIndex, GridColumn column)
+        {
+            var e = new QueryCellStyleEventArgs { RowIndex = rowIndex, Column = column, RowData = RowItem(rowIndex), DisplayText = GetCellDisplayValue(rowIndex, column.MappingName) };
+            QueryCellStyle?.Invoke(this, e);
+            return e.Handled ? e.Style : null;
         }
 
         public void TapCell(int rowIndex, int columnIndex)
