@@ -15,7 +15,7 @@ namespace sollaRia.Tests
         public void Circulars_are_grouped_by_day_newest_first_and_a_tapped_one_is_seen()
         {
             using var phone = new Phone();
-            var s = phone.Run(Circulars("RIVER", "S1001", "river123", "pick CircularView Parent Meeting",
+            var s = phone.Run(Circulars("RIVER", "S1001", "river123", "pick CircularView Term Fees", "pick CircularView Parent Meeting",
                 "pick CircularView School Closed: Flood Warning", "menu", "pick menuList Home", "menu", "pick menuList Circular"));
             var list = s[6];
             Assert.Contains("== Page: Circular (CircularPage) ==", list);
@@ -26,13 +26,15 @@ namespace sollaRia.Tests
             Assert.Contains("#2.0 New | Parent Meeting", list);
             Assert.Contains("#3.0 Due Date: ", list);
             Assert.Contains("#4.0 Sports Day", list);
-            Assert.Contains("[Label Title] Parent Meeting", s[7]);
-            Assert.Contains("[Label desc1] Class teachers meet parents in the main hall.", s[7]);
-            Assert.DoesNotContain("[Label attachement]", s[7]);
-            Assert.Contains("[HtmlLabel desc] <p>The school is <b>closed</b>", s[8]);
-            Assert.Contains("#0.0 New | Due Date Passed", s[12]);
-            Assert.Contains("#1.0 School Closed", s[12]);
-            Assert.Contains("#2.0 Parent Meeting", s[12]);
+            Assert.Contains("[Label DueDate] Due Date: ", s[7]);
+            Assert.Contains("[Label Title] Parent Meeting", s[8]);
+            Assert.Contains("[Label desc1] Class teachers meet parents in the main hall.", s[8]);
+            Assert.DoesNotContain("[Label DueDate] Due Date", s[8]);
+            Assert.DoesNotContain("[Label attachement]", s[8]);
+            Assert.Contains("[HtmlLabel desc] <p>The school is <b>closed</b>", s[9]);
+            Assert.Contains("#0.0 New | Due Date Passed", s[13]);
+            Assert.Contains("#1.0 School Closed", s[13]);
+            Assert.Contains("#2.0 Parent Meeting", s[13]);
         }
 
         [Fact]
@@ -40,12 +42,12 @@ namespace sollaRia.Tests
         {
             using var phone = new Phone();
             var s = phone.Run(Circulars("RIVER", "S1001", "river123", "pick CircularView Term Fees", "tap Click to view Attached File",
-                "answer Bank Slip Sample.png", "back", "pick CircularView Sports Day", "tap Click to view Attached File"));
+                "answer Bank Slip Sample.png", "back", "pick CircularView 4.0 ImageButton"));
             Assert.Contains("== Picker: Select Attached File ==\n[Answer] Fee Notice.pdf\n[Answer] Bank Slip Sample.png\n[Answer] Cancel", s[8]);
             Assert.Contains("[WebView webView] " + phone.PortalUrl + "uploads/circular/1/bank_slip.png", s[9]);
             Assert.Contains("== Page: Circular (CircularPage) ==", s[10]);
-            Assert.Contains("== Page: Attachment (AttachmentPage) ==", s[12]);
-            Assert.Contains("[SfPdfViewer pdfViewer1] 595 bytes", s[12]);
+            Assert.Contains("== Page: Attachment (AttachmentPage) ==", s[11]);
+            Assert.Contains("[SfPdfViewer pdfViewer1] 595 bytes", s[11]);
         }
 
         [Fact]

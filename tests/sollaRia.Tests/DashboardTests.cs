@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace sollaRia.Tests
@@ -18,7 +19,7 @@ namespace sollaRia.Tests
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
         [Fact]
-        public void Dashboard_shows_the_student_and_the_portals_counts_and_the_quiz_banner_opens_the_quizzes()
+        public async Task Dashboard_shows_the_student_and_the_portals_counts_and_the_quiz_banner_opens_the_quizzes()
         {
             using var phone = new Phone();
             var s = phone.Run(Then("tap QuizAlert"));
@@ -30,8 +31,8 @@ namespace sollaRia.Tests
             Assert.Contains("[ResizeableFontLabel TotalStudents] 2\n", s[4]);   // agenda
             Assert.Contains("[ResizeableFontLabel PickupStudents] 2\n", s[4]);  // homework
             Assert.Contains("[ResizeableFontLabel DroppedStudents] 3\n", s[4]); // circulars
-            var reply = new HttpClient().PostAsync(phone.PortalUrl + "api/index.php?student/dashboard",
-                new FormUrlEncodedContent(new Dictionary<string, string> { ["unit_id"] = "1", ["student_id"] = "S1001" })).Result.Content.ReadAsStringAsync().Result;
+            var reply = await (await new HttpClient().PostAsync(phone.PortalUrl + "api/index.php?student/dashboard",
+                new FormUrlEncodedContent(new Dictionary<string, string> { ["unit_id"] = "1", ["student_id"] = "S1001" }))).Content.ReadAsStringAsync();
             int attendance = int.Parse(Regex.Match(reply, "\"attendance\":(\\d+)").Groups[1].Value);
             Assert.InRange(attendance, 0, 100);
             Assert.Contains("[ResizeableFontLabel NotPickedStudents] " + attendance + "%\n", s[4]);

@@ -40,11 +40,12 @@ namespace sollaRia.Tests
             var s = phone.Run(As("RIVER", "S1001", "river123",
                 "pick dataGrid Fractions Check 6", "tap Start", "tap 3/4", "tap Next", "tap 1", "tap ImageButton", "tap Close Image",
                 "tap checkbox", "tap Next", "tap Previous", "pick questionListView 0", "tap Clear Selection",
-                "tap Close", "answer Yes", "menu", "tap Quiz", "pick dataGrid Fractions Check 6", "tap Start", "tap Next"));
+                "tap Close", "answer Yes", "menu", "tap Quiz", "pick dataGrid Fractions Check 6", "tap Start", "tap Next", "tap Clear Selection"));
             Assert.Contains("Question No.1 of 3", s[8]);
             Assert.Contains("[SfRadioButton] ( ) 3/4", s[8]);
             Assert.Contains("[Label Attempted] 0", s[8]);
             Assert.Contains("[Label notAttempt] 3", s[8]);
+            Assert.Contains("[SfListView questionListView]\n  #0 1\n  #1 2\n  #2 3", s[8]);
             Assert.Contains("[SfRadioButton] (o) 3/4", s[9]);
             Assert.Contains("[Label Attempted] 1", s[9]);
             Assert.Contains("[Label notAttempt] 2", s[9]);
@@ -53,7 +54,7 @@ namespace sollaRia.Tests
             Assert.Contains("[SfRadioButton] (o) 1", s[11]);
             Assert.Contains("[Label Attempted] 2", s[11]);
             Assert.Contains("[Button] Close Image", s[12]);        // the option's image zoomed
-            Assert.DoesNotContain("Close Image", s[13]);
+            Assert.DoesNotContain("[Button] Close Image", s[13]);
             Assert.Contains("[CheckBox checkbox] [x]", s[14]);     // marked for review
             Assert.Contains("[Label markedasreview] 1", s[14]);
             Assert.Contains("Question No.3 of 3", s[15]);
@@ -68,9 +69,11 @@ namespace sollaRia.Tests
             Assert.Contains("[Label notAttempt] 2", s[18]);
             Assert.Contains("== Page: Home (Dasboard) ==", s[20]);
             // the next start of the quiz shows what the portal kept: the cleared answer and the picture chosen
-            Assert.Contains("[SfRadioButton] ( ) 3/4", s[25]);
-            Assert.Contains("[Label Attempted] 1", s[25]);
-            Assert.Contains("[SfRadioButton] (o) 1", s[26]);
+            Assert.Contains("[SfRadioButton] ( ) 3/4", s[24]);
+            Assert.Contains("[Label Attempted] 1", s[24]);
+            Assert.Contains("[SfRadioButton] (o) 1", s[25]);
+            Assert.Contains("[Label quizObtainedMarks] Attemped Marks: 0", s[26]);
+            Assert.Contains("[Label Attempted] 0", s[26]);
         }
 
         [Fact]
