@@ -16,7 +16,9 @@ namespace sollaRia.Tests
         public void Live_class_shows_its_header_countdown_chat_and_lessons_and_opens_a_lesson_file()
         {
             using var phone = new Phone();
+            var started = DateTime.Now.TimeOfDay;
             var s = phone.Run(SignIn("RIVER", "S1001", "river123").Concat(new[] { "pick dataGrid 0 2", "wait 2", "pick dataGrid 0", "tap ImageButton", "back" }).ToArray());
+            var ended = DateTime.Now.TimeOfDay;
             Assert.Contains("== Page: Study Hall's Class Room (LiveClassPage) ==", s[5]);
             Assert.Contains("[Label subject] Study Hall", s[5]);
             Assert.Contains("[Label teacher] Ms. Perera", s[5]);
@@ -27,7 +29,8 @@ namespace sollaRia.Tests
             Assert.Contains("[Label novideo] No Lesson Video Available", s[5]);
 
             var left = TimeSpan.Parse(Regex.Match(s[6], @"\[Label rt\] (\d\d:\d\d:\d\d)").Groups[1].Value, CultureInfo.InvariantCulture);
-            Assert.InRange((new TimeSpan(23, 59, 0) - DateTime.Now.TimeOfDay - left).Duration().TotalSeconds, 0, 15);
+            var end = new TimeSpan(23, 59, 0);   // the class ends at 23:59; the screen was read during the run
+            Assert.InRange(left, end - ended - TimeSpan.FromSeconds(2), end - started + TimeSpan.FromSeconds(2));
 
             Assert.Contains("== Popup: Lesson 1 Details ==", s[7]);
             Assert.Contains("[Label] Revise chapter 3 and ask questions in the chat.", s[7]);

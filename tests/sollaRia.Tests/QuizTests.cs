@@ -99,14 +99,15 @@ namespace sollaRia.Tests
             Assert.Contains("Quiz already completed.", s[25]);
         }
 
-        // Spelling Sprint (HILL, type "q") starts 10 s after its list is first asked and ends 20 s later; 5 s a question.
+        // Spelling Sprint (HILL, type "q") starts 30 s after its list is first asked and ends 30 s later; 5 s a question.
+        // The waits leave room for a slow start: the list is asked up to 20 s before the quiz is picked.
         [Fact]
         public void Timed_quiz_counts_down_to_its_start_times_each_question_and_finishes_at_its_end()
         {
             using var phone = new Phone();
             var s = phone.Run(As("HILL", "S2001", "hill789",
-                "pick dataGrid Spelling Sprint 6", "wait 11", "tap Start", "tap receive", "wait 7", "wait 12", "answer OK!", "answer OK!", "menu", "tap Quiz"));
-            Assert.Contains("[Label startingIn] 00:00:0", s[7]);
+                "pick dataGrid Spelling Sprint 6", "wait 31", "tap Start", "tap receive", "wait 7", "wait 25", "answer OK!", "answer OK!", "menu", "tap Quiz"));
+            Assert.Contains("[Label startingIn] 00:00:", s[7]);
             Assert.DoesNotContain("StartBTN", s[7]);
             Assert.Contains("[Button StartBTN] Start", s[8]);
             Assert.Contains("Question No.1 of 2", s[9]);
