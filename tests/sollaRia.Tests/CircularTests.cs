@@ -8,8 +8,7 @@ namespace sollaRia.Tests
     {
         // Signs in (commands 1-4), opens the menu (5) and the circulars (6), then the rest from 7 on.
         static string[] Circulars(string school, string id, string password, params string[] then) =>
-            new[] { "type SchoolCodeField " + school, "type StudentIDField " + id, "type PasswordField " + password, "tap Login",
-                "menu", "pick menuList Circular" }.Concat(then).ToArray();
+            Phone.SignIn(school, id, password, new[] { "menu", "pick menuList Circular" }.Concat(then).ToArray());
 
         [Fact]
         public void Circulars_are_grouped_by_day_newest_first_and_a_tapped_one_is_seen()

@@ -13,9 +13,7 @@ namespace sollaRia.Tests
     public class DashboardTests
     {
         const string Home = "== Page: Home (Dasboard) ==";
-        static readonly string[] LogIn = { "type SchoolCodeField RIVER", "type StudentIDField S1001", "type PasswordField river123", "tap Login" };
-
-        static string[] Then(params string[] commands) => LogIn.Concat(commands).ToArray();
+        static string[] Then(params string[] commands) => Phone.SignIn("RIVER", "S1001", "river123", commands);
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace sollaRia.Tests
@@ -7,21 +8,13 @@ namespace sollaRia.Tests
     // Homework and agenda on the device: lists, details, seen marks, files and the homework upload.
     public class HomeworkAgendaTests
     {
-        static readonly string[] River = { "type SchoolCodeField RIVER", "type StudentIDField S1001", "type PasswordField river123", "tap Login", "menu" };
-
-        static string[] With(string[] first, params string[] then)
-        {
-            var all = new string[first.Length + then.Length];
-            first.CopyTo(all, 0);
-            then.CopyTo(all, first.Length);
-            return all;
-        }
+        static string[] River(params string[] then) => Phone.SignIn("RIVER", "S1001", "river123", new[] { "menu" }.Concat(then).ToArray());
 
         [Fact]
         public void Homework_list_detail_seen_mark_and_teacher_file()
         {
             using var phone = new Phone();
-            var s = phone.Run(With(River, "pick menuList Homework", "pick HomeWorkView 3.0", "pick HomeWorkView 1.0",
+            var s = phone.Run(River("pick menuList Homework", "pick HomeWorkView 3.0", "pick HomeWorkView 1.0",
                 "tap Click to view Attached Homework", "back"));
             var list = s[6];
             Assert.Contains("[Group] " + DateTime.Today.ToString("yyyy-MM-dd") + "\n  #0.0 New | Due Date: ", list);
@@ -46,7 +39,7 @@ namespace sollaRia.Tests
             try
             {
                 using var phone = new Phone();
-                var s = phone.Run(With(River, "pick menuList Homework", "pick HomeWorkView 2.0 Upload", "choose " + file,
+                var s = phone.Run(River("pick menuList Homework", "pick HomeWorkView 2.0 Upload", "choose " + file,
                     "pick HomeWorkView 2.0", "tap Click to view Uploaded Homework"));
                 Assert.Contains("#2.0 Due Date: ", s[6]);
                 Assert.Contains("== File picker ==", s[7]);
@@ -64,7 +57,7 @@ namespace sollaRia.Tests
         public void Agenda_list_detail_seen_mark_and_file()
         {
             using var phone = new Phone();
-            var s = phone.Run(With(River, "pick menuList Agenda", "pick AgendaView 0.0", "tap View Attachment", "back"));
+            var s = phone.Run(River("pick menuList Agenda", "pick AgendaView 0.0", "tap View Attachment", "back"));
             Assert.Contains("[Group] " + DateTime.Today.ToString("MMMM dd, yyyy") + "\n  #0.0 New | Art Supplies | Bring crayons, glue and scissors tomorrow.", s[6]);
             Assert.Contains("#2.0 Field Trip |", s[6]);
             Assert.Contains("[Label Title] Art Supplies\n[Label desc1] Bring crayons, glue and scissors tomorrow.\n[Label attachement] View Attachment", s[7]);
@@ -77,10 +70,10 @@ namespace sollaRia.Tests
         public void Offline_with_empty_cached_lists_the_retries_stop_and_reload()
         {
             using var phone = new Phone();
-            var s = phone.Run("type SchoolCodeField HILL", "type StudentIDField S2002", "type PasswordField hill654", "tap Login",
+            var s = phone.Run(Phone.SignIn("HILL", "S2002", "hill654",
                 "menu", "pick menuList Homework", "menu", "pick menuList Agenda", "offline",
                 "menu", "pick menuList Homework", "answer OK!", "answer OK!", "answer OK!", "answer OK!",
-                "menu", "pick menuList Agenda", "online", "answer OK!");
+                "menu", "pick menuList Agenda", "online", "answer OK!"));
             Assert.Contains("[Label nolist] No Homework Available", s[6]);
             Assert.Contains("[Label nolist] No Agenda Available", s[8]);
             // homework: the empty cache retries a few times, then stops asking

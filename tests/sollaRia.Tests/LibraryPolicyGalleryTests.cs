@@ -8,7 +8,7 @@ namespace sollaRia.Tests
     public class LibraryPolicyGalleryTests
     {
         static string[] LoggedIn(params string[] then) =>
-            new[] { "type SchoolCodeField RIVER", "type StudentIDField S1001", "type PasswordField river123", "tap Login" }.Concat(then).ToArray();
+            Phone.SignIn("RIVER", "S1001", "river123", then);
 
         [Fact]
         public void Book_categories_show_their_counts_search_and_open_the_books()

@@ -9,8 +9,7 @@ namespace sollaRia.Tests
 {
     public class LiveClassTimetableAttendanceTests
     {
-        static string[] SignIn(string school, string id, string password) =>
-            new[] { "type SchoolCodeField " + school, "type StudentIDField " + id, "type PasswordField " + password, "tap Login" };
+        static string[] SignIn(string school, string id, string password) => Phone.SignIn(school, id, password);
 
         [Fact]
         public void Live_class_shows_its_header_countdown_chat_and_lessons_and_opens_a_lesson_file()

@@ -27,6 +27,10 @@ namespace sollaRia.Tests
             PortalUrl = "http://127.0.0.1:" + port + "/renlelio/";
         }
 
+        /// <summary>The commands that sign a student in from the login screen, then the rest.</summary>
+        public static string[] SignIn(string school, string id, string password, params string[] then) =>
+            new[] { "type SchoolCodeField " + school, "type StudentIDField " + id, "type PasswordField " + password, "tap Login" }.Concat(then).ToArray();
+
         /// <summary>Starts the app, sends the commands, quits; [0] is the first screen, [i] the screen after command i.</summary>
         public string[] Run(params string[] commands)
         {

@@ -6,7 +6,7 @@ namespace sollaRia.Tests
     public class QuizTests
     {
         static string[] As(string school, string id, string password, params string[] then) =>
-            new[] { "type SchoolCodeField " + school, "type StudentIDField " + id, "type PasswordField " + password, "tap Login", "menu", "tap Quiz" }.Concat(then).ToArray();
+            Phone.SignIn(school, id, password, new[] { "menu", "tap Quiz" }.Concat(then).ToArray());
 
         // The grid row (Subject | Title | Marks | Start Time | End Time | Date | Option) of a quiz, by its title.
         static string[] Row(string screen, string title) =>
