@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using Microsoft.AspNetCore.Http;
 
 namespace SchoolPortal
@@ -19,6 +21,7 @@ namespace SchoolPortal
         readonly Dictionary<string, byte[]> files = new(); // uploaded files by path under the base URL
         readonly List<Dictionary<string, string>> feedback = new(), resets = new(), entries = new();
         IFormCollection form;
+        static readonly JsonSerializerOptions Json = new() { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }; // names as written
 
         public Portal(Data data)
         {
@@ -28,95 +31,101 @@ namespace SchoolPortal
 
         public byte[] Upload(string path) { lock (this) return files.TryGetValue(path, out var b) ? b : null; }
 
-        // query is the raw query string, e.g. "?student/login" or "?Parent_App//gallery".
-        public object Handle(string query, IFormCollection posted, string baseUrl)
+        // query is the raw query string, e.g. "?student/login" or "?Parent_App//gallery". The reply is
+        // built and written out as JSON while the lock is held: its queries read the form and the shared state.
+        public string Handle(string query, IFormCollection posted, string baseUrl)
         {
             var name = query.TrimStart('?').Split('&')[0].Split('/', StringSplitOptions.RemoveEmptyEntries).LastOrDefault() ?? "";
             lock (this)
             {
                 form = posted;
-                switch (name)
-                {
-                    case "api_url": return Ok(new { list = db.schools.Select(x => new { x.code, url = baseUrl, x.system, x.unit_id }) });
-                    case "login": return Login();
-                    case "forgotpassword": return Forgot();
-                    case "app_faq": return Ok(new { app_faq = db.faqs });
-                    case "feedback": return Feedback();
-                    case "school_noticeboard": return Notices();
-                    case "gallery": return Gallery();
-                    case "gallery_album": return Album();
-                }
-                var s = db.students.FirstOrDefault(x => x.student_id == F("student_id"));
-                if (s == null) return Err("Student not found. Please log in again.");
-                var school = db.schools.First(x => x.unit_id == s.unit_id);
-                switch (name)
-                {
-                    case "change_password":
-                        if (F("password").Trim() == "") return Err("Password cannot be empty.");
-                        s.password = F("password");
-                        return Ok(new { }, "Password changed successfully.");
-                    case "dashboard":
-                        return Ok(new { dashboard_info = new { s.student_id, homework = Unseen(db.homework, s), circular = Unseen(db.circulars, s), agenda = Unseen(db.agenda, s), attendance = Present(s) }, time = Now() });
-                    case "student_circular_v2": case "circular":
-                        return Ok(new { path = "uploads/circular/", circular = For(db.circulars, s).Select(p => new { p.id, p.text_type, seen_status = Seen(p, s), circular = p.text, type = p.type ?? "", p.title, date = Stamp(p.day, p.time), due_date = p.due_day == null ? "" : Stamp(p.due_day.Value, p.due_time), p.time, p.file, p.file_name, circular_attachment = p.attachments ?? new() }) });
-                    case "student_homework":
-                        return Ok(new { path = "uploads/homework/", homework = For(db.homework, s).Select(p => new { p.id, work_id = WorkId(p, s), p.text_type, p.title, circular = p.text, date = Stamp(p.day, p.time), due_date = p.due_day == null ? "" : Stamp(p.due_day.Value, p.due_time), p.file, allowUpload = work.TryGetValue((p.id, s.student_id), out var w) ? w.file : p.upload ? "1" : "", homework_upload_date = w.file == null ? "" : Iso(w.at), p.time, seen_status = Seen(p, s), p.file_name, p.remarks }) });
-                    case "student_agenda":
-                        return Ok(new { path = "uploads/class_agenda/", homework = For(db.agenda, s).Select(p => new { p.id, p.title, p.text_type, circular = p.text, date = Stamp(p.day, p.time), p.file, allowUpload = "", p.time, seen_status = Seen(p, s), p.file_name }) });
-                    case "update_circular_status": return MarkSeen(db.circulars, "circular_id", s, "Circular");
-                    case "update_homework_status": return MarkSeen(db.homework, "homework_id", s, "Homework");
-                    case "update_agenda_status": return MarkSeen(db.agenda, "agenda_id", s, "Agenda");
-                    case "upload_homework": return UploadHomework(s, school);
-                    case "school_period":
-                        return Ok(new { periods_list = school.periods.Select((p, i) => new { id = i + 1, period_no = i + 1, start_time = p[0], end_time = p[1] }), week_list = school.days_off.Select((d, i) => new { id = i + 1, day = d }) });
-                    case "timetable":
-                        var tt = db.timetables.FirstOrDefault(t => t.unit_id == s.unit_id && t.class_id == s.class_id);
-                        if (tt == null) return Err("No timetable has been set for your class.");
-                        return Ok(new { time_table = tt.days.SelectMany(d => d.Value.Select((sub, i) => new { day = d.Key, period_no = i + 1, subject = sub, start_time = school.periods[i][0], end_time = school.periods[i][1], teacher = tt.subjects[sub][1] })) });
-                    case "student_history_attendance": return Attendance(s, school, F("duration"));
-                    case "live_class":
-                        return Ok(new { path = baseUrl + "uploads/live_class/", time_table = Live(s).Select(l => new { l.class_id, s.section_id, start_time = l.start, end_time = l.end, l.subject_id, l.p_id, status = IsLive(l) ? "Enter Class" : "Not Live", l.subject, s.section, @class = s.@class, l.teacher, videoLink = l.video }) });
-                    case "start_class":
-                        var lc = Live(s).FirstOrDefault(l => l.p_id == F("p_id"));
-                        if (lc == null) return Err("Class not found.");
-                        if (!IsLive(lc)) return Err("This class is not live now.");
-                        entries.Add(new() { ["p_id"] = lc.p_id, ["student_id"] = s.student_id, ["at"] = Iso(DateTime.Now) });
-                        return Ok(new { }, "Welcome to " + lc.subject + ".");
-                    case "online_lessons":
-                        var lo = Live(s).FirstOrDefault(l => l.p_id == F("p_id"));
-                        if (lo == null) return Err("Class not found.");
-                        return Ok(new { path = "uploads/online_lesson/", online_lesson = lo.lessons.Select(x => new { x.work, time = Stamp(x.day, x.time), x.file, x.file_name }) });
-                    case "quiz_list":
-                        foreach (var q in Quizzes(s).Where(q => q.start_time.StartsWith("+"))) // "+SECONDS": that long after the list is first asked
-                            (q.start_time, q.end_time) = (Clock(q.start_time), Clock(q.end_time));
-                        return Ok(new { quiz = Quizzes(s).Select(q => new { q.exam_id, q.subject_id, q.subject, q.title, marks = Num(q.questions.Sum(x => Dec(x.marks))), q.start_time, q.end_time, q.quiz_type, publish_date = Day(q.day), status = submitted.Contains((q.exam_id, s.student_id)) ? "1" : "0", q.question_shuffled, q.answer_shuffled }) });
-                    case "is_student_submit": case "quiz_questions": case "add_point": case "quiz_submit":
-                        var quiz = Quizzes(s).FirstOrDefault(q => q.exam_id == F("exam_id"));
-                        return quiz == null ? Err("Quiz not found.") : QuizCall(name, quiz, s);
-                    case "book_category":
-                        return Ok(new { category = db.book_categories.Where(c => c.unit_id == s.unit_id).Select(c => { var n = db.books.Count(b => b.category_id == c.id); return new { c.id, c.name, status = n, count = n.ToString() }; }) });
-                    case "book_list":
-                        var cat = F("category_id");
-                        return Ok(new { path = "uploads/book_cover/", book = Books(s).Where(b => cat == "0" || b.category_id.ToString() == cat).Select(b => new { b.id, b.category_id, b.title, b.link, author = b.author ?? "", available_copy = Available(b).ToString(), b.photo, status = Latest(b.id, s)?.status.ToLower() ?? "" }) });
-                    case "book_info":
-                        var book = Books(s).FirstOrDefault(b => b.id.ToString() == F("book_id"));
-                        if (book == null) return Err("Book not found.");
-                        var r = Latest(book.id, s);
-                        return Ok(new { book_info = new { id = book.id, issue_date = Day(r?.issue_day), request_date = Day(r?.request_day), expiry_date = Day(r?.status == "Request" ? r.request_day + 3 : null), return_date = Day(r?.return_day), comments = r?.comments ?? "" } });
-                    case "issue_book":
-                        var want = Books(s).FirstOrDefault(b => b.id.ToString() == F("book_id"));
-                        if (want == null) return Err("Book not found.");
-                        if (Latest(want.id, s)?.status is "Request" or "Issue") return Err("You have already requested or borrowed this book.");
-                        if (Available(want) <= 0) return Err("No copy of this book is available now.");
-                        db.book_requests.Add(new BookRequest { id = db.book_requests.Count + 1, book_id = want.id, student_id = s.student_id, status = "Request", request_day = (DateTime.Today - today).Days });
-                        return Ok(new { }, "Your request for \"" + want.title + "\" has been sent to the library.");
-                    case "book_issue_history":
-                        return Ok(new { book_history = db.book_requests.Where(x => x.student_id == s.student_id).Select(x => new { x.id, book_name = db.books.First(b => b.id == x.book_id).title, issue_date = Day(x.issue_day), request_date = Day(x.request_day), expiry_date = Day(x.status == "Request" ? x.request_day + 3 : null), return_date = Day(x.return_day), x.comments, x.status }) });
-                    case "school_policy":
-                        return Ok(new { school_policy = db.policies.Where(p => p.unit_id == s.unit_id).Select(p => new { p.id, p.title, p.description, p.file, fileview = p.file != "" }) });
-                }
-                return Err("Unknown request: " + name);
+                return JsonSerializer.Serialize(Reply(name, baseUrl), Json);
             }
+        }
+
+        object Reply(string name, string baseUrl)
+        {
+            switch (name)
+            {
+                case "api_url": return Ok(new { list = db.schools.Select(x => new { x.code, url = baseUrl, x.system, x.unit_id }) });
+                case "login": return Login();
+                case "forgotpassword": return Forgot();
+                case "app_faq": return Ok(new { app_faq = db.faqs });
+                case "feedback": return Feedback();
+                case "school_noticeboard": return Notices();
+                case "gallery": return Gallery();
+                case "gallery_album": return Album();
+            }
+            var s = db.students.FirstOrDefault(x => x.student_id == F("student_id"));
+            if (s == null) return Err("Student not found. Please log in again.");
+            var school = db.schools.First(x => x.unit_id == s.unit_id);
+            switch (name)
+            {
+                case "change_password":
+                    if (F("password").Trim() == "") return Err("Password cannot be empty.");
+                    s.password = F("password");
+                    return Ok(new { }, "Password changed successfully.");
+                case "dashboard":
+                    return Ok(new { dashboard_info = new { s.student_id, homework = Unseen(db.homework, s), circular = Unseen(db.circulars, s), agenda = Unseen(db.agenda, s), attendance = Present(s) }, time = Now() });
+                case "student_circular_v2": case "circular":
+                    return Ok(new { path = "uploads/circular/", circular = For(db.circulars, s).Select(p => new { p.id, p.text_type, seen_status = Seen(p, s), circular = p.text, type = p.type ?? "", p.title, date = Stamp(p.day, p.time), due_date = p.due_day == null ? "" : Stamp(p.due_day.Value, p.due_time), p.time, p.file, p.file_name, circular_attachment = p.attachments ?? new() }) });
+                case "student_homework":
+                    return Ok(new { path = "uploads/homework/", homework = For(db.homework, s).Select(p => new { p.id, work_id = WorkId(p, s), p.text_type, p.title, circular = p.text, date = Stamp(p.day, p.time), due_date = p.due_day == null ? "" : Stamp(p.due_day.Value, p.due_time), p.file, allowUpload = work.TryGetValue((p.id, s.student_id), out var w) ? w.file : p.upload ? "1" : "", homework_upload_date = w.file == null ? "" : Iso(w.at), p.time, seen_status = Seen(p, s), p.file_name, p.remarks }) });
+                case "student_agenda":
+                    return Ok(new { path = "uploads/class_agenda/", homework = For(db.agenda, s).Select(p => new { p.id, p.title, p.text_type, circular = p.text, date = Stamp(p.day, p.time), p.file, allowUpload = "", p.time, seen_status = Seen(p, s), p.file_name }) });
+                case "update_circular_status": return MarkSeen(db.circulars, "circular_id", s, "Circular");
+                case "update_homework_status": return MarkSeen(db.homework, "homework_id", s, "Homework");
+                case "update_agenda_status": return MarkSeen(db.agenda, "agenda_id", s, "Agenda");
+                case "upload_homework": return UploadHomework(s, school);
+                case "school_period":
+                    return Ok(new { periods_list = school.periods.Select((p, i) => new { id = i + 1, period_no = i + 1, start_time = p[0], end_time = p[1] }), week_list = school.days_off.Select((d, i) => new { id = i + 1, day = d }) });
+                case "timetable":
+                    var tt = db.timetables.FirstOrDefault(t => t.unit_id == s.unit_id && t.class_id == s.class_id);
+                    if (tt == null) return Err("No timetable has been set for your class.");
+                    return Ok(new { time_table = tt.days.SelectMany(d => d.Value.Select((sub, i) => new { day = d.Key, period_no = i + 1, subject = sub, start_time = school.periods[i][0], end_time = school.periods[i][1], teacher = tt.subjects[sub][1] })) });
+                case "student_history_attendance": return Attendance(s, school, F("duration"));
+                case "live_class":
+                    return Ok(new { path = baseUrl + "uploads/live_class/", time_table = Live(s).Select(l => new { l.class_id, s.section_id, start_time = l.start, end_time = l.end, l.subject_id, l.p_id, status = IsLive(l) ? "Enter Class" : "Not Live", l.subject, s.section, @class = s.@class, l.teacher, videoLink = l.video }) });
+                case "start_class":
+                    var lc = Live(s).FirstOrDefault(l => l.p_id == F("p_id"));
+                    if (lc == null) return Err("Class not found.");
+                    if (!IsLive(lc)) return Err("This class is not live now.");
+                    entries.Add(new() { ["p_id"] = lc.p_id, ["student_id"] = s.student_id, ["at"] = Iso(DateTime.Now) });
+                    return Ok(new { }, "Welcome to " + lc.subject + ".");
+                case "online_lessons":
+                    var lo = Live(s).FirstOrDefault(l => l.p_id == F("p_id"));
+                    if (lo == null) return Err("Class not found.");
+                    return Ok(new { path = "uploads/online_lesson/", online_lesson = lo.lessons.Select(x => new { x.work, time = Stamp(x.day, x.time), x.file, x.file_name }) });
+                case "quiz_list":
+                    foreach (var q in Quizzes(s).Where(q => q.start_time.StartsWith("+"))) // "+SECONDS": that long after the list is first asked
+                        (q.start_time, q.end_time) = (Clock(q.start_time), Clock(q.end_time));
+                    return Ok(new { quiz = Quizzes(s).Select(q => new { q.exam_id, q.subject_id, q.subject, q.title, marks = Num(q.questions.Sum(x => Dec(x.marks))), q.start_time, q.end_time, q.quiz_type, publish_date = Day(q.day), status = submitted.Contains((q.exam_id, s.student_id)) ? "1" : "0", q.question_shuffled, q.answer_shuffled }) });
+                case "is_student_submit": case "quiz_questions": case "add_point": case "quiz_submit":
+                    var quiz = Quizzes(s).FirstOrDefault(q => q.exam_id == F("exam_id"));
+                    return quiz == null ? Err("Quiz not found.") : QuizCall(name, quiz, s);
+                case "book_category":
+                    return Ok(new { category = db.book_categories.Where(c => c.unit_id == s.unit_id).Select(c => { var n = db.books.Count(b => b.category_id == c.id); return new { c.id, c.name, status = n, count = n.ToString() }; }) });
+                case "book_list":
+                    var cat = F("category_id");
+                    return Ok(new { path = "uploads/book_cover/", book = Books(s).Where(b => cat == "0" || b.category_id.ToString() == cat).Select(b => new { b.id, b.category_id, b.title, b.link, author = b.author ?? "", available_copy = Available(b).ToString(), b.photo, status = Latest(b.id, s)?.status.ToLower() ?? "" }) });
+                case "book_info":
+                    var book = Books(s).FirstOrDefault(b => b.id.ToString() == F("book_id"));
+                    if (book == null) return Err("Book not found.");
+                    var r = Latest(book.id, s);
+                    return Ok(new { book_info = new { id = book.id, issue_date = Day(r?.issue_day), request_date = Day(r?.request_day), expiry_date = Day(r?.status == "Request" ? r.request_day + 3 : null), return_date = Day(r?.return_day), comments = r?.comments ?? "" } });
+                case "issue_book":
+                    var want = Books(s).FirstOrDefault(b => b.id.ToString() == F("book_id"));
+                    if (want == null) return Err("Book not found.");
+                    if (Latest(want.id, s)?.status is "Request" or "Issue") return Err("You have already requested or borrowed this book.");
+                    if (Available(want) <= 0) return Err("No copy of this book is available now.");
+                    db.book_requests.Add(new BookRequest { id = db.book_requests.Count + 1, book_id = want.id, student_id = s.student_id, status = "Request", request_day = (DateTime.Today - today).Days });
+                    return Ok(new { }, "Your request for \"" + want.title + "\" has been sent to the library.");
+                case "book_issue_history":
+                    return Ok(new { book_history = db.book_requests.Where(x => x.student_id == s.student_id).Select(x => new { x.id, book_name = db.books.First(b => b.id == x.book_id).title, issue_date = Day(x.issue_day), request_date = Day(x.request_day), expiry_date = Day(x.status == "Request" ? x.request_day + 3 : null), return_date = Day(x.return_day), x.comments, x.status }) });
+                case "school_policy":
+                    return Ok(new { school_policy = db.policies.Where(p => p.unit_id == s.unit_id).Select(p => new { p.id, p.title, p.description, p.file, fileview = p.file != "" }) });
+            }
+            return Err("Unknown request: " + name);
         }
 
         string F(string key) => form?[key].ToString() ?? "";

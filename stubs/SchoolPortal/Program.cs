@@ -3,8 +3,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Encodings.Web;
-using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -44,7 +42,6 @@ namespace SchoolPortal
             var portal = new Portal(Data.Load(Path.Combine(dir, "data.json")));
             var uploads = Path.GetFullPath(Path.Combine(dir, "uploads")) + Path.DirectorySeparatorChar;
             var types = new FileExtensionContentTypeProvider();
-            var json = new JsonSerializerOptions { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }; // names as written
             app.MapGet("/renlelio/uploads/{**file}", (string file) =>
             {
                 if (!types.TryGetContentType(file ?? "", out var type)) type = "application/octet-stream";
@@ -58,7 +55,7 @@ namespace SchoolPortal
                 var form = c.Request.HasFormContentType ? await c.Request.ReadFormAsync() : null;
                 var reply = portal.Handle(c.Request.QueryString.Value ?? "", form,
                     "http://" + c.Request.Host + "/renlelio/");
-                return Results.Json(reply, json);
+                return Results.Text(reply, "application/json; charset=utf-8");
             });
             return app;
         }
