@@ -56,6 +56,7 @@ namespace DeviceStandIn
                 case "answer": return Hooks.Answer(rest) ? null : "nothing to answer with " + rest;
                 case "choose": return Hooks.Choose(rest) ? null : "no file pick waits for " + rest;
                 case "back": s.Activity.OnBackPressed(); return null;
+                case "outside": return Hooks.TapOutside();
                 case "menu":
                     for (var p = Application.Current?.MainPage; p != null; p = (p as NavigationPage)?.CurrentPage)
                         if (p is FlyoutPage f) { f.IsPresented = true; return null; }
@@ -107,11 +108,12 @@ namespace DeviceStandIn
         {
             switch (list)
             {
-                case FlowListView f when col != null: return RowButton(f, row, col);
+                case FlowListView f when col != null: return RowButton(f, f.FlowColumnTemplate, row, col);
                 case FlowListView f: f.TapItem(row.Item); return null;
+                case SfListView l when col != null: return RowButton(l, l.ItemTemplate, row, col);
                 case SfListView l: l.TapItem(row.Item); return null;
                 case SfDataGrid g: g.TapCell(row.Row + 1, int.Parse(col ?? "0")); return null;
-                case ListView lv when col != null: return RowButton(lv, row, col);
+                case ListView lv when col != null: return RowButton(lv, lv.ItemTemplate, row, col);
                 case ListView lv when row.Group >= 0: lv.NotifyRowTapped(row.Group, row.Row, null); return null;
                 case ListView lv: lv.NotifyRowTapped(row.Row, null); return null;
             }
@@ -119,11 +121,12 @@ namespace DeviceStandIn
         }
 
         /// <summary>A tap on a button of a list row ("pick LIST ROW BUTTON-TEXT", an unnamed image button by "ImageButton"): the row's cell realised, as the list shows it.</summary>
-        static string RowButton(ListView lv, Shown row, string text)
+        static string RowButton(Element list, DataTemplate t, Shown row, string text)
         {
-            var t = (lv as FlowListView)?.FlowColumnTemplate ?? (lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(row.Item, lv) : lv.ItemTemplate);
-            var cell = (Element)t.CreateContent(); // a cell, or a flow list's column view
-            cell.Parent = lv;
+            if (t is DataTemplateSelector sel)
+                t = sel.SelectTemplate(row.Item, list);
+            var cell = (Element)t.CreateContent(); // a cell, or a row's view
+            cell.Parent = list;
             cell.BindingContext = row.Item;
             var s = new Screen();
             s.Walk((cell as ViewCell)?.View ?? cell as View, null);
@@ -155,7 +158,10 @@ namespace DeviceStandIn
                     ?? rows.FirstOrDefault(l => l.Text == v) ?? rows.FirstOrDefault(l => l.Text.Split(" | ").Contains(v));
                 if (r == null && w.Length > 1 && rows.FirstOrDefault(l => l.Text.Split(" | ").Contains(string.Join(" ", w.SkipLast(1)))) is Shown cellRow)
                     return Row(el, cellRow, w[^1]); // "TEXT COL": column COL of the row that has a cell TEXT
-                return r == null ? "no row " + v : Row(el, r, r.Text == v || r.Text.Split(" | ").Contains(v) ? null : w.ElementAtOrDefault(1)); // found by a text: no column
+                if (r == null)
+                    return "no row " + v;
+                var byText = r.Text == v || r.Text.Split(" | ").Contains(v); // found by a text: no column
+                return Row(el, r, byText || w.Length < 2 ? null : string.Join(" ", w.Skip(1))); // a column, or a button's text
             }
             if (el is Layout group)
             {   // a radio group: its button with that text

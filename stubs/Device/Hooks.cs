@@ -46,6 +46,26 @@ namespace DeviceStandIn
 
         public static bool Choose(string path) => CrossFilePicker.Choose(path);
 
+        /// <summary>A tap outside the popup on top: a SfPopupLayout closes unless StaysOpen; a popup page's
+        /// OnBackgroundClicked decides. Returns an error line, or null.</summary>
+        public static string TapOutside()
+        {
+            if (HeadlessPlatform.Dialogs.Count > 0 || UserDialogs.Instance is HeadlessUserDialogs d && d.PendingPrompt != null)
+                return "a dialog is on top";
+            if (SfPopupLayout.OpenPopups.LastOrDefault() is SfPopupLayout layout)
+            {
+                if (!layout.StaysOpen)
+                    layout.Dismiss();
+                return null;
+            }
+            if (PopupNavigation.Instance.PopupStack.LastOrDefault() is Rg.Plugins.Popup.Pages.PopupPage page)
+            {
+                page.SendBackgroundClicked();
+                return null;
+            }
+            return "no popup";
+        }
+
         /// <summary>Answers the dialog on top: by a button's text; a prompt by Cancel, or with the text typed then OK.</summary>
         public static bool Answer(string text)
         {

@@ -52,7 +52,7 @@ namespace sollaRia.Tests
         public void Notices_mark_their_days_and_a_picked_day_lists_its_notices()
         {
             using var phone = new Phone();
-            var s = phone.Run(Then("pick calendar " + Day(3), "pick calendar " + Day(8), "pick calendar " + Day(1), "tap Sports Day"));
+            var s = phone.Run(Then("pick calendar " + Day(3), "pick calendar " + Day(8), "pick calendar " + Day(1), "tap Sports Day", "outside"));
             Assert.Contains("[SfCalendar calendar] (no date) marked: " + Day(-6) + ".." + Day(-4) + ", " + Day(-1) + ".." + Day(1) + ", " + Day(2) + ".." + Day(6) + ", " + Day(9) + "\n", s[4]);
             Assert.Contains("[ListView EventView]\n  #0 Sports Day | Event | Annual sports day.\n", s[4]); // today's
             Assert.Contains("[ListView EventView]\n  #0 Mid-term Exams | Exam | Mid-term exams for all grades.\n", s[5]);
@@ -60,6 +60,7 @@ namespace sollaRia.Tests
             Assert.DoesNotContain("[ListView EventView]", s[6]);
             Assert.Contains("  #0 Sports Day | Event | Annual sports day.", s[7]);
             Assert.Contains("== Popup: Sports Day ==\n[Label popupContent] Annual sports day.", s[8]);
+            Assert.DoesNotContain("== Popup", s[9]);
         }
 
         [Fact]

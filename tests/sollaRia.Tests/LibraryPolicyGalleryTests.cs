@@ -29,20 +29,18 @@ namespace sollaRia.Tests
         {
             using var phone = new Phone();
             var s = phone.Run(LoggedIn("menu", "pick menuList Library", "pick CategorylistView All Categories",
-                "type SearchBar moon", "type SearchBar ", "pick booklistView Seven Lanterns", "tap Issue Book", "answer Yes",
+                "type SearchBar moon", "type SearchBar ", "pick booklistView 2 Issue Book", "answer Yes",
                 "pick booklistView The River Path", "tap ImageButton"));
             Assert.Contains("  #0 The River Path | Author: A. Wickrama | Issued\n  #1 Moonlight Island | Author: L. Mendis | Not Available\n  #2 Seven Lanterns | Author: N/A | Issue Book\n  #3 Little Book of Cells | Author: R. Dias | Requested", s[7]);
             Assert.Contains("[SfListView booklistView]\n  #0 Moonlight Island | Author: L. Mendis | Not Available\n[Keyboard]", s[8]);
             Assert.Contains("  #5 Kings of the Island", s[9]);
-            Assert.Contains("== Popup: Seven Lanterns ==\n[Label] Author: N/A\n[Button] Issue Book", s[10]);
-            Assert.Contains("== Alert: Alert! ==\nAre you sure you want to Request this book?", s[11]);
-            Assert.Contains("  #2 Seven Lanterns | Author: N/A | Requested", s[12]);
-            Assert.DoesNotContain("== Popup", s[12]);
-            Assert.Contains("== Popup: The River Path ==", s[13]); // issued: its book_info
-            Assert.Contains("Return Due Date: </b>&#7;", s[13]);
-            Assert.Contains("Handle with care.", s[13]);
-            Assert.Contains("== Page: Attachment (AttachmentPage) ==", s[14]);
-            Assert.Matches(@"\[SfPdfViewer pdfViewer1\] \d+ bytes", s[14]);
+            Assert.Contains("== Alert: Alert! ==\nAre you sure you want to Request this book?", s[10]);
+            Assert.Contains("  #2 Seven Lanterns | Author: N/A | Requested", s[11]);
+            Assert.Contains("== Popup: The River Path ==", s[12]); // issued: its book_info
+            Assert.Contains("Return Due Date: </b>&#7;", s[12]);
+            Assert.Contains("Handle with care.", s[12]);
+            Assert.Contains("== Page: Attachment (AttachmentPage) ==", s[13]);
+            Assert.Matches(@"\[SfPdfViewer pdfViewer1\] \d+ bytes", s[13]);
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 // Stands in for Syncfusion.XForms.PopupLayout (SfPopupLayout of Syncfusion.Core.XForms) and its Android renderer's Init.
 // Show() (or IsOpen = true) builds the PopupView's content from its ContentTemplate as a real child and marks the popup
-// open; Dismiss() (or IsOpen = false) closes it. For the device stand-in: SfPopupLayout.OpenPopups lists the popups open
+// open; Dismiss() (or IsOpen = false) closes it, as does a tap outside it unless StaysOpen. For the device stand-in: SfPopupLayout.OpenPopups lists the popups open
 // now (the app shows them without placing them in a page), so the screen can print them and touches reach their content.
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -46,6 +46,8 @@ namespace Syncfusion.XForms.PopupLayout
 
         public static readonly BindableProperty IsOpenProperty = Bp.Create<SfPopupLayout, bool>(nameof(IsOpen), false, (b, o, n) => ((SfPopupLayout)b).OnIsOpenChanged((bool)n));
         public bool IsOpen { get => (bool)GetValue(IsOpenProperty); set => SetValue(IsOpenProperty, value); }
+        public static readonly BindableProperty StaysOpenProperty = Bp.Create<SfPopupLayout, bool>(nameof(StaysOpen));
+        public bool StaysOpen { get => (bool)GetValue(StaysOpenProperty); set => SetValue(StaysOpenProperty, value); } // false: a tap outside closes it
         public PopupView PopupView { get; }
 
         public SfPopupLayout() { PopupView = new PopupView { Parent = this }; }
