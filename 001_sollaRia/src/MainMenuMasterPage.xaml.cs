@@ -58,7 +58,24 @@ namespace sollaRia
         {
             foreach (var item in items)
             {
-                item.count = item.Id == 1 ? App.quizCount : item.Id == 2 ? App.agendaCount : item.Id == 3 ? App.homeworkCount : item.Id == 4 ? App.circularCount : null;
+                switch (item.Id)
+                {
+                    case 1:
+                        item.count = App.quizCount;
+                        break;
+                    case 2:
+                        item.count = App.agendaCount;
+                        break;
+                    case 3:
+                        item.count = App.homeworkCount;
+                        break;
+                    case 4:
+                        item.count = App.circularCount;
+                        break;
+                    default:
+                        item.count = null;
+                        break;
+                }
                 item.badge = !string.IsNullOrEmpty(item.count) && item.count != "0";
             }
             ListView.ItemsSource = new List<MainMenuPageItems>(items);

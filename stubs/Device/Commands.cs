@@ -19,14 +19,16 @@ namespace DeviceStandIn
         public static string Run(Session s, string line)
         {
             var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-            string verb = parts.Length > 0 ? parts[0].ToLowerInvariant() : "", rest = parts.Length > 1 ? parts[1] : "";
+            string verb = parts.Length > 0 ? parts[0].ToLowerInvariant() : "";
+            string rest = parts.Length > 1 ? parts[1] : "";
             var screen = s.Screen;
             string missing = "no element " + rest + (screen.LayerStart > 0 ? " on the popup or dialog on top" : "");
             (Shown el, string arg) Two()
             {   // NAME ARG, where NAME may hold spaces (a placeholder, a text): the longest prefix that names something
                 var words = rest.Split(' ');
                 for (int n = words.Length; n > 0; n--)
-                    if (Find(screen, string.Join(" ", words.Take(n))) is Shown f) return (f, string.Join(" ", words.Skip(n)));
+                    if (Find(screen, string.Join(" ", words.Take(n))) is Shown f)
+                        return (f, string.Join(" ", words.Skip(n)));
                 return (null, null);
             }
             string Touch(Shown el, Func<string> touch) => el == null ? missing : el.Disabled ? "disabled: " + el.Line.Trim() : touch();
@@ -36,7 +38,14 @@ namespace DeviceStandIn
                 case "type":
                     {
                         var (el, text) = Two();
-                        return Touch(el, () => { if (!(el.Element is InputView iv)) return "not a text field: " + el.Line.Trim(); iv.Text = text; Android.Views.InputMethods.InputMethodManager.SoftInputShown = true; return null; });
+                        return Touch(el, () =>
+                        {
+                            if (!(el.Element is InputView iv))
+                                return "not a text field: " + el.Line.Trim();
+                            iv.Text = text;
+                            Android.Views.InputMethods.InputMethodManager.SoftInputShown = true;
+                            return null;
+                        });
                     }
                 case "done":
                     {
@@ -45,24 +54,46 @@ namespace DeviceStandIn
                         {
                             switch (el.Element)
                             {
-                                case SearchBar sb: sb.OnSearchButtonPressed(); return null;
-                                case Entry e: e.SendCompleted(); return null;
+                                case SearchBar sb:
+                                    sb.OnSearchButtonPressed();
+                                    return null;
+                                case Entry e:
+                                    e.SendCompleted();
+                                    return null;
                                 default: return "not an entry: " + el.Line.Trim();
                             }
                         });
                     }
-                case "tap": { var el = Find(screen, rest); return Touch(el, () => Tap(el)); }
-                case "pick": { var (el, v) = Two(); return Touch(el, () => Pick(el.List ?? el.Element, v, screen)); }
+                case "tap":
+                    {
+                        var el = Find(screen, rest);
+                        return Touch(el, () => Tap(el));
+                    }
+                case "pick":
+                    {
+                        var (el, v) = Two();
+                        return Touch(el, () => Pick(el.List ?? el.Element, v, screen));
+                    }
                 case "answer": return Hooks.Answer(rest) ? null : "nothing to answer with " + rest;
                 case "choose": return Hooks.Choose(rest) ? null : "no file pick waits for " + rest;
-                case "back": s.Activity.OnBackPressed(); return null;
+                case "back":
+                    s.Activity.OnBackPressed();
+                    return null;
                 case "outside": return Hooks.TapOutside();
                 case "menu":
                     for (var p = Application.Current?.MainPage; p != null; p = (p as NavigationPage)?.CurrentPage)
-                        if (p is FlyoutPage f) { f.IsPresented = true; return null; }
+                        if (p is FlyoutPage f)
+                        {
+                            f.IsPresented = true;
+                            return null;
+                        }
                     return "no menu";
-                case "offline": Hooks.Connected(false); return null;
-                case "online": Hooks.Connected(true); return null;
+                case "offline":
+                    Hooks.Connected(false);
+                    return null;
+                case "online":
+                    Hooks.Connected(true);
+                    return null;
                 case "wait":
                     s.Do(() => { }, TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture)));
                     return null;
@@ -87,12 +118,24 @@ namespace DeviceStandIn
             if (s.Row >= 0) return Row(s.List, s, null);
             switch (s.Element)
             {
-                case Button b: b.SendClicked(); return null;
-                case ImageButton ib: ((IButtonController)ib).SendClicked(); return null;
-                case MenuItem mi: ((IMenuItemController)mi).Activate(); return null;
-                case Switch sw: sw.IsToggled = !sw.IsToggled; return null;
-                case Xamarin.Forms.CheckBox c: c.IsChecked = !c.IsChecked; return null;
-                case ToggleButton r: r.IsChecked = r is SfRadioButton || !r.IsChecked; return null;
+                case Button b:
+                    b.SendClicked();
+                    return null;
+                case ImageButton ib:
+                    ((IButtonController)ib).SendClicked();
+                    return null;
+                case MenuItem mi:
+                    ((IMenuItemController)mi).Activate();
+                    return null;
+                case Switch sw:
+                    sw.IsToggled = !sw.IsToggled;
+                    return null;
+                case Xamarin.Forms.CheckBox c:
+                    c.IsChecked = !c.IsChecked;
+                    return null;
+                case ToggleButton r:
+                    r.IsChecked = r is SfRadioButton || !r.IsChecked;
+                    return null;
             }
             for (var e = s.Element as Element; e != null; e = e.Parent)
                 if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer g)
@@ -109,13 +152,23 @@ namespace DeviceStandIn
             switch (list)
             {
                 case FlowListView f when col != null: return RowButton(f, f.FlowColumnTemplate, row, col);
-                case FlowListView f: f.TapItem(row.Item); return null;
+                case FlowListView f:
+                    f.TapItem(row.Item);
+                    return null;
                 case SfListView l when col != null: return RowButton(l, l.ItemTemplate, row, col);
-                case SfListView l: l.TapItem(row.Item); return null;
-                case SfDataGrid g: g.TapCell(row.Row + 1, int.Parse(col ?? "0")); return null;
+                case SfListView l:
+                    l.TapItem(row.Item);
+                    return null;
+                case SfDataGrid g:
+                    g.TapCell(row.Row + 1, int.Parse(col ?? "0"));
+                    return null;
                 case ListView lv when col != null: return RowButton(lv, lv.ItemTemplate, row, col);
-                case ListView lv when row.Group >= 0: lv.NotifyRowTapped(row.Group, row.Row, null); return null;
-                case ListView lv: lv.NotifyRowTapped(row.Row, null); return null;
+                case ListView lv when row.Group >= 0:
+                    lv.NotifyRowTapped(row.Group, row.Row, null);
+                    return null;
+                case ListView lv:
+                    lv.NotifyRowTapped(row.Row, null);
+                    return null;
             }
             return "not a list";
         }
@@ -143,8 +196,12 @@ namespace DeviceStandIn
                 case Picker p:
                     p.SelectedIndex = p.Items.IndexOf(v) is int i && i >= 0 ? i : isNum ? n : throw new ArgumentException("no item " + v);
                     return null;
-                case DatePicker d: d.Date = Date(v); return null;
-                case SfCalendar c: c.PickDate(Date(v)); return null;
+                case DatePicker d:
+                    d.Date = Date(v);
+                    return null;
+                case SfCalendar c:
+                    c.PickDate(Date(v));
+                    return null;
                 case SfSegmentedControl sc:
                     var segs = (sc.ItemsSource ?? new object[0]).Cast<object>().Select(o => o.ToString()).ToList();
                     sc.SelectedIndex = segs.IndexOf(v) is int k && k >= 0 ? k : isNum ? n : throw new ArgumentException("no segment " + v);
@@ -167,7 +224,11 @@ namespace DeviceStandIn
             {   // a radio group: its button with that text
                 var sub = new Screen();
                 sub.Walk(group, null);
-                if (sub.Lines.Select(l => l.Element).OfType<SfRadioButton>().FirstOrDefault(b => b.Text == v) is SfRadioButton rb) { rb.IsChecked = true; return null; }
+                if (sub.Lines.Select(l => l.Element).OfType<SfRadioButton>().FirstOrDefault(b => b.Text == v) is SfRadioButton rb)
+                {
+                    rb.IsChecked = true;
+                    return null;
+                }
             }
             return "cannot pick " + v;
         }

@@ -4,12 +4,8 @@
 //
 // Limits: Xamarin.Forms and the plugins keep static state (Application.Current,
 // DependencyService, Device.PlatformServices, MessagingCenter, the plugins' Current objects), so
-// a process hosts one app at a time. Start may be called again for sequential tests: as a process
-// death would, it drops the earlier app's dialogs, popups and file pick, then launches a new
-// activity, whose OnCreate builds a new App. What stays from the earlier app: its static fields,
-// the handlers it hung on static plugin events (an "offline" reaches both apps), DependencyService
-// registrations and the UI loop of the first start. Drive sessions from one thread (the UI
-// thread: each call pumps the UI loop on it) and one at a time (xunit: one test collection).
+// a process hosts one app, started once. Drive the session from one thread (the UI thread: each
+// call pumps the UI loop on it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,9 +13,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Xamarin.Forms;
-using Plugin.FilePicker;
-using Rg.Plugins.Popup.Services;
-using Syncfusion.XForms.PopupLayout;
 using Xamarin.Forms.Platform.Android;
 
 namespace DeviceStandIn
@@ -30,25 +23,18 @@ namespace DeviceStandIn
         /// <summary>The Android app project's assembly, where the launcher activity is.</summary>
         public static string AppAssembly = "renlelio";
 
-        /// <summary>Starts the app with the portal's address and the device's storage folder (null: from the environment, else the defaults).</summary>
-        public static Session Start(string portalUrl = null, string deviceDir = null, TextWriter output = null)
+        /// <summary>Starts the app with the portal's address and the device's storage folder from the environment, else the defaults.</summary>
+        public static Session Start(TextWriter output)
         {
-            var portal = new Uri(portalUrl ?? Environment.GetEnvironmentVariable("SCHOOL_PORTAL_URL") ?? DefaultPortal);
-            deviceDir = Path.GetFullPath(deviceDir ?? Environment.GetEnvironmentVariable("DEVICE_DIR") ?? "device");
+            var portal = new Uri(Environment.GetEnvironmentVariable("SCHOOL_PORTAL_URL") ?? DefaultPortal);
+            var deviceDir = Path.GetFullPath(Environment.GetEnvironmentVariable("DEVICE_DIR") ?? "device");
             Directory.CreateDirectory(deviceDir);
             Environment.SetEnvironmentVariable("DEVICE_DIR", deviceDir);
             sollaRia.Common.ServiceConstants.SchoolListURL = portal.ToString();
             sollaRia.App.systemURL = portal.ToString(); // the default school server, before a school code is chosen
             sollaRia.Common.ServiceConstants.RemoteHost = portal.Host;
             sollaRia.Common.ServiceConstants.RemotePort = portal.Port;
-            if (Application.Current != null)
-            {   // a restart: what the earlier app had on screen goes with it
-                HeadlessPlatform.Dialogs.Clear();
-                foreach (var p in PopupNavigation.Instance.PopupStack.ToList()) PopupNavigation.Instance.RemovePageAsync(p);
-                foreach (var p in SfPopupLayout.OpenPopups.ToList()) p.IsOpen = false;
-                CrossFilePicker.Choose("");
-            }
-            var s = new Session(output ?? TextWriter.Null);
+            var s = new Session(output);
             s.Launch(Assembly.Load(AppAssembly));
             return s;
         }
@@ -64,13 +50,17 @@ namespace DeviceStandIn
         /// <summary>The screen last printed.</summary>
         public Screen Screen { get; private set; }
 
-        internal Session(TextWriter output) { this.output = output; }
+        internal Session(TextWriter output)
+        {
+            this.output = output;
+        }
 
         internal void Launch(Assembly app)
         {
             Screen.App.Add(app);
             Do(() => Activity = Android.App.Application.Launch(app));
-            if (Application.Current != null) Screen.App.Add(Application.Current.GetType().Assembly);
+            if (Application.Current != null)
+                Screen.App.Add(Application.Current.GetType().Assembly);
             Print(null);
         }
 
@@ -86,15 +76,34 @@ namespace DeviceStandIn
         internal void Do(Action touch, TimeSpan? wait = null)
         {
             var before = SynchronizationContext.Current;
-            if (HeadlessPlatform.Loop != null) SynchronizationContext.SetSynchronizationContext(HeadlessPlatform.Loop);
+            if (HeadlessPlatform.Loop != null)
+                SynchronizationContext.SetSynchronizationContext(HeadlessPlatform.Loop);
             try
             {
-                try { touch(); } catch (Exception e) { Crash(e); }
+                try
+                {
+                    touch();
+                }
+                catch (Exception e)
+                {
+                    Crash(e);
+                }
                 for (int i = 0; ; i++)
-                    try { if (!Hooks.Pump(wait)) notes.Add("! still busy after a minute"); break; }
-                    catch (Exception e) when (i < 100) { Crash(e); }
+                    try
+                    {
+                        if (!Hooks.Pump(wait))
+                            notes.Add("! still busy after a minute");
+                        break;
+                    }
+                    catch (Exception e) when (i < 100)
+                    {
+                        Crash(e);
+                    }
             }
-            finally { SynchronizationContext.SetSynchronizationContext(before); }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
         }
 
         void Crash(Exception e) => notes.Add("! crash: " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
@@ -103,15 +112,20 @@ namespace DeviceStandIn
         public string Print(string error = null)
         {
             var s = Screen = new Screen();
-            if (error != null) notes.Add("! " + error);
+            if (error != null)
+                notes.Add("! " + error);
             notes.ForEach(s.Raw);
             notes.Clear();
             var onView = HeadlessPlatform.CurrentPage is Page cp ? Screen.OnView(cp) : null;
-            if (onView != lastPage) Android.Views.InputMethods.InputMethodManager.SoftInputShown = false; // a new page takes the focus: the keyboard goes down
+            if (onView != lastPage)
+                Android.Views.InputMethods.InputMethodManager.SoftInputShown = false; // a new page takes the focus: the keyboard goes down
             lastPage = onView;
-            if (HeadlessPlatform.CurrentPage is Page page) s.PrintPage(page, HeadlessPlatform.ModalStack.Count > 0 ? "Modal" : "Page");
-            else s.Header("No page");
-            if (Activity?.IsFinishing == true) s.Raw("(the app has closed)");
+            if (HeadlessPlatform.CurrentPage is Page page)
+                s.PrintPage(page, HeadlessPlatform.ModalStack.Count > 0 ? "Modal" : "Page");
+            else
+                s.Header("No page");
+            if (Activity?.IsFinishing == true)
+                s.Raw("(the app has closed)");
             if (Activity?.Window is Android.Views.Window w && !Equals(seen.GetValueOrDefault("StatusBar"), (w.StatusBarColor, w.StatusBarVisible)))
             {   // the status bar, when its colour or visibility changed since the last screen
                 seen["StatusBar"] = (w.StatusBarColor, w.StatusBarVisible);

@@ -9,7 +9,7 @@ namespace DeviceStandIn
     {
         public static void Main()
         {
-            var session = DeviceHost.Start(output: Console.Out);
+            var session = DeviceHost.Start(Console.Out);
             for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
             {
                 Console.WriteLine("> " + line);

@@ -118,22 +118,58 @@ namespace DeviceStandIn
             Shown Show(string v) => Add(new Shown { Element = e, Kind = kind, Name = name, Text = v });
             switch (e)
             {
-                case Label l: Show(l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text); return;
-                case Button b: Show(b.Text); return;
-                case Entry en: Show(Input(en.Text, en.Placeholder ?? hint, en.IsPassword)).Key = en.Placeholder ?? hint; return;
-                case Editor ed: Show(Input(ed.Text, ed.Placeholder ?? hint, false)).Key = ed.Placeholder ?? hint; return;
-                case SearchBar s: Show(Input(s.Text, s.Placeholder, false)).Key = s.Placeholder; return;
-                case Picker p: Show((p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "(" + p.Title + ")") + " of [" + string.Join(", ", p.Items) + "]"); return;
-                case Switch sw: Show(sw.IsToggled ? "on" : "off"); return;
-                case Xamarin.Forms.CheckBox c: Show(c.IsChecked ? "[x]" : "[ ]"); return;
-                case DatePicker d: Show(d.Date.ToString("yyyy-MM-dd")); return;
-                case TimePicker tp: Show(tp.Time.ToString(@"hh\:mm")); return;
-                case ActivityIndicator a: if (a.IsRunning) Show("(busy)"); return;
-                case WebView w: Show(w.Source is UrlWebViewSource u ? u.Url : (w.Source as HtmlWebViewSource)?.Html); return;
-                case VideoView v: Show(v.Source?.ToString()); return;
-                case FlowListView f: Show(null); Rows(f, f.FlowItemsSource, f.FlowColumnTemplate, -1); return;
-                case ListView lv: Show(null); Groups(lv); return;
-                case SfListView sl: Show(null); Rows(sl, sl.ItemsSource, sl.ItemTemplate, -1); return;
+                case Label l:
+                    Show(l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text);
+                    return;
+                case Button b:
+                    Show(b.Text);
+                    return;
+                case Entry en:
+                    Show(Input(en.Text, en.Placeholder ?? hint, en.IsPassword)).Key = en.Placeholder ?? hint;
+                    return;
+                case Editor ed:
+                    Show(Input(ed.Text, ed.Placeholder ?? hint, false)).Key = ed.Placeholder ?? hint;
+                    return;
+                case SearchBar s:
+                    Show(Input(s.Text, s.Placeholder, false)).Key = s.Placeholder;
+                    return;
+                case Picker p:
+                    Show((p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "(" + p.Title + ")") + " of [" + string.Join(", ", p.Items) + "]");
+                    return;
+                case Switch sw:
+                    Show(sw.IsToggled ? "on" : "off");
+                    return;
+                case Xamarin.Forms.CheckBox c:
+                    Show(c.IsChecked ? "[x]" : "[ ]");
+                    return;
+                case DatePicker d:
+                    Show(d.Date.ToString("yyyy-MM-dd"));
+                    return;
+                case TimePicker tp:
+                    Show(tp.Time.ToString(@"hh\:mm"));
+                    return;
+                case ActivityIndicator a:
+                    if (a.IsRunning)
+                        Show("(busy)");
+                    return;
+                case WebView w:
+                    Show(w.Source is UrlWebViewSource u ? u.Url : (w.Source as HtmlWebViewSource)?.Html);
+                    return;
+                case VideoView v:
+                    Show(v.Source?.ToString());
+                    return;
+                case FlowListView f:
+                    Show(null);
+                    Rows(f, f.FlowItemsSource, f.FlowColumnTemplate, -1);
+                    return;
+                case ListView lv:
+                    Show(null);
+                    Groups(lv);
+                    return;
+                case SfListView sl:
+                    Show(null);
+                    Rows(sl, sl.ItemsSource, sl.ItemTemplate, -1);
+                    return;
                 case SfDataGrid g:
                     Show(string.Join(" | ", g.Columns.Select(c => c.HeaderText ?? c.MappingName)));
                     int n = (g.ItemsSource as IEnumerable)?.Cast<object>().Count() ?? 0;
@@ -148,13 +184,17 @@ namespace DeviceStandIn
                     int i = 0;
                     Show(string.Join(" | ", (sc.ItemsSource ?? new object[0]).Cast<object>().Select(o => i++ == sc.SelectedIndex ? "[" + o + "]" : o.ToString())));
                     return;
-                case ToggleButton tb: Show((tb.IsChecked ? "(o) " : "( ) ") + tb.Text).Key = tb.Text; return;
+                case ToggleButton tb:
+                    Show((tb.IsChecked ? "(o) " : "( ) ") + tb.Text).Key = tb.Text;
+                    return;
                 case SfChart ch:
                     Show(ch.Title?.Text);
                     foreach (var se in ch.Series)
                         Add(new Shown { Element = se, Kind = se.GetType().Name, Name = se.Label, Text = string.Join("; ", (se.ItemsSource ?? new object[0]).Cast<object>().Select(p => Hooks.Get(p, se.XBindingPath) + "=" + Hooks.Get(p, se.YBindingPath))) });
                     return;
-                case SfPdfViewer pdf: Show(pdf.LoadedDocumentSize < 0 ? "(no document)" : pdf.LoadedDocumentSize + " bytes"); return;
+                case SfPdfViewer pdf:
+                    Show(pdf.LoadedDocumentSize < 0 ? "(no document)" : pdf.LoadedDocumentSize + " bytes");
+                    return;
                 case SfCalendar cal: // the selected day, then the days its events mark (first..last)
                     Show((cal.SelectedDate?.ToString("yyyy-MM-dd") ?? "(no date)") + (cal.DataSource?.Count > 0 ? " marked: " + string.Join(", ", cal.DataSource.OrderBy(ev => ev.StartTime)
                         .Select(ev => ev.StartTime.ToString("yyyy-MM-dd") + (ev.EndTime.Date > ev.StartTime.Date ? ".." + ev.EndTime.ToString("yyyy-MM-dd") : ""))) : ""));
@@ -215,12 +255,22 @@ namespace DeviceStandIn
 
         void Groups(ListView lv)
         {
-            if (!lv.IsGroupingEnabled) { Rows(lv, lv.ItemsSource, lv.ItemTemplate, -1); return; }
+            if (!lv.IsGroupingEnabled)
+            {
+                Rows(lv, lv.ItemsSource, lv.ItemTemplate, -1);
+                return;
+            }
             int g = 0;
             foreach (var grp in lv.ItemsSource ?? new object[0])
             {
                 string head = lv.GroupHeaderTemplate != null ? RowText(lv.GroupHeaderTemplate, grp, lv) : null;
-                if (head == null && lv.GroupDisplayBinding != null) { var tc = new TextCell(); tc.SetBinding(TextCell.TextProperty, lv.GroupDisplayBinding); tc.BindingContext = grp; head = tc.Text; }
+                if (head == null && lv.GroupDisplayBinding != null)
+                {
+                    var tc = new TextCell();
+                    tc.SetBinding(TextCell.TextProperty, lv.GroupDisplayBinding);
+                    tc.BindingContext = grp;
+                    head = tc.Text;
+                }
                 Add(new Shown { Element = lv, Kind = "Group", Text = head ?? grp?.ToString() });
                 Rows(lv, grp as IEnumerable, lv.ItemTemplate, g++);
             }

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 namespace sollaRia.Helpers
 {
     /// <summary>
-    /// Sends a form to a URL (as a POST body, or as the query string for GET) and hands the reply,
+    /// Sends a form to a URL (as the body of a request of the given method; the app posts) and hands the reply,
     /// or null with the error text when the request fails, to OnDataReceive.
     /// </summary>
     public class HttpServices
@@ -22,10 +22,7 @@ namespace sollaRia.Helpers
             {
                 var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
                 var content = new FormUrlEncodedContent(form ?? new Dictionary<string, string>());
-                if (method == HttpMethod.Get)
-                    response = await client.GetAsync(url + (url.Contains("?") ? "&" : "?") + await content.ReadAsStringAsync());
-                else
-                    response = await client.SendAsync(new HttpRequestMessage(method, url) { Content = content });
+                response = await client.SendAsync(new HttpRequestMessage(method, url) { Content = content });
                 message = response.ReasonPhrase;
             }
             catch (Exception ex)

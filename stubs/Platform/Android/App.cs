@@ -1,8 +1,7 @@
 // Stand-in for Android's app model (Mono.Android: Android.App, Android.Content, Android.OS, Android.Runtime):
 // the types the app and the other stand-ins name. Nothing here talks to a real device.
 // For the device stand-in: Application.Launch(assembly) starts the app's MainLauncher activity as
-// Android would (create, OnCreate, OnStart, OnResume); Activity.PerformPause/PerformStop/
-// PerformRestart/PerformDestroy drive the rest of its life; Activity.IsFinishing tells that the
+// Android would (create, OnCreate, OnStart, OnResume); Activity.IsFinishing tells that the
 // app closed itself (back on the root page). Permissions: the device grants exactly what the app's
 // manifest (Properties/AndroidManifest.xml, embedded in the app assembly) asks for.
 using System;
@@ -176,20 +175,12 @@ namespace Android.App
         }
 
         protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
-        protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
 
         // The system's entry points into the activity's life.
         public void PerformCreate(Android.OS.Bundle savedInstanceState) => OnCreate(savedInstanceState);
         public void PerformStart() => OnStart();
-        public void PerformRestart() { OnRestart(); OnStart(); }
         public void PerformResume() => OnResume();
-        public void PerformPause() => OnPause();
-        public void PerformStop() => OnStop();
-        public void PerformDestroy() => OnDestroy();
 
         public virtual void OnBackPressed()
         {

@@ -11,7 +11,6 @@ namespace Android.OS
 {
     public static class Environment
     {
-        public const string DirectoryDownloads = "Download";
         public const string DirectoryPictures = "Pictures";
 
         /// <summary>The device's storage folder.</summary>
@@ -52,7 +51,6 @@ namespace Android.Net
 
         /// <summary>The path: for content://media/external/file/3 it is /external/file/3.</summary>
         public string Path => uri.AbsolutePath;
-        public string LastPathSegment => uri.Segments[^1];
 
         public override string ToString() => uri.ToString();
     }
@@ -65,7 +63,6 @@ namespace Android.Content
         internal readonly Dictionary<string, string> Values = new Dictionary<string, string>();
 
         public void Put(string key, string value) => Values[key] = value;
-        public string GetAsString(string key) => Values.TryGetValue(key, out var v) ? v : null;
         public void Clear() => Values.Clear();
     }
 
@@ -125,9 +122,6 @@ namespace Android.Provider
 
         public static class MediaColumns
         {
-            public const string Data = IMediaColumns.Data;
-            public const string DisplayName = IMediaColumns.DisplayName;
-            public const string MimeType = IMediaColumns.MimeType;
             public const string Title = IMediaColumns.Title;
         }
 

@@ -23,8 +23,6 @@ namespace Android.Graphics
         public byte B { get; }
         public byte A { get; }
 
-        public int ToArgb() => A << 24 | R << 16 | G << 8 | B;
-
         public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 }

@@ -1,24 +1,17 @@
 // Stand-in for MediaManager (Plugin.MediaManager with its Forms VideoView). Nothing plays: the
-// player keeps what a person would see and hear, for the device to print:
-// CrossMediaManager.Current.CurrentUrl (the last URL played) and MediaPlayer.State. A VideoView
-// given a Source plays it through CrossMediaManager.Current, as the real view does.
+// player keeps the last URL played (CrossMediaManager.Current.CurrentUrl, which the device prints)
+// and its state (MediaPlayer.State: playing, paused, stopped). A VideoView given a Source plays it
+// through CrossMediaManager.Current, as the real view does.
 using System;
 using System.Threading.Tasks;
-using MediaManager.Library;
 using MediaManager.Video;
 using Xamarin.Forms;
 
 namespace MediaManager.Library
 {
+    /// <summary>Has no member the app calls; it keeps the namespace that the app imports (using MediaManager.Library).</summary>
     public interface IMediaItem
     {
-        string MediaUri { get; }
-    }
-
-    public class MediaItem : IMediaItem
-    {
-        public MediaItem(string mediaUri) { MediaUri = mediaUri; }
-        public string MediaUri { get; }
     }
 }
 
@@ -45,11 +38,11 @@ namespace MediaManager
 
         public void Init(Android.Content.Context context = null) { }
 
-        public Task<IMediaItem> Play(string uri)
+        public Task Play(string uri)
         {
             CurrentUrl = uri;
             MediaPlayer.State = MediaPlayerState.Playing;
-            return Task.FromResult<IMediaItem>(new MediaItem(uri));
+            return Task.CompletedTask;
         }
     }
 
@@ -57,7 +50,6 @@ namespace MediaManager
     {
         public MediaPlayerState State { get; internal set; }
 
-        public Task Play() { State = MediaPlayerState.Playing; return Task.CompletedTask; }
         public Task Pause() { State = MediaPlayerState.Paused; return Task.CompletedTask; }
         public Task Stop() { State = MediaPlayerState.Stopped; return Task.CompletedTask; }
         public void Dispose() => State = MediaPlayerState.Stopped;

@@ -1,6 +1,6 @@
 // Stand-in for Plugin.Screenshot. Nothing draws the screen, so a capture is an empty picture: a
 // 1x1 transparent PNG built here (signature, IHDR, zlib-compressed IDAT, IEND, each chunk with its
-// CRC-32). The last capture is kept in CrossScreenshot.Current.LastCapture.
+// CRC-32).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -16,9 +16,7 @@ namespace Plugin.Screenshot
 
     public class ScreenshotImplementation
     {
-        public byte[] LastCapture { get; private set; }
-
-        public Task<byte[]> CaptureAsync() => Task.FromResult(LastCapture = EmptyPng(1, 1));
+        public Task<byte[]> CaptureAsync() => Task.FromResult(EmptyPng(1, 1));
 
         static byte[] EmptyPng(int width, int height)
         {

@@ -134,8 +134,8 @@ namespace Rg.Plugins.Popup.Services
 
 namespace Rg.Plugins.Popup.Extensions
 {
+    /// <summary>Holds no member the app calls; it keeps the namespace that the app's pages import (using Rg.Plugins.Popup.Extensions).</summary>
     public static class NavigationExtensions
     {
-        public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) => PopupNavigation.Instance.PushAsync(page, animate);
     }
 }

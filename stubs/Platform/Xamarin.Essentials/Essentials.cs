@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Essentials (the members the app calls). The device's storage is the folder
 // named by the environment variable DEVICE_DIR (default ./device, created when missing):
-// preferences in DEVICE_DIR/preferences.json, FileSystem.AppDataDirectory = DEVICE_DIR/data,
-// FileSystem.CacheDirectory = DEVICE_DIR/cache. Nothing is shown; what a person would see is kept
+// preferences in DEVICE_DIR/preferences.json, FileSystem.AppDataDirectory = DEVICE_DIR/data.
+// Nothing is shown; what a person would see is kept
 // for the device to print: Share.Last (the last ShareTextRequest or ShareFileRequest) and
 // Email.Last (the last EmailMessage composed).
 using System;
@@ -17,7 +17,6 @@ namespace Xamarin.Essentials
     public static class FileSystem
     {
         public static string AppDataDirectory => Folder("data");
-        public static string CacheDirectory => Folder("cache");
 
         internal static string Folder(string name)
         {

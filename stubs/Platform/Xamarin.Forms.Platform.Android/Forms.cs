@@ -1,8 +1,7 @@
 // Stand-in for Xamarin.Forms.Platform.Android's entry points: Forms.Init, Forms.Context,
 // FormsAppCompatActivity and ColorExtensions.ToAndroid. Forms.Init sets up the headless platform
-// (HeadlessPlatform.cs); the activity hands the application to it and forwards its lifecycle
-// (first OnStart: Application.SendStart; OnStop: SendSleep; OnRestart then OnStart: SendResume)
-// and the back key.
+// (HeadlessPlatform.cs); the activity hands the application to it and forwards its first OnStart
+// (Application.SendStart) and the back key.
 using System;
 using System.ComponentModel;
 
@@ -38,7 +37,7 @@ namespace Xamarin.Forms.Platform.Android
         public static int ToolbarResource { get; set; }
 
         Application application;
-        bool started, restarted;
+        bool started;
 
         protected override void OnCreate(global::Android.OS.Bundle savedInstanceState)
         {
@@ -56,22 +55,7 @@ namespace Xamarin.Forms.Platform.Android
             base.OnStart();
             if (!started)
                 application?.SendStart();
-            else if (restarted)
-                application?.SendResume();
             started = true;
-            restarted = false;
-        }
-
-        protected override void OnRestart()
-        {
-            base.OnRestart();
-            restarted = true;
-        }
-
-        protected override void OnStop()
-        {
-            base.OnStop();
-            application?.SendSleep();
         }
 
         /// <summary>The back key goes to the page on view; when no page takes it, the activity finishes.</summary>

@@ -8,9 +8,8 @@
 //   pending Task.Delay alone do not count as work: pick `settle` above the app's short delays);
 //   Run(duration) pumps for that long, letting timers fire. An exception thrown by queued work comes
 //   out of these calls, as it would crash an Android app.
-// - The screen: ShownPages (the pages on view, root first: the top modal page or Application.MainPage,
-//   then NavigationPage/TabbedPage current pages and FlyoutPage flyout and detail), ModalStack,
-//   CurrentPage, ScreenSize (landscape tablet, in dp). Pages are laid out at the screen size.
+// - The screen: ModalStack, CurrentPage (the top modal page or Application.MainPage), ScreenSize
+//   (landscape tablet, in dp). Pages are laid out at the screen size.
 // - Dialogs: DisplayAlert, DisplayActionSheet and DisplayPromptAsync arrive (through MessagingCenter,
 //   which this platform owns) in Dialogs, last on top; Dialog.Answer(text) answers one, Dismiss() is
 //   the back key; Picker.Focus() opens a "picker" dialog there too. OpenedUris: Device.OpenUri calls.
@@ -56,9 +55,7 @@ namespace Xamarin.Forms.Platform.Android
         public static Size ScreenSize { get; } = new Size(1280, 800);
         public static List<Dialog> Dialogs { get; } = new List<Dialog>();
         public static ConcurrentQueue<Uri> OpenedUris { get; } = new ConcurrentQueue<Uri>();
-        public static int HttpRequestsInFlight => HttpInFlight;
         public static IReadOnlyList<Page> ModalStack => modals;
-        public static IReadOnlyList<Page> ShownPages => shown;
         public static Page CurrentPage => modals.LastOrDefault() ?? Application?.MainPage;
 
         public static bool RunUntilIdle(TimeSpan settle, TimeSpan? timeout = null) => Loop.RunUntilIdle(settle, timeout ?? TimeSpan.FromSeconds(60));

@@ -1,7 +1,7 @@
 // Stands in for Syncfusion.SfCalendar.XForms (SfCalendar, its settings and inline events); nothing is drawn.
 // For the device stand-in: PickDate(date) does what a tap on a day does: it selects the day (or, with ToggleDaySelection,
 // unselects the day already selected), raises SelectionChanged, and raises OnMonthCellLoaded for each day of a month
-// newly shown. A month is first shown when the calendar is placed in a page.
+// newly shown.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -56,16 +56,9 @@ namespace Syncfusion.SfCalendar.XForms
         public Color YearHeaderTextColor { get; set; }
     }
 
-    public class MonthCellStyle
-    {
-        public Color BackgroundColor { get; set; }
-        public Color TextColor { get; set; }
-    }
-
     public class MonthCellLoadedEventArgs : EventArgs
     {
         public DateTime Date { get; internal set; }
-        public MonthCellStyle CellStyle { get; } = new MonthCellStyle();
     }
 
     public class SelectionChangedEventArgs : EventArgs
@@ -127,12 +120,6 @@ namespace Syncfusion.SfCalendar.XForms
             shownMonth = first;
             for (var day = first; day.Month == first.Month; day = day.AddDays(1))
                 OnMonthCellLoaded?.Invoke(this, new MonthCellLoadedEventArgs { Date = day });
-        }
-
-        protected override void OnParentSet()
-        {
-            base.OnParentSet();
-            if (Parent != null) ShowMonth(SelectedDate ?? DateTime.Today);
         }
     }
 }

@@ -1,10 +1,8 @@
 // Stands in for Syncfusion.SfPdfViewer.XForms (SfPdfViewer of Syncfusion.SfPdfViewer.XForms): it reads the document it is
 // given (InputFileStream or LoadDocument) into memory and keeps it; nothing is drawn.
-// For the device stand-in: LoadedDocumentSize is the size in bytes of the document loaded (-1 when none), and
-// SaveDocument() does what the toolbar's save item does: it raises DocumentSaveInitiated with the document in SaveStream;
-// Toolbar.ItemVisibility shows the toolbar items the app hid or showed.
+// For the device stand-in: LoadedDocumentSize is the size in bytes of the document loaded (-1 when none).
+// Nothing saves the document, so DocumentSaveInitiated is never raised.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Xamarin.Forms;
 
@@ -18,8 +16,7 @@ namespace Syncfusion.SfPdfViewer.XForms
     public class Toolbar
     {
         public bool Enabled { get; set; } = true;
-        public Dictionary<string, bool> ItemVisibility { get; } = new Dictionary<string, bool>();
-        public void SetToolbarItemVisibility(string item, bool isVisible) => ItemVisibility[item] = isVisible;
+        public void SetToolbarItemVisibility(string item, bool isVisible) { }
     }
 
     public class SfPdfViewer : View
@@ -39,7 +36,7 @@ namespace Syncfusion.SfPdfViewer.XForms
         public bool EnableDocumentLinkAnnotation { get => (bool)GetValue(EnableDocumentLinkAnnotationProperty); set => SetValue(EnableDocumentLinkAnnotationProperty, value); }
         public Toolbar Toolbar { get; } = new Toolbar();
 
-        public event EventHandler<DocumentSaveInitiatedEventArgs> DocumentSaveInitiated;
+        public event EventHandler<DocumentSaveInitiatedEventArgs> DocumentSaveInitiated { add { } remove { } }
 
         byte[] document;
         public long LoadedDocumentSize => document?.LongLength ?? -1;
@@ -52,11 +49,6 @@ namespace Syncfusion.SfPdfViewer.XForms
             var copy = new MemoryStream();
             stream.CopyTo(copy);
             document = copy.ToArray();
-        }
-
-        public void SaveDocument()
-        {
-            if (document != null) DocumentSaveInitiated?.Invoke(this, new DocumentSaveInitiatedEventArgs { SaveStream = new MemoryStream(document) });
         }
     }
 }
