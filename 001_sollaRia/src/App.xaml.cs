@@ -28,6 +28,7 @@ namespace sollaRia
         public static double GlobalDuration = 0;
         public static bool singleSchool = false;
         ToastConfig toastConfig;
+        IDisposable toast;
 
         public App(string unit_id = null)
 		{
@@ -152,26 +153,26 @@ namespace sollaRia
                 // ServiceConstants.RemotePort within 5000 ms before the app reports itself online.
                 if (await CrossConnectivity.Current.IsRemoteReachable(sollaRia.Common.ServiceConstants.RemoteHost, sollaRia.Common.ServiceConstants.RemotePort, 5000))
                 {
-                    // Showing and at once disposing the previous config hides any toast still on
-                    // screen, so old and new messages do not stack.
-                    UserDialogs.Instance.Toast(toastConfig).Dispose();
+                    // Disposing the toast shown last hides it if it is still on screen, so old and
+                    // new messages do not stack.
+                    toast?.Dispose();
                     toastConfig = new ToastConfig("\tInternet Connected.");
                     toastConfig.SetBackgroundColor(System.Drawing.Color.Green);
                     toastConfig.SetPosition(ToastPosition.Bottom);
                     toastConfig.SetDuration(5000);
-                    UserDialogs.Instance.Toast(toastConfig);
+                    toast = UserDialogs.Instance.Toast(toastConfig);
                 }
                 else
                 {
                     // Clears any busy indicator on the main page so the user is not left waiting
                     // on a request that cannot finish offline.
                     MainPage.IsBusy = false;
-                    UserDialogs.Instance.Toast(toastConfig).Dispose();
+                    toast?.Dispose();
                     toastConfig = new ToastConfig("\tNo Internet, App is working in offline mode.");
                     toastConfig.SetBackgroundColor(System.Drawing.Color.Red);
                     toastConfig.SetPosition(ToastPosition.Bottom);
                     toastConfig.SetDuration(5000);
-                    UserDialogs.Instance.Toast(toastConfig);
+                    toast = UserDialogs.Instance.Toast(toastConfig);
                 }
 
             }

@@ -71,12 +71,22 @@ namespace sollaRia.Tests
             phone.Run(Circulars("RIVER", "S1001", "river123"));
             phone.StopPortal();
             var s = phone.Run("offline", "menu", "pick menuList Circular", "answer OK!", "pick CircularView Sports Day",
-                "tap Click to view Attached File", "answer OK");
+                "tap Click to view Attached File", "answer OK", "answer OK!", "pick CircularView Term Fees", "tap Click to view Attached File",
+                "answer Bank Slip Sample.png", "tap Share", "answer OK", "tap Download", "answer OK");
             Assert.Contains("There might be issue with your internet connection.", s[3]);
             Assert.Contains("#2.0 New | Parent Meeting", s[4]);
             Assert.Contains("Unable to load document.", s[6]);
             Assert.DoesNotContain("crash", s[7]);
             Assert.Contains("== Page: Circular (CircularPage) ==", s[7]);
+            // a page that shows the file from its address: sharing or saving it fails with a message
+            Assert.Contains("== Page: Attachment (AttachmentPage) ==", s[11]);
+            Assert.Contains("== Alert: Alert ==\nUnable to load document.", s[12]);
+            Assert.Contains("== Alert: Alert ==\nFile not saved.", s[14]);
+            foreach (var screen in s.Skip(12))
+            {
+                Assert.DoesNotContain("crash", screen);
+                Assert.DoesNotContain("[Loading]", screen);
+            }
         }
 
         [Fact]

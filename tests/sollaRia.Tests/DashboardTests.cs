@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
@@ -61,6 +63,26 @@ namespace sollaRia.Tests
             Assert.Contains("  #0 Sports Day | Event | Annual sports day.", s[7]);
             Assert.Contains("== Popup: Sports Day ==\n[Label popupContent] Annual sports day.", s[8]);
             Assert.DoesNotContain("== Popup", s[9]);
+        }
+
+        [Fact]
+        public void Offline_kept_notices_mark_the_calendar_when_none_is_for_today()
+        {
+            using var phone = new Phone();
+            phone.Run(Then());
+            // the kept notices are left from a time none of them covered today
+            var file = Path.Combine(phone.Dir, "preferences.json");
+            var prefs = JsonNode.Parse(File.ReadAllText(file));
+            var board = JsonNode.Parse((string)prefs["Noticeboard"]);
+            var today = Day(0);
+            foreach (var n in board["notice"].AsArray().Where(n => string.CompareOrdinal((string)n["date"], today) <= 0 && string.CompareOrdinal((string)n["end_date"], today) >= 0).ToList())
+                board["notice"].AsArray().Remove(n);
+            prefs["Noticeboard"] = board.ToJsonString();
+            File.WriteAllText(file, prefs.ToJsonString());
+            phone.StopPortal(); // the start's own load fails and keeps them
+            var s = phone.Run("offline", "menu", "tap Home");
+            Assert.Contains("[Label nolist] No Event Available", s[3]);
+            Assert.Contains("[SfCalendar calendar] (no date) marked: " + Day(-6) + ".." + Day(-4) + ", " + Day(2) + ".." + Day(6) + ", " + Day(9) + "\n", s[3]);
         }
 
         [Fact]

@@ -44,6 +44,27 @@ namespace sollaRia.Tests
         }
 
         [Fact]
+        public void Offline_pages_without_a_kept_list_drop_their_mask_and_kept_book_info_shows()
+        {
+            using var phone = new Phone();
+            var s = phone.Run(LoggedIn("offline", "menu", "pick menuList Policy", "answer OK!", "menu", "pick menuList Library", "answer OK!",
+                "tap History", "answer OK!", "online", "menu", "pick menuList Library", "pick CategorylistView All Categories",
+                "pick booklistView The River Path", "outside", "offline", "menu", "pick menuList Library", "answer OK!",
+                "pick CategorylistView Fiction", "answer OK!", "menu", "pick menuList Library", "answer OK!",
+                "pick CategorylistView All Categories", "answer OK!", "pick booklistView The River Path"));
+            foreach (var (i, page) in new[] { (8, "PolicyPage"), (11, "BookCategoryPage"), (13, "BookHistory"), (25, "LibraryPage") })
+            {
+                Assert.Contains("There might be issue with your internet connection.", s[i - 1]);
+                Assert.Contains("(" + page + ") ==", s[i]);
+                Assert.DoesNotContain("[Loading]", s[i]);
+            }
+            Assert.Contains("== Popup: The River Path ==", s[18]);
+            Assert.Contains("  #0 The River Path | Author: A. Wickrama | Issued", s[30]);
+            Assert.Contains("== Popup: The River Path ==", s[31]); // offline, from the info kept at the first tap
+            Assert.Contains("Handle with care.", s[31]);
+        }
+
+        [Fact]
         public void History_lists_the_newest_request_first_with_status_colours()
         {
             using var phone = new Phone();

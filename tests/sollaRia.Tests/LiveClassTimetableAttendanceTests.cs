@@ -16,7 +16,7 @@ namespace sollaRia.Tests
         {
             using var phone = new Phone();
             var started = DateTime.Now.TimeOfDay;
-            var s = phone.Run(SignIn("RIVER", "S1001", "river123").Concat(new[] { "pick dataGrid 0 2", "wait 2", "pick dataGrid 0", "tap ImageButton", "back" }).ToArray());
+            var s = phone.Run(SignIn("RIVER", "S1001", "river123").Concat(new[] { "pick dataGrid 0 2", "wait 2", "pick dataGrid 0", "tap ImageButton", "back", "offline", "wait 13" }).ToArray());
             var ended = DateTime.Now.TimeOfDay;
             Assert.Contains("== Page: Study Hall's Class Room (LiveClassPage) ==", s[5]);
             Assert.Contains("[Label subject] Study Hall", s[5]);
@@ -39,6 +39,9 @@ namespace sollaRia.Tests
             // back in the class room: the header stays and the chat view is there once
             Assert.Contains("[Label subject] Study Hall", s[9]);
             Assert.Single(Regex.Matches(s[9], @"\[WebView webview\]"));
+
+            // offline, the lesson list's poll says so once and waits for the answer before the next
+            Assert.Single(Regex.Matches(s[11], "There might be issue with your internet connection."));
         }
 
         [Fact]
@@ -86,6 +89,14 @@ namespace sollaRia.Tests
             Charts(s[7], "Last 7 Days", "Last 7 Days Attendance", today.AddDays(-6));
             Charts(s[8], "This Month", "This Month Attendance", new DateTime(today.Year, today.Month, 1));
             Charts(s[9], "Academic Year", "Overall Attendance", today.AddDays(-364));
+        }
+
+        [Fact]
+        public void Attendance_counts_absences_by_weekday_on_a_device_in_another_language()
+        {
+            using var phone = new Phone("fr_FR.UTF-8");
+            var s = phone.Run(SignIn("RIVER", "S1001", "river123").Concat(new[] { "menu", "pick menuList Attendance" }).ToArray());
+            Charts(s[6], "Last 30 Days", "Last 30 Days Attendance", DateTime.Today.AddDays(-29));
         }
 
         // The stacked chart has one column a school day (RIVER is off on Saturday and Sunday) from

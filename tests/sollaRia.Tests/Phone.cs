@@ -16,9 +16,12 @@ namespace sollaRia.Tests
         public readonly string PortalUrl;
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "sollaRia-device-" + Guid.NewGuid().ToString("N"));
         readonly Microsoft.AspNetCore.Builder.WebApplication portal;
+        readonly string language;
 
-        public Phone()
+        /// <param name="language">The device's language and region as a locale, e.g. "fr_FR.UTF-8"; none is the default.</param>
+        public Phone(string language = null)
         {
+            this.language = language;
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             var port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -44,6 +47,8 @@ namespace sollaRia.Tests
             };
             info.Environment["SCHOOL_PORTAL_URL"] = PortalUrl;
             info.Environment["DEVICE_DIR"] = Dir;
+            if (language != null)
+                info.Environment["LC_ALL"] = language;
             using var p = Process.Start(info);
             var err = p.StandardError.ReadToEndAsync();
             foreach (var c in commands) p.StandardInput.WriteLine(c);

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -23,9 +25,9 @@ namespace sollaRia.Tests
             Assert.Equal("Open Quiz", Row(s[6], "Fractions Check")[6]);
             Assert.Equal("Open Quiz", Row(s[6], "Cells Quick Quiz")[6]);
             Assert.Equal("Time Over", Row(s[6], "Grammar Review")[6]);
-            // newest date first (compared as the shown text), then by start time
+            // newest date first, then by start time
             var rows = s[6].Split('\n').Where(l => l.StartsWith("  #")).Select(l => l.Substring(l.IndexOf(' ', 3) + 1).Split(" | ")).ToList();
-            Assert.Equal(rows.Select(r => r[1]), rows.OrderBy(r => r[3]).OrderByDescending(r => r[5]).Select(r => r[1]));
+            Assert.Equal(rows.Select(r => r[1]), rows.OrderBy(r => r[3]).OrderByDescending(r => DateTime.ParseExact(r[5], "dd MMM, yyyy", CultureInfo.InvariantCulture)).Select(r => r[1]));
             Assert.Contains("Quiz will available on " + Row(s[6], "Kingdoms Test")[5], s[7]);
             Assert.Contains("Quiz Time is Over.", s[9]);
             Assert.Contains("== Page: Quiz ==", s[11]);
@@ -97,6 +99,25 @@ namespace sollaRia.Tests
             Assert.Equal("Completed", Row(s[24], "Fractions Check")[6]);
             Assert.Equal("Open Quiz", Row(s[24], "Cells Quick Quiz")[6]);
             Assert.Contains("Quiz already completed.", s[25]);
+        }
+
+        // S2002's quizzes are 20 days ago, today and in 11 days: whatever the day, the day-of-month
+        // text of two of them is in the other order than their dates.
+        [Fact]
+        public void On_a_device_in_another_language_quizzes_are_listed_by_date_and_decimal_marks_count_once()
+        {
+            using var phone = new Phone("fr_FR.UTF-8");
+            var s = phone.Run(As("HILL", "S2002", "hill654", "pick dataGrid Rain Check 6", "tap Start", "tap Drizzle", "tap Hail", "tap Next"));
+            var fr = new CultureInfo("fr-FR");
+            var dates = s[6].Split('\n').Where(l => l.StartsWith("  #")).Select(l => DateTime.ParseExact(l.Split(" | ")[5], "dd MMM, yyyy", fr)).ToList();
+            Assert.Equal(3, dates.Count);
+            Assert.Equal(dates.OrderByDescending(d => d), dates);
+            Assert.Contains("[Label Attempted] 1", s[9]);
+            Assert.Contains("[Label Attempted] 1", s[10]);   // another choice is the same answer changed
+            Assert.Contains("[Label quizObtainedMarks] Attemped Marks: 1,5", s[10]);
+            // a question with no time of its own still shows its text and number
+            Assert.Contains("Question No.2 of 2", s[11]);
+            Assert.Contains("What do clouds hold?", s[11]);
         }
 
         // Spelling Sprint (HILL, type "q") starts 30 s after its list is first asked and ends 30 s later; 5 s a question.

@@ -47,40 +47,48 @@ namespace sollaRia.Tests
         {
             using var phone = new Phone();
             var s = phone.Run("tap Forget Password", "tap submit", "answer OK!", "type SchoolCodeField river", "type StudentIDField S9999", "tap submit",
-                "answer OK!", "type StudentIDField S1002", "tap submit");
+                "answer OK!", "type SchoolCodeField", "type StudentIDField S1002", "tap submit", "type SchoolCodeField river", "tap submit");
             Assert.Contains("== Popup: ForgetPassword ==", s[1]);
             Assert.Contains("Please Enter Student Id", s[2]);
             Assert.Contains("== Alert: error ==\nStudent ID not found.", s[6]);
             Assert.Contains("== Popup: ForgetPassword ==", s[6]);
-            Assert.Contains("== Alert: success ==\nPassword reset instructions have been sent to r*****@mail.example.", s[9]);
-            Assert.DoesNotContain("== Popup", s[9]);
-            Assert.Contains("[Entry StudentIDField] S1002", s[9]);
+            // the code checked before was cleared: nothing goes to the login page or the portal
+            Assert.Contains("== Popup: ForgetPassword ==", s[10]);
+            Assert.DoesNotContain("== Alert", s[10]);
+            Assert.DoesNotContain("S1002", s[10].Split("== Popup")[0]);
+            Assert.Contains("== Alert: success ==\nPassword reset instructions have been sent to r*****@mail.example.", s[12]);
+            Assert.DoesNotContain("== Popup", s[12]);
+            Assert.Contains("[Entry StudentIDField] S1002", s[12]);
         }
 
         [Fact]
         public void Support_from_login_sends_feedback_and_faqs_from_the_menu()
         {
             using var phone = new Phone();
-            var s = phone.Run("tap ContactBtn", "pick RecordSwitch 1",
+            var s = phone.Run("tap ContactBtn", "back", "tap ContactBtn", "pick RecordSwitch 1",
                 "tap SubmitBtn", "answer OK!", "type EmailField maya", "tap SubmitBtn", "answer OK!",
                 "type EmailField maya@mail.example", "tap SubmitBtn", "answer OK!", "pick TypePicker Complaint", "tap SubmitBtn", "answer OK!",
                 "type TitleField Login", "tap SubmitBtn", "answer OK!", "type MessageField I cannot log in.", "tap SubmitBtn", "answer OK!",
                 "tap BackBtn", "type SchoolCodeField RIVER", "type StudentIDField S1001", "type PasswordField river123", "tap Login",
-                "menu", "pick menuList 11");
+                "menu", "pick menuList 11", "back");
             Assert.Contains("== Page: FAQs (SupportPage) ==", s[1]);
             Assert.Contains("[Button BackBtn] Back", s[1]);
             Assert.Contains("Q: How do I find my school code?", s[1]);
-            Assert.Contains("Please Enter Email Address", s[3]);
-            Assert.Contains("Please Enter Valid Email Address", s[6]);
-            Assert.Contains("Please Select Type", s[9]);
-            Assert.Contains("Please Enter Title", s[12]);
-            Assert.Contains("Please Enter Details", s[15]);
-            Assert.Contains("Thank you! Your feedback has been received (reference #1).", s[18]);
-            Assert.Contains("[SfSegmentedControl RecordSwitch] [FAQs] | Support", s[19]);
-            Assert.Contains(Login, s[20]);
-            Assert.Contains("== Page: FAQs (SupportPage) ==", s[26]);
-            Assert.Contains("Q: How do I find my school code?", s[26]);
-            Assert.DoesNotContain("BackBtn", s[26]);
+            Assert.Contains(Login, s[2]);                          // the back key returns to the login page
+            Assert.DoesNotContain("(the app has closed)", s[2]);
+            Assert.Contains("Please Enter Email Address", s[5]);
+            Assert.Contains("Please Enter Valid Email Address", s[8]);
+            Assert.Contains("Please Select Type", s[11]);
+            Assert.Contains("Please Enter Title", s[14]);
+            Assert.Contains("Please Enter Details", s[17]);
+            Assert.Contains("Thank you! Your feedback has been received (reference #1).", s[20]);
+            Assert.DoesNotContain("[Loading]", s[20]);              // the spinner is gone before the message
+            Assert.Contains("[SfSegmentedControl RecordSwitch] [FAQs] | Support", s[21]);
+            Assert.Contains(Login, s[22]);
+            Assert.Contains("== Page: FAQs (SupportPage) ==", s[28]);
+            Assert.Contains("Q: How do I find my school code?", s[28]);
+            Assert.DoesNotContain("BackBtn", s[28]);
+            Assert.DoesNotContain(Login, s[29]);                   // from the menu it does not sign out
         }
 
         [Fact]

@@ -36,8 +36,10 @@ namespace sollaRia.Dialog
             {
                 var schoolCode = schoolCodes.FirstOrDefault(x => x.unit_id.Equals(App.SelectedUnitID));
 
-                SchoolCodeField.Text = schoolCode.code;
-                SchoolCodeHolder.IsVisible = false;
+                // A unit missing from the list leaves the code field to the user.
+                if (schoolCode != null)
+                    SchoolCodeField.Text = schoolCode.code;
+                SchoolCodeHolder.IsVisible = schoolCode == null;
             }
             else
             {
@@ -47,9 +49,9 @@ namespace sollaRia.Dialog
 
         private bool checkcode()
         { 
+            match = false;
             if(Helpers.Helpers.VerifyEmptyField(SchoolCodeField))
             {
-                match = false;
                 string text = SchoolCodeField.Text;
                 foreach (SchoolCode s in schoolCodes)
                 {

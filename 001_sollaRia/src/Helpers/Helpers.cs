@@ -23,10 +23,10 @@ namespace sollaRia.Helpers
     {
         public static void UnzipFromStream(string outFolder, string url)
         {
-            WebClient webclient = new WebClient();
+            using WebClient webclient = new WebClient();
             // Entries are read one after another straight from the response stream, so the whole
             // archive is never held in memory at once.
-            ZipInputStream zipInputStream = new ZipInputStream(webclient.OpenRead(url));
+            using ZipInputStream zipInputStream = new ZipInputStream(webclient.OpenRead(url));
             ZipEntry entry;
 
             while ((entry = zipInputStream.GetNextEntry()) != null)
@@ -49,6 +49,9 @@ namespace sollaRia.Helpers
                 // entries get their folders created before the file is written.
                 if (directoryName.Length > 0)
                     Directory.CreateDirectory(directoryName);
+                // A directory entry only needs its folder, created above.
+                if (entry.IsDirectory)
+                    continue;
 
                 using (FileStream streamWriter = File.Create(outpath))
                 {
@@ -87,9 +90,20 @@ namespace sollaRia.Helpers
             }
 
             UserDialogs.Instance.ShowLoading("Downloading ...");
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
-            Stream stream = await (await httpClient.GetAsync(src)).Content.ReadAsStreamAsync();
+            Stream stream;
+            try
+            {
+                stream = new MemoryStream(await (await httpClient.GetAsync(src)).Content.ReadAsByteArrayAsync());
+            }
+            catch (Exception)
+            {
+                // A failed download hides the loading dialog and saves nothing.
+                UserDialogs.Instance.HideLoading();
+                await Application.Current.MainPage.DisplayAlert("Alert", "File not saved.", "OK");
+                return;
+            }
             // The saved name keeps the extension of the source address, e.g. value "notes" and src
             // ".../a/b.pdf" give "notes.pdf"; everything from the last dot onward is kept.
             var fileName = value + src.Remove(0, src.LastIndexOf('.'));
@@ -169,7 +183,7 @@ namespace sollaRia.Helpers
         }
         public static bool VerifyEmptyField(Xamarin.Forms.Entry entry)
         {
-            entry.Text = entry.Text.Trim();
+            entry.Text = (entry.Text ?? "").Trim();
             if (string.IsNullOrEmpty(entry.Text.ToString()) || string.IsNullOrWhiteSpace(entry.Text.ToString()))
             {
                 AnimateEntry(entry);
@@ -184,7 +198,7 @@ namespace sollaRia.Helpers
 
         public static bool VerifyEmptyField(Xamarin.Forms.Editor entry)
         {
-            entry.Text = entry.Text.Trim();
+            entry.Text = (entry.Text ?? "").Trim();
             if (string.IsNullOrEmpty(entry.Text.ToString()) || string.IsNullOrWhiteSpace(entry.Text.ToString()))
             {
                 AnimateEditor(entry);
@@ -328,10 +342,10 @@ namespace sollaRia.Helpers
         }
         public static bool IsLocationAvailable(string location)
         {
-            // Empty input, a lone comma and zero coordinates count as no location; the containment
-            // check rejects any text holding "0.0".
+            // Empty input, a lone comma and zero coordinates count as no location; a coordinate of
+            // exactly "0.0" is rejected.
             if (!DataValidators.IsValid(location) ||
-                location.Contains("0.0") ||
+                location.Split(',').Contains("0.0") ||
                 location.Equals(",") ||
                 location.Equals("0,0") ||
                 location.Equals("0.0,0.0"))
@@ -501,7 +515,7 @@ namespace sollaRia.Helpers
                 return 0;
 
             var splitTime = time.Split(':');
-            return ((int.Parse(splitTime[0]) * 60) + int.Parse(splitTime[1])) / 60;
+            return ((int.Parse(splitTime[0]) * 60) + int.Parse(splitTime[1])) / 60.0;
         }
         public static double TimetoMinutes(string time)
         {

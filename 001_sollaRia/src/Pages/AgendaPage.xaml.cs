@@ -376,6 +376,7 @@ namespace sollaRia.Pages
             {
                 var downloader = DependencyService.Get<IDownloader>();
                 UserDialogs.Instance.ShowLoading("Downloading Agenda File... ", MaskType.None);
+                downloader.OnFileDownloaded -= Downloader_OnFileDownloaded;
                 downloader.OnFileDownloaded += Downloader_OnFileDownloaded;
 
                 if (App.systemType.Equals("renlelio"))
@@ -417,7 +418,7 @@ namespace sollaRia.Pages
                 if (grid.Children.Count > 1)
                 {
                     grid.Children.RemoveAt(1);
-                    AgendaView.SelectedItem = 0;
+                    AgendaView.SelectedItem = null;
                     
                 }
             }
@@ -470,6 +471,8 @@ namespace sollaRia.Pages
                 notap.IsVisible = false;
                 
                 selectedItem = notificationitem;
+                // The download button takes the tapped entry's attachment.
+                filePath = notificationitem.file;
                 Title.Text = notificationitem.Title;
                 if(notificationitem.text_type.Equals("H"))
                 {

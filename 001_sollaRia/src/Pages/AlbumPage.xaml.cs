@@ -222,14 +222,14 @@ namespace sollaRia.Pages
                 var item = e.Item as Gallery;
 
                 // Only "p" opens the photo page; "l" and placeholder types go to the link branch,
-                // where a missing link was already replaced by "N/A" and so is never empty here.
+                // where a missing link was already replaced by "N/A".
                 if (item.type.Equals("p"))
                 {
                     await Navigation.PushAsync(new GalleryPage(item));
                 }
                 else
                 {
-                    if (!String.IsNullOrEmpty(item.link))
+                    if (!String.IsNullOrEmpty(item.link) && !item.link.Equals("N/A"))
                     {
                         await Navigation.PushAsync(new Attachment.AttachmentPage(item.link, item.title));
                     }

@@ -178,6 +178,8 @@ namespace sollaRia.Pages
 
 
 
+        HttpServices attendanceClient;
+
         private async void GetJaltanexAttendance(string duration)
         {
             try
@@ -216,9 +218,10 @@ namespace sollaRia.Pages
                 {
                     ChartTitle.Text = "Attendance";
                 }
-                // A new client and handler are set up on every request, so responses for an older
-                // duration can still arrive and redraw the charts after a newer choice.
+                // A new client and handler are set up on every request; only the latest client's
+                // response draws the charts, so an older duration's reply cannot follow a newer one.
                 HttpServices client = new HttpServices();
+                attendanceClient = client;
                 client.OnDataReceive += JaltanexAttendanceDataService_OnDataReceive;
                 // The "renlelio" system serves this endpoint under a different base path; the
                 // posted fields are the same in both branches.
@@ -245,6 +248,9 @@ namespace sollaRia.Pages
         {
             try
             {
+                // A reply for an older duration is dropped; the newer request's reply hides the mask.
+                if (sender != attendanceClient)
+                    return;
                 // A failed or missing response leaves the charts as they were and only removes the
                 // loading mask.
                 if (response == null || !response.IsSuccessStatusCode)
@@ -333,10 +339,10 @@ namespace sollaRia.Pages
                     AttendanceChartSerciesPresent.ItemsSource = lstPresent;
                     AttendanceChartSerciesPresent.BindingContext = lstPresent;
 
-                    // Absences are keyed by lower-case full weekday name, for example "2024-03-04"
-                    // becomes "monday"; the counts below match those names, so a culture whose day
-                    // names are not English leaves every weekday count at zero.
-                    var ihOnlyAbsent = ah.Where(x => x.Status.ToLower() == "a").Select(x => new JaltanexAttendanceHistory { Date = DateTime.ParseExact(x.Date, "yyyy-MM-dd", CultureInfo.CurrentCulture).ToString("dddd").ToLower(), Status = x.Status });
+                    // Absences are keyed by lower-case English full weekday name, whatever the
+                    // device's culture, for example "2024-03-04" becomes "monday", the names the
+                    // counts below match.
+                    var ihOnlyAbsent = ah.Where(x => x.Status.ToLower() == "a").Select(x => new JaltanexAttendanceHistory { Date = DateTime.ParseExact(x.Date, "yyyy-MM-dd", CultureInfo.InvariantCulture).ToString("dddd", CultureInfo.InvariantCulture).ToLower(), Status = x.Status });
                     // With no absences, the weekday pie and the overall pie are both hidden and
                     // the no-absence message takes their place.
                     if (ihOnlyAbsent.Count() > 0)

@@ -273,6 +273,7 @@ namespace sollaRia.Pages
             // There is not network connection
             else
             {
+                UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
             }
         }

@@ -331,11 +331,13 @@ namespace sollaRia.Pages
                 }
                 else
                 {
+                    UserDialogs.Instance.HideLoading();
                     await DisplayAlert("Alert!", Common.ServiceConstants.ServerErrorMessage, "OK!");
                 }
             }
             else
             {
+                UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Alert!", Common.ServiceConstants.DataErrorMessage, "OK!");
             }
         }

@@ -458,6 +458,7 @@ namespace sollaRia.Pages
             {
                 var downloadService = DependencyService.Get<IDownloader>();
                 UserDialogs.Instance.ShowLoading("Downloading Circular File... ", MaskType.Black);
+                downloadService.OnFileDownloaded -= Downloader_OnFileDownloaded;
                 downloadService.OnFileDownloaded += Downloader_OnFileDownloaded;
                
                 downloadService.DownloadFile(App.systemURL + list.Path + App.SelectedUnitID+"/" + filePath, "Download");
@@ -488,7 +489,7 @@ namespace sollaRia.Pages
                 {
 
                     grid.Children.RemoveAt(1);
-                    CircularView.SelectedItem = 0;
+                    CircularView.SelectedItem = null;
                 }
             }
             catch (Exception er)
@@ -532,6 +533,8 @@ namespace sollaRia.Pages
                 details.IsVisible = true;
                 notap.IsVisible = false;
                 selectedItem = itemss;
+                // The download button takes the tapped notice's attachment.
+                filePath = itemss.file;
 
                 details.BackgroundColor = Xamarin.Forms.Color.FromHex(itemss.BGcolor);
                 attachement.TextColor = Xamarin.Forms.Color.FromHex(itemss.TEXTcolor);

@@ -42,6 +42,7 @@ namespace sollaRia.Pages
         bool once = true;
         bool run = true;
         bool liveclass = true;
+        int timerRound;
         string videopath = "";
         #region variables
 
@@ -419,6 +420,9 @@ namespace sollaRia.Pages
                                 bool playpauseloader = true;
                                 int count = 0;
                                 videopath = users.path;
+                                // Only "Enter Class" and "Not Live" rows are kept, so the server
+                                // positions below match the rows of liveClassModels.
+                                users.timetable = users.timetable.Where(x => x.status.Equals("Enter Class") || x.status.Equals("Not Live")).ToList();
                                 if (users.timetable.Count > 0)
                                 {
                                     // count is the 1-based position of x in the server list, so
@@ -464,9 +468,6 @@ namespace sollaRia.Pages
                                             {
                                                 playpauseloader = false;
                                             }
-                                            // Only "Enter Class" and "Not Live" rows are stored.
-                                            // Rows with any other status leave the existing entry
-                                            // at that index unchanged, or are not appended.
                                             if (x.status.Equals("Enter Class"))
                                             {
                                                 liveClassModels[count - 1] = new TimeTableList()
@@ -622,6 +623,7 @@ namespace sollaRia.Pages
                         bool playpauseloader = true;
                         int count = 0;
                         videopath = myDict.path;
+                        myDict.timetable = myDict.timetable.Where(x => x.status.Equals("Enter Class") || x.status.Equals("Not Live")).ToList();
                         if (myDict.timetable.Count > 0)
                         {
                             foreach (var x in myDict.timetable)
@@ -827,15 +829,17 @@ namespace sollaRia.Pages
             run = true;
             liveclass = true;
             // Each tick starts another concurrent live class load and dashboard load. Returning
-            // liveclass keeps the timer running until OnDisappearing clears it.
+            // liveclass keeps the timer running until OnDisappearing clears it; a timer from an
+            // earlier appearance stops, as a newer one has taken over.
+            var round = ++timerRound;
             Device.StartTimer(TimeSpan.FromSeconds(6), () => {
-                if (liveclass)
+                if (liveclass && round == timerRound)
                 {
                     GetLiveClasses();
                     LoadDashboard();
                     return liveclass;
                 }
-                return liveclass;
+                return false;
             });
            
         }
@@ -1285,7 +1289,6 @@ namespace sollaRia.Pages
                         {
                             EventView.IsVisible = true;
                             EventView.ItemsSource = noticeboardList;
-                            calendar.DataSource = CalendarInlineEvents;
                             nolist.IsVisible = false;
                         }
                         else
@@ -1293,6 +1296,8 @@ namespace sollaRia.Pages
                             EventView.IsVisible = false;
                             nolist.IsVisible = true;
                         }
+                        // The calendar marks every stored notice, listed for today or not.
+                        calendar.DataSource = CalendarInlineEvents;
                     }
                     else
                     {

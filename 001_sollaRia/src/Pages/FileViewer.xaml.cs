@@ -4,6 +4,7 @@ using Plugin.Connectivity;
 using Syncfusion.SfPdfViewer.XForms;
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -34,9 +35,8 @@ namespace sollaRia.Pages
                 source.ToLower().EndsWith(".xls") || source.ToLower().Contains(".xls") ||
                 source.ToLower().EndsWith(".xlsx") || source.ToLower().Contains(".xlsx"))
             {
-                // The link is appended without encoding. Any '&' or '#' in it becomes part of the
-                // viewer's own query string.
-                Uri officeViewer = new Uri("https://view.officeapps.live.com/op/view.aspx?src=" + source);
+                // The link is escaped, so its own '&' or '#' stays part of the source.
+                Uri officeViewer = new Uri("https://view.officeapps.live.com/op/view.aspx?src=" + Uri.EscapeDataString(source));
                 webview.IsVisible = true;
                 webview.Source = officeViewer;
 
@@ -51,7 +51,7 @@ namespace sollaRia.Pages
                 pdfViewerControl.Toolbar.SetToolbarItemVisibility("print", false);
                 pdfViewerControl.Toolbar.SetToolbarItemVisibility("bookmark", false);
                 pdfViewerControl.Toolbar.Enabled = true;
-
+                LoadPdf(source);
             }
             else
             {
@@ -63,6 +63,27 @@ namespace sollaRia.Pages
                 webview.Source = uri;
             }
 
+        }
+
+        /// <summary>
+        /// Downloads the PDF into the view model the viewer's InputFileStream is bound to.
+        /// </summary>
+        private async void LoadPdf(string source)
+        {
+            try
+            {
+                UserDialogs.Instance.ShowLoading("Loading...");
+                using var client = new HttpClient();
+                ((Views.PdfViewerViewModel)BindingContext).PdfDocumentStream = new MemoryStream(await client.GetByteArrayAsync(source));
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Alert", "Unable to load document.", "OK");
+            }
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
 
         private void PdfViewerControl_DocumentSaveInitiated(object sender, DocumentSaveInitiatedEventArgs args)
@@ -80,13 +101,12 @@ namespace sollaRia.Pages
                 UserDialogs.Instance.ShowLoading("Downloading File... ");
                 downloader.OnFileDownloaded -= Downloader_OnFileDownloaded;
                 downloader.OnFileDownloaded += Downloader_OnFileDownloaded;
-                // Exceptions here are swallowed. If one is thrown after ShowLoading, nothing calls
-                // HideLoading.
                 downloader.DownloadFile(url, $"Download");
             }
             catch (Exception)
             {
-
+                UserDialogs.Instance.HideLoading();
+                DisplayAlert("Error", "Error while saving the file", "Close");
             }
 
         }

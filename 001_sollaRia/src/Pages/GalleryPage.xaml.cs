@@ -73,7 +73,7 @@ namespace sollaRia.Pages
                                     }
                                 }
                                 else
-                                    item.ImageUrl = new UriImageSource { Uri = new Uri("https://www.google.com/imgres?imgurl=https%3A%2F%2Fupload.wikimedia.org%2Fwikipedia%2Fcommons%2Fthumb%2Fa%2Fac%2FNo_image_available.svg%2F480px-No_image_available.svg.png&imgrefurl=https%3A%2F%2Fen.wikipedia.org%2Fwiki%2FFile%3ANo_image_available.svg&tbnid=SRj5u86yuQnGGM&vet=12ahUKEwja4N3-gYrxAhUW0YUKHZmmDjgQMygAegQIARBy..i&docid=029W-ajBtZqZzM&w=480&h=480&q=no%20image%20available&ved=2ahUKEwja4N3-gYrxAhUW0YUKHZmmDjgQMygAegQIARBy"), CachingEnabled = true, CacheValidity = new TimeSpan(1, 0, 0, 0) };
+                                    item.ImageUrl = new UriImageSource { Uri = new Uri("https://upload.wikimedia.org/wikipedia/commons/thumb/a/ac/No_image_available.svg/480px-No_image_available.svg.png"), CachingEnabled = true, CacheValidity = new TimeSpan(1, 0, 0, 0) };
                                 galleryPageModes.Add(item);
                             }
                             photolistview.IsVisible = true;

@@ -420,15 +420,14 @@ namespace sollaRia.Pages
             {
                 var downloader = DependencyService.Get<IDownloader>();
                 UserDialogs.Instance.ShowLoading("Downloading Homework File... ", MaskType.Gradient);
-                // A fresh downloader is fetched on every click and the handler attached again; if
-                // the service returns the same instance, each download fires the handler once per
-                // earlier attachment.
+                // Removing the handler before adding it keeps one subscription when the service
+                // returns the same instance on every click.
+                downloader.OnFileDownloaded -= Downloader_OnFileDownloaded;
                 downloader.OnFileDownloaded += Downloader_OnFileDownloaded;
 
                 if (App.systemType.Equals("renlelio"))
                 {
-                    // filePath is initialised to an empty string and is not assigned anywhere in
-                    // this class.
+                    // filePath is the attachment of the homework tapped last.
                     downloader.DownloadFile(App.systemURL + "uploads/homework/" + App.SelectedUnitID + "/" + filePath, "Download");
                 }
                 else
@@ -573,8 +572,6 @@ namespace sollaRia.Pages
         private async void SubmitHomeWork(string homeworkid, FileData file, string work_id)
         {
             UserDialogs.Instance.ShowLoading("Uploading Homework file... ", MaskType.Gradient);
-            // The loader shown above stays visible when this check fails, because the else path is
-            // missing and HideLoading is never called.
             if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000))
             {
                 try
@@ -649,6 +646,11 @@ namespace sollaRia.Pages
                 details.IsVisible = false;
                 notap.IsVisible = true;
             }
+            else
+            {
+                UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert!", Common.ServiceConstants.ServerErrorMessage, "OK!");
+            }
         }
 
         private void AgendaView_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -660,6 +662,7 @@ namespace sollaRia.Pages
 
                 HomeWork_ViewModel item = e.Item as HomeWork_ViewModel;
                 selectedItem = item;
+                filePath = item.file;
                 // DueDate shows the item's due date, or nothing; a submission date, when present,
                 // then replaces it in green.
                 if (!string.IsNullOrEmpty(item.DueDate))

@@ -95,6 +95,7 @@ namespace sollaRia.Pages
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
                 IsPullToRefreshEnabled = true,
+                RefreshCommand = new Command(op),
                 SelectionMode = ListViewSelectionMode.Single,
                 SeparatorVisibility = SeparatorVisibility.None,
                 BackgroundColor = pageBackground,
@@ -421,9 +422,9 @@ namespace sollaRia.Pages
             {
                 WebRequest webRequest = WebRequest.Create(filename);
 
-                WebResponse webResponse = await webRequest.GetResponseAsync();
+                using WebResponse webResponse = await webRequest.GetResponseAsync();
 
-                var stream = webResponse.GetResponseStream();
+                using var stream = webResponse.GetResponseStream();
 
                 var filestream = new MemoryStream();
 
@@ -467,9 +468,9 @@ namespace sollaRia.Pages
                 }
                 WebRequest webRequest = WebRequest.Create(filename);
 
-                WebResponse webResponse = await webRequest.GetResponseAsync();
+                using WebResponse webResponse = await webRequest.GetResponseAsync();
 
-                var stream = webResponse.GetResponseStream();
+                using var stream = webResponse.GetResponseStream();
 
                 var filestream = new MemoryStream();
 

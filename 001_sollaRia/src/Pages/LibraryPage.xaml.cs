@@ -321,6 +321,7 @@ namespace sollaRia.Pages
             }
             else
             {
+                UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
             }
         }
@@ -339,7 +340,7 @@ namespace sollaRia.Pages
                     BookInfoModel model = JsonConvert.DeserializeObject<BookInfoModel>(PersistentStorage.Load("BookInfo_" + selected_book.id));
                     if (model != null && model.Status.ToLower().Equals("success"))
                     {
-                        if (bookinfo == null)
+                        if (model.book_info != null)
                         {
                             bookinfo = model.book_info;
                             showInfoDialog(item);
@@ -396,6 +397,7 @@ namespace sollaRia.Pages
             }
             else
             {
+                UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
             }
         }

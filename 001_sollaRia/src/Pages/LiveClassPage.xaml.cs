@@ -38,6 +38,8 @@ namespace sollaRia.Pages
         SfPopupLayout popupLayout;
         TimeTableList timeTableList;
         bool liveclass = true;
+        int timerRound;
+        Task lessonLoad = Task.CompletedTask;
         int sec = 0;
         string path;
         string videopath;
@@ -91,7 +93,7 @@ namespace sollaRia.Pages
             subject.Text = timeTableList.subject;
             teacher.Text = timeTableList.teacher;
             StartClass();
-            loadLessonList();
+            lessonLoad = loadLessonList();
             LoadUserData();
         }
         /// <summary>
@@ -183,11 +185,12 @@ namespace sollaRia.Pages
             
             // A new timer starts on every appearance. It keeps firing only while the callback
             // returns true, so clearing liveclass (time over, or OnDisappearing) stops it on its
-            // next tick.
+            // next tick, and a newer appearance's timer stops the older one.
+            var round = ++timerRound;
             Device.StartTimer(TimeSpan.FromSeconds(1), () => {
                 try
                 {
-                    if (liveclass)
+                    if (liveclass && round == timerRound)
                     {
                         try
                         {
@@ -225,12 +228,13 @@ namespace sollaRia.Pages
                         {
                         }
                         // sec counts one-second ticks, so the lesson list reloads about every 6
-                        // seconds while the class is live.
+                        // seconds while the class is live, once the last load and any alert it
+                        // showed are done.
                         sec++;
-                        if (sec >= 6)
+                        if (sec >= 6 && lessonLoad.IsCompleted)
                         {
                             sec = 0;
-                            loadLessonList();
+                            lessonLoad = loadLessonList();
                         }
                         // Returning false here ends the timer, which happens right after the "Time
                         // Over" branch clears liveclass.
@@ -240,9 +244,9 @@ namespace sollaRia.Pages
                 catch (Exception)
                 {
                 }
-                // This is reached only when liveclass is already false or an exception escaped, so
-                // the value returned decides whether the timer keeps running.
-                return liveclass;
+                // This is reached only when liveclass is already false, a newer timer took over or
+                // an exception escaped, so the value returned decides whether the timer keeps running.
+                return liveclass && round == timerRound;
             });
             CrossMediaManager.Current.Init();
             // With no video link, only the "no video" text is shown.
@@ -398,7 +402,7 @@ namespace sollaRia.Pages
         /// This runs at construction and again every 6 seconds from the timer. Each time, it
         /// rebuilds the whole list from the server response.
         /// </summary>
-        private async void loadLessonList()
+        private async Task loadLessonList()
         {
             // Connectivity is checked in two stages. The device's own flag comes first, and if
             // that reports false the code probes a host on port 443 with a 5000 ms timeout.
@@ -691,6 +695,8 @@ namespace sollaRia.Pages
             }
             catch (Exception downloadException)
             {
+                UserDialogs.Instance.HideLoading();
+                DisplayAlert("Error", "Error while saving the file", "Close");
             }
         }
         private void Cross_Clicked(object sender, EventArgs e)
@@ -866,10 +872,10 @@ namespace sollaRia.Pages
                     }
                     sec++;
                     // Reloads the lesson list on every sixth tick, then resets the counter.
-                    if (sec >= 6)
+                    if (sec >= 6 && lessonLoad.IsCompleted)
                     {
                         sec = 0;
-                        loadLessonList();
+                        lessonLoad = loadLessonList();
                     }
                     return liveclass;
                 }

@@ -281,8 +281,10 @@ namespace sollaRia.Pages
                     {
                         var item = schoolCodes.Where(x => x.unit_id.Equals(App.SelectedUnitID)).FirstOrDefault();
 
-                        SchoolCodeField.Text = item.code;
-                        SchoolCodeHolder.IsVisible = false;
+                        // A unit missing from the list leaves the code field to the user.
+                        if (item != null)
+                            SchoolCodeField.Text = item.code;
+                        SchoolCodeHolder.IsVisible = item == null;
 
                     }
                     else
@@ -321,8 +323,9 @@ namespace sollaRia.Pages
                             {
                                 var item = schoolCodes.Where(x => x.unit_id.Equals(App.SelectedUnitID)).FirstOrDefault();
 
-                                SchoolCodeField.Text = item.code;
-                                SchoolCodeHolder.IsVisible = false;
+                                if (item != null)
+                                    SchoolCodeField.Text = item.code;
+                                SchoolCodeHolder.IsVisible = item == null;
 
                             }
                             else
@@ -424,9 +427,9 @@ namespace sollaRia.Pages
 
         bool checkcode()
         {
+            match = false;
             if (Helpers.Helpers.VerifyEmptyField(SchoolCodeField))
             {
-                match = false;
                 var code = SchoolCodeField.Text;
 
                 foreach (var item in schoolCodes)

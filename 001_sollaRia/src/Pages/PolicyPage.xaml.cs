@@ -244,6 +244,7 @@ namespace sollaRia.Pages
             }
             else
             {
+                UserDialogs.Instance.HideLoading();
                 await DisplayAlert("Alert!", ServiceConstants.DataErrorMessage, "OK!");
             }
         }

@@ -11,6 +11,7 @@ using Syncfusion.XForms.Buttons;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -227,7 +228,7 @@ namespace sollaRia.Pages
                     {
                         questionModels[i - 1].Done = true;
                         attempted++;
-                        attempts += double.Parse(questionModels[i - 1].marks);
+                        attempts += double.Parse(questionModels[i - 1].marks, CultureInfo.InvariantCulture);
                         questionCounts.Add(new questionCountModel { id = i, Question = i.ToString(), Color = "#00ff00", ChangeColor = "#00ff00" });
                     }
                 }
@@ -266,6 +267,8 @@ namespace sollaRia.Pages
         {
             try
             {
+                // The question is taken before the first await: Next moves indexer on at once.
+                var question = questionModels[indexer];
                 // The answer is sent when the device reports a connection or the host is reachable
                 // on port 443 within 5000 ms.
                 if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected || await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443, 5000))
@@ -277,7 +280,7 @@ namespace sollaRia.Pages
                             // Cleared before the call so the same answer is not submitted again,
                             // even if the request then fails.
                             changeAnswer = false;
-                            Response response = await Services.Services.SubmitAnswerService(questionModels[indexer].exam_id, App.studentInfo.student_id, questionModels[indexer].id, questionModels[indexer].useranswer, questionModels[indexer].status, questionModels[indexer].marks);
+                            Response response = await Services.Services.SubmitAnswerService(question.exam_id, App.studentInfo.student_id, question.id, question.useranswer, question.status, question.marks);
                             if (response != null)
                             {
                                 if (response.Status.ToLower().Equals("success"))
@@ -340,7 +343,7 @@ namespace sollaRia.Pages
                 notAttempt.Text = notAttempted.ToString();
                 if (!questionModels[indexer].Done)
                 {
-                    attempts = attempts + double.Parse(questionModels[indexer].marks);
+                    attempts = attempts + double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
                 }
                 quizObtainedMarks.Text = "Attemped Marks: " + attempts.ToString();
                 questionModels[indexer].Done = true;
@@ -630,9 +633,9 @@ namespace sollaRia.Pages
                     await DisplayAlert("Alert!", Common.ServiceConstants.DataErrorMessage, "OK!");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Quiz Submit Exception", ex.Message + "\nPlease Contacr Administration.", "OK!");
             }
         }
 
@@ -649,7 +652,7 @@ namespace sollaRia.Pages
                 notAttempt.Text = notAttmVal.ToString();
                 if (!questionModels[indexer].Done)
                 {
-                    attempts += Double.Parse(questionModels[indexer].marks);
+                    attempts += Double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
                 }
                 quizObtainedMarks.Text = ("Attemped Marks: " + attempts.ToString());
                 questionModels[indexer].Done = true;
@@ -728,7 +731,7 @@ namespace sollaRia.Pages
                     int notAttmVal = totalQuestions - attempted;
                     notAttempt.Text = notAttmVal.ToString();
                     questionModels[indexer].Done = false;
-                    attempts -= Double.Parse(questionModels[indexer].marks);
+                    attempts -= Double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
                     quizObtainedMarks.Text = ("Attemped Marks: " + attempts.ToString());
                     questionModels[indexer].useranswer = "0";
                     questionModels[indexer].status = "0";
@@ -818,6 +821,7 @@ namespace sollaRia.Pages
                         {
                             if (response.Status.ToLower().Equals("success"))
                             {
+                                Random rnd = new Random();
                                 foreach (Question ques in response.questions)
                                 {
                                     if (string.IsNullOrEmpty(ques.question))
@@ -854,7 +858,6 @@ namespace sollaRia.Pages
                                     }
                                     if (quizListModels.answer_shuffled.Equals("1"))
                                     {
-                                        Random rnd = new Random();
                                         int n = ques.choices.Count;
                                         string value, opTionValue;
                                         for (int i = n - 1; i > 0; i--)
@@ -991,9 +994,9 @@ namespace sollaRia.Pages
                     pre.IsVisible = true;
                 }
 
-                // Throws FormatException on a time that is not a number; the empty catch then
-                // skips the rest of this block.
-                counter = Double.Parse(questionModels[indexer].time);
+                // A time that is not a number, such as the "00:00:00" put in for an empty one,
+                // counts as 0.
+                double.TryParse(questionModels[indexer].time, NumberStyles.Float, CultureInfo.InvariantCulture, out counter);
 
                 // The handler is detached while IsChecked is set from the stored review flag
                 // below, so loading a question does not fire CheckBox_CheckedChanged as if the
@@ -1014,7 +1017,7 @@ namespace sollaRia.Pages
                 }
                 // The picture stays hidden here even when a photo exists; LoadOptions reveals it
                 // after its delay.
-                if (!questionModels[indexer].photo.Equals(""))
+                if (!string.IsNullOrEmpty(questionModels[indexer].photo))
                 {
                     imageQuestion.IsVisible = false;
                     // Cached images stay valid for three hours, so a repeat visit to the question
@@ -1080,7 +1083,7 @@ namespace sollaRia.Pages
                     // The picture is shown only after the options have had half a second to
                     // appear.
                     await Task.Delay(500);
-                    if (!questionModels[indexer].photo.Equals(""))
+                    if (!string.IsNullOrEmpty(questionModels[indexer].photo))
                     {
                         imageQuestion.IsVisible = true;
                     }
@@ -1171,7 +1174,7 @@ namespace sollaRia.Pages
                         }
                     }
                     await Task.Delay(500);
-                    if (!questionModels[indexer].photo.Equals(""))
+                    if (!string.IsNullOrEmpty(questionModels[indexer].photo))
                     {
                         imageQuestion.IsVisible = true;
                     }

@@ -185,7 +185,7 @@ namespace sollaRia.Pages
                                             // A missing publish date becomes tomorrow, so pub
                                             // below is negative and the quiz shows as "Not
                                             // Available".
-                                            item.publish_date = myDateTime.AddDays(1).ToString("MM/dd/yyyy");
+                                            item.publish_date = myDateTime.AddDays(1).ToString("yyyy-MM-dd");
                                         }
                                         if (String.IsNullOrEmpty(item.status))
                                         {
@@ -320,9 +320,9 @@ namespace sollaRia.Pages
                                     // within equal publish_date values after the next sort.
                                     // start_time is compared as text.
                                     quizLists = quizLists.OrderBy(x => x.start_time).ToList();
-                                    // This is the primary ordering, newest date first. It compares
-                                    // the formatted "dd MMM, yyyy" strings as text, not as dates.
-                                    quizLists = quizLists.OrderByDescending(x => x.publish_date).ToList();
+                                    // This is the primary ordering, newest date first. The
+                                    // formatted "dd MMM, yyyy" text is read back as a date.
+                                    quizLists = quizLists.OrderByDescending(x => Convert.ToDateTime(x.publish_date)).ToList();
                                     // The grid rows and quizLists are the same list in the same
                                     // order. DataGrid_GridTapped relies on this when it indexes by
                                     // row.
@@ -475,9 +475,9 @@ namespace sollaRia.Pages
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Quiz Attempt Exception", ex.Message + "\nPlease Contacr Administration.", "OK!");
             }
         }
         /// <summary>

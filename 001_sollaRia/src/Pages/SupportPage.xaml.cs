@@ -56,8 +56,13 @@ namespace sollaRia.Pages
         }
         protected override bool OnBackButtonPressed()
         {
-            // Replaces the main page with the login page before the default back handling runs.
-            Back_Clicked(null, null);
+            // Opened from the login page ("c"), back returns to it; from the menu the default
+            // back handling runs.
+            if (id.Equals("c"))
+            {
+                Back_Clicked(null, null);
+                return true;
+            }
             return base.OnBackButtonPressed();
         }
 
@@ -119,6 +124,9 @@ namespace sollaRia.Pages
                                 item.answer = "A: " + item.answer;
                                 faqs.Add(item);
                             }
+                            // The same list was bound from the saved copy; unbinding first makes
+                            // the view show the refreshed rows.
+                            listView.ItemsSource = null;
                             listView.ItemsSource = faqs;
                         }
                         // The spinner is hidden on both the success and exception paths, so a
@@ -165,6 +173,8 @@ namespace sollaRia.Pages
                     try
                     {
                         Response model = await Services.Services.FeedBackService(title, email, type, details, student_id);
+                        // The spinner goes before any message, so it cannot cover the alert.
+                        UserDialogs.Instance.HideLoading();
                         if (model != null)
                         {
                             if (model.Status.Equals("success"))
@@ -189,8 +199,7 @@ namespace sollaRia.Pages
                                 await DisplayAlert(model.Status.ToUpper(), model.Message, "OK!");
                             }
                         }
-                        // A null response closes the spinner without showing any message.
-                        UserDialogs.Instance.HideLoading();
+                        // A null response shows no message.
                     }
                     catch (Exception e)
                     {

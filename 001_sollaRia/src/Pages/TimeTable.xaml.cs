@@ -35,8 +35,7 @@ namespace sollaRia.Pages
                 // The toolbar text is emptied during the capture and restored afterwards, so the
                 // label is not drawn while the screenshot is taken.
                 savetogallery.Text = "";
-                // Any failure in the capture, the save or the alert is caught and ignored without
-                // a message.
+                // A failure in the capture or the save restores the text and says so.
                 byte[] imgbytes = await Plugin.Screenshot.CrossScreenshot.Current.CaptureAsync();
                 DependencyService.Get<Renderer.IPicture>().SavePictureToDisk("TimeTable", imgbytes);
                 await Application.Current.MainPage.DisplayAlert("Save Image", "Image saved in gallery", "ok");
@@ -44,6 +43,8 @@ namespace sollaRia.Pages
             }
             catch (Exception)
             {
+                savetogallery.Text = "Save to Gallery";
+                await Application.Current.MainPage.DisplayAlert("Save Image", "Image not saved", "ok");
             }
         }
         #region User data
@@ -234,7 +235,11 @@ namespace sollaRia.Pages
                             {
                                 if (data.timeLists.Count > 0)
                                 {
-
+                                    // A reload on a later appearance starts again from the
+                                    // top-left header cell alone.
+                                    Days.Clear();
+                                    while (grid.Children.Count > 1)
+                                        grid.Children.RemoveAt(1);
 
                                     for (int i = 0; i < data.timeLists.Count; i++)
                                     {
@@ -256,10 +261,10 @@ namespace sollaRia.Pages
 
                                     // A weekday is added to Days only when it matches no entry in
                                     // week_list, comparing without regard to case. If week_list is
-                                    // empty, b never becomes true, so no days are added.
+                                    // empty, every day is added.
                                     for (int j = 0; j < AllDays.Count; j++)
                                     {
-                                        bool b = false;
+                                        bool b = true;
                                         for (int k = 0; k < data.week_list.Count; k++)
                                         {
                                             if (data.week_list[k].day.ToLower().Equals(AllDays[j].ToLower()))

@@ -72,6 +72,7 @@ namespace sollaRia.Pages.Attachment
                             UserDialogs.Instance.ShowLoading("Loading...");
                             HttpClient httpClient = new HttpClient();
                             var resultssss = await httpClient.GetAsync(source);
+                            resultssss.EnsureSuccessStatusCode();
                             var strssss = await resultssss.Content.ReadAsStreamAsync();
 
                             PdfViewerView1.IsVisible = true;
@@ -107,6 +108,7 @@ namespace sollaRia.Pages.Attachment
                         UserDialogs.Instance.ShowLoading("Loading...");
                         HttpClient httpClient = new HttpClient();
                         var resultssss = await httpClient.GetAsync(source);
+                        resultssss.EnsureSuccessStatusCode();
                         var strssss = await resultssss.Content.ReadAsStreamAsync();
 
                         PdfViewerView1.IsVisible = true;
@@ -139,7 +141,7 @@ namespace sollaRia.Pages.Attachment
                     source.ToLower().EndsWith(".xls") || source.ToLower().Contains(".xls") ||
                     source.ToLower().EndsWith(".xlsx") || source.ToLower().Contains(".xlsx"))
                 {
-                    url = "https://view.officeapps.live.com/op/view.aspx?src=" + source;
+                    url = "https://view.officeapps.live.com/op/view.aspx?src=" + Uri.EscapeDataString(source);
                 }
                 else
                 {
@@ -222,11 +224,22 @@ namespace sollaRia.Pages.Attachment
         async void Share_Clicked(object sender, EventArgs e)
         {
             UserDialogs.Instance.ShowLoading("Downloading ...");
-            var client = new HttpClient();
-            // Share downloads the file again from the address instead of reusing the viewer's
-            // copy.
-            var buffer = await client.GetAsync(src);
-            var stream = await buffer.Content.ReadAsStreamAsync();
+            using var client = new HttpClient();
+            MemoryStream stream;
+            try
+            {
+                // Share downloads the file again from the address instead of reusing the viewer's
+                // copy.
+                using var buffer = await client.GetAsync(src);
+                buffer.EnsureSuccessStatusCode();
+                stream = new MemoryStream(await buffer.Content.ReadAsByteArrayAsync());
+            }
+            catch (Exception)
+            {
+                UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Unable to load document.", "OK");
+                return;
+            }
             UserDialogs.Instance.HideLoading();
             String strtitle = string.Empty;
             strtitle = src.Remove(0, src.LastIndexOf('/') + 1);

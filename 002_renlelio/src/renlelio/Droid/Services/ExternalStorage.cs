@@ -78,6 +78,9 @@ namespace renlelio.Droid.Services {
                     // PDF or DOCX can be inserted too.
                     var contentUri = MediaStore.Files.GetContentUri("external");
                     saveTo = curRes.Insert(contentUri, e);
+                    // No entry could be created: nothing is saved.
+                    if (saveTo == null)
+                        return null;
                     try
                     {
                         if (saveTo != null)
@@ -106,7 +109,10 @@ namespace renlelio.Droid.Services {
                     }
                     catch (Exception err)
                     {
-
+                        // A failed write frees the descriptor, removes the entry and saves nothing.
+                        pfd?.Close();
+                        curRes.Delete(saveTo, null, null);
+                        return null;
                     }
 
 
@@ -126,7 +132,8 @@ namespace renlelio.Droid.Services {
                 Toast.MakeText(Android.App.Application.Context, "No Storage Permission", ToastLength.Short).Show();
                 var v = Xamarin.Forms.Forms.Context as Activity;
                 ActivityCompat.RequestPermissions(v, new String[] { Manifest.Permission.WriteExternalStorage, Manifest.Permission.ReadExternalStorage }, 1);
-                return Save(fileStream, fileName);
+                // The answer comes later: this save fails, and a save once permission is granted works.
+                return null;
              }
 
         }
