@@ -88,7 +88,8 @@ namespace sollaRia.Tests
             Assert.Contains("== Page: FAQs (SupportPage) ==", s[28]);
             Assert.Contains("Q: How do I find my school code?", s[28]);
             Assert.DoesNotContain("BackBtn", s[28]);
-            Assert.DoesNotContain(Login, s[29]);                   // from the menu it does not sign out
+            Assert.Contains("== Page: FAQs (SupportPage) ==", s[29]); // from the menu it neither signs out nor closes the app
+            Assert.DoesNotContain("(the app has closed)", s[29]);
         }
 
         [Fact]

@@ -56,14 +56,11 @@ namespace sollaRia.Pages
         }
         protected override bool OnBackButtonPressed()
         {
-            // Opened from the login page ("c"), back returns to it; from the menu the default
-            // back handling runs.
+            // Opened from the login page ("c"), back returns to it; from the menu it is consumed,
+            // as on the other menu pages.
             if (id.Equals("c"))
-            {
                 Back_Clicked(null, null);
-                return true;
-            }
-            return base.OnBackButtonPressed();
+            return true;
         }
 
         /// <summary>
