@@ -10,9 +10,12 @@ namespace sollaRia.Tests
         static string[] As(string school, string id, string password, params string[] then) =>
             Phone.SignIn(school, id, password, new[] { "menu", "tap Quiz" }.Concat(then).ToArray());
 
-        // The grid row (Subject | Title | Marks | Start Time | End Time | Date | Option) of a quiz, by its title.
-        static string[] Row(string screen, string title) =>
-            screen.Split('\n').Where(l => l.StartsWith("  #")).Select(l => l.Substring(l.IndexOf(' ', 3) + 1).Split(" | ")).Single(c => c[1] == title);
+        // The grid rows (Subject | Title | Marks | Start Time | End Time | Date | Option) in the order shown.
+        static string[][] Rows(string screen) =>
+            screen.Split('\n').Where(l => l.StartsWith("  #")).Select(l => l.Substring(l.IndexOf(' ', 3) + 1).Split(" | ")).ToArray();
+
+        // The grid row of a quiz, by its title.
+        static string[] Row(string screen, string title) => Rows(screen).Single(c => c[1] == title);
 
         [Fact]
         public void Quiz_list_shows_each_quiz_option_and_opens_only_an_open_quiz()
@@ -26,7 +29,7 @@ namespace sollaRia.Tests
             Assert.Equal("Open Quiz", Row(s[6], "Cells Quick Quiz")[6]);
             Assert.Equal("Time Over", Row(s[6], "Grammar Review")[6]);
             // newest date first, then by start time
-            var rows = s[6].Split('\n').Where(l => l.StartsWith("  #")).Select(l => l.Substring(l.IndexOf(' ', 3) + 1).Split(" | ")).ToList();
+            var rows = Rows(s[6]);
             Assert.Equal(rows.Select(r => r[1]), rows.OrderBy(r => r[3]).OrderByDescending(r => DateTime.ParseExact(r[5], "dd MMM, yyyy", CultureInfo.InvariantCulture)).Select(r => r[1]));
             Assert.Contains("Quiz will available on " + Row(s[6], "Kingdoms Test")[5], s[7]);
             Assert.Contains("Quiz Time is Over.", s[9]);
@@ -109,7 +112,7 @@ namespace sollaRia.Tests
             using var phone = new Phone("fr_FR.UTF-8");
             var s = phone.Run(As("HILL", "S2002", "hill654", "pick dataGrid Rain Check 6", "tap Start", "tap Drizzle", "tap Hail", "tap Next"));
             var fr = new CultureInfo("fr-FR");
-            var dates = s[6].Split('\n').Where(l => l.StartsWith("  #")).Select(l => DateTime.ParseExact(l.Split(" | ")[5], "dd MMM, yyyy", fr)).ToList();
+            var dates = Rows(s[6]).Select(r => DateTime.ParseExact(r[5], "dd MMM, yyyy", fr)).ToList();
             Assert.Equal(3, dates.Count);
             Assert.Equal(dates.OrderByDescending(d => d), dates);
             Assert.Contains("[Label Attempted] 1", s[9]);
