@@ -165,7 +165,7 @@ namespace sollaRia
 			bool isConnected = CrossConnectivity.Current.IsConnected;
 			if (!isConnected)
 			{
-				isConnected = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+				isConnected = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000);
 			}
 			if(isConnected)
 			{
@@ -181,7 +181,7 @@ namespace sollaRia
 			bool isConnected = CrossConnectivity.Current.IsConnected;
 			if (!isConnected)
 			{
-				isConnected = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+				isConnected = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000);
 			}
 			if(isConnected)
 			{
@@ -205,7 +205,7 @@ namespace sollaRia
 			bool isConnected = CrossConnectivity.Current.IsConnected;
 			if (!isConnected)
 			{
-				isConnected = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+				isConnected = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000);
 			}
 			if(isConnected)
 			{

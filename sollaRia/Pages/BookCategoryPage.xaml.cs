@@ -189,7 +189,7 @@ namespace sollaRia.Pages
                 networkConnection = CrossConnectivity.Current.IsConnected;
                 if (!networkConnection)
                 {
-                    networkConnection = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    networkConnection = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 //If the server is available
                 if (networkConnection)

@@ -224,7 +224,7 @@ namespace sollaRia.Pages
                 // A second check against a different host separates "no data connection" (outer
                 // alert) from "server unreachable" (inner alert); both checks pass straight away
                 // when IsConnected is true.
-                if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000))
+                if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000))
                 {
                     try
                     {

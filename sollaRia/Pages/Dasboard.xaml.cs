@@ -170,7 +170,7 @@ namespace sollaRia.Pages
 
                 if (!networkAccess)
                 {
-                    networkAccess = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    networkAccess = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (networkAccess)
                 {
@@ -356,7 +356,7 @@ namespace sollaRia.Pages
 
                 if (!networkAccess)
                 {
-                    networkAccess = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    networkAccess = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (networkAccess)
                 {
@@ -397,7 +397,7 @@ namespace sollaRia.Pages
 
                 if (!networkAccess)
                 {
-                    networkAccess = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    networkAccess = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (networkAccess)
                 {
@@ -1149,7 +1149,7 @@ namespace sollaRia.Pages
                 intConc.Text = "";
                 // A second host is checked the same way before the request is made, and failing it
                 // also leads to the stored notices.
-                if (!CrossConnectivity.Current.IsConnected && !await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000))
+                if (!CrossConnectivity.Current.IsConnected && !await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000))
                 {
                     intConc.Text = "No Internet";
                 }

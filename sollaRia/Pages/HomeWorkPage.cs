@@ -51,7 +51,7 @@ namespace sollaRia.Pages
             // missing network apart from an unreachable server.
             if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.NetworkHost, 443, 5000))
             {
-                if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000))
+                if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000))
                 {
                     // Counted before the request so that the cache fallback below can limit how
                     // many times it re-enters this method.
@@ -543,7 +543,7 @@ namespace sollaRia.Pages
                 {
                     if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.NetworkHost, 443, 5000))
                     {
-                        if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000))
+                        if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000))
                         {
                             // SubmitHomeWork is async void and is not awaited; its own catch
                             // reports upload errors.
@@ -572,7 +572,7 @@ namespace sollaRia.Pages
         private async void SubmitHomeWork(string homeworkid, FileData file, string work_id)
         {
             UserDialogs.Instance.ShowLoading("Uploading Homework file... ", MaskType.Gradient);
-            if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000))
+            if (CrossConnectivity.Current.IsConnected || await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000))
             {
                 try
                 {

@@ -209,7 +209,7 @@ namespace sollaRia.Pages
                 await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443))
             {
                 if (CrossConnectivity.Current.IsConnected ||
-                    await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443))
+                    await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort))
                 {
                     try
                     {
@@ -358,7 +358,7 @@ namespace sollaRia.Pages
                 await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443))
             {
                 if (CrossConnectivity.Current.IsConnected ||
-                    await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443))
+                    await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort))
                 {
                     try
                     {
@@ -439,7 +439,7 @@ namespace sollaRia.Pages
                 await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443))
             {
                 if (CrossConnectivity.Current.IsConnected ||
-                    await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443))
+                    await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort))
                 {
                     try
                     {

@@ -418,7 +418,7 @@ namespace sollaRia.Pages
                 internet = CrossConnectivity.Current.IsConnected;
                 if (!internet)
                 {
-                    internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (internet)
                 {
@@ -532,7 +532,7 @@ namespace sollaRia.Pages
                 internet = CrossConnectivity.Current.IsConnected;
                 if (!internet)
                 {
-                    internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    internet = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (internet)
                 {

@@ -133,7 +133,7 @@ namespace sollaRia.Pages
                 connected = CrossConnectivity.Current.IsConnected;
                 if (!connected)
                 {
-                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
 
                 }
                 if (connected)
@@ -304,7 +304,7 @@ namespace sollaRia.Pages
                 connected = CrossConnectivity.Current.IsConnected;
                 if (!connected)
                 {
-                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
 
                 }
                 if (connected)
@@ -367,7 +367,7 @@ namespace sollaRia.Pages
                 connected = CrossConnectivity.Current.IsConnected;
                 if (!connected)
                 {
-                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
 
                 }
                 if (connected)

@@ -170,7 +170,7 @@ namespace sollaRia.Pages
                 isReachable = CrossConnectivity.Current.IsConnected;
                 if (!isReachable)
                 {
-                    isReachable = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    isReachable = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (isReachable)
                 {

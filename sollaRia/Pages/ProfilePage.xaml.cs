@@ -195,7 +195,7 @@ namespace sollaRia.Pages
 				checkInternet = Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
 				if (!checkInternet)
 				{
-					checkInternet = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+					checkInternet = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
 				}
 				if (checkInternet)
 				{

@@ -273,7 +273,7 @@ namespace sollaRia.Pages
                 // on port 443 within 5000 ms.
                 if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected || await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.NetworkHost, 443, 5000))
                 {
-                    if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected || await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000))
+                    if (Plugin.Connectivity.CrossConnectivity.Current.IsConnected || await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000))
                     {
                         try
                         {
@@ -589,7 +589,7 @@ namespace sollaRia.Pages
                     hostReachable = CrossConnectivity.Current.IsConnected;
                     if (!hostReachable)
                     {
-                        hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+                        hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000);
                     }
                     if (hostReachable)
                     {
@@ -809,7 +809,7 @@ namespace sollaRia.Pages
                 hostReachable = CrossConnectivity.Current.IsConnected;
                 if (!hostReachable)
                 {
-                    hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, 443, 5000);
+                    hostReachable = await CrossConnectivity.Current.IsRemoteReachable(Common.ServiceConstants.RemoteHost, Common.ServiceConstants.RemotePort, 5000);
                 }
                 if (hostReachable)
                 {

@@ -117,7 +117,7 @@ namespace sollaRia.Pages
                 IsInternetAvailable = CrossConnectivity.Current.IsConnected;
                 if (IsInternetAvailable == false)
                 {
-                    IsInternetAvailable = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    IsInternetAvailable = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (IsInternetAvailable)
                 {
@@ -424,7 +424,7 @@ namespace sollaRia.Pages
                                 IsInternetAvailable = CrossConnectivity.Current.IsConnected;
                                 if (IsInternetAvailable == false)
                                 {
-                                    IsInternetAvailable = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                                    IsInternetAvailable = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                                 }
                                 if (IsInternetAvailable)
                                 {

@@ -99,7 +99,7 @@ namespace sollaRia.Pages
                 connected = CrossConnectivity.Current.IsConnected;
                 if (!connected)
                 {
-                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (connected)
                 {
@@ -162,7 +162,7 @@ namespace sollaRia.Pages
                 connected = CrossConnectivity.Current.IsConnected;
                 if (!connected)
                 {
-                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connected = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (connected)
                 {

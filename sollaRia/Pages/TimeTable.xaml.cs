@@ -221,7 +221,7 @@ namespace sollaRia.Pages
                 bool connectionProfiles = CrossConnectivity.Current.IsConnected;
                 if (!connectionProfiles)
                 {
-                    connectionProfiles = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connectionProfiles = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (connectionProfiles)
                 {
@@ -371,7 +371,7 @@ namespace sollaRia.Pages
                 bool connectionProfiles = CrossConnectivity.Current.IsConnected;
                 if (!connectionProfiles)
                 {
-                    connectionProfiles = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, 443, 5000);
+                    connectionProfiles = await CrossConnectivity.Current.IsRemoteReachable(ServiceConstants.RemoteHost, ServiceConstants.RemotePort, 5000);
                 }
                 if (connectionProfiles)
                 {
