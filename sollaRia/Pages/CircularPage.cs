@@ -523,7 +523,7 @@ namespace sollaRia.Pages
             { }
         }
 
-        private void AgendaView_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        private void CircularView_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
         {
             try
             {
@@ -612,7 +612,7 @@ namespace sollaRia.Pages
                     this.Navigation.PushAsync(new AttachmentPage(App.fileurl, selectedItem.fileName));
             }
         }
-        private void lr()
+        private void RefreshCircular()
         {
             // Refreshing is cleared before reloading so the pull indicator stops even if
             // LoadCircular takes time or fails.
@@ -686,13 +686,11 @@ namespace sollaRia.Pages
                 VerticalOptions = LayoutOptions.Fill
             };
             Grid.SetRow(CircularView, 2);
-            CircularView.ItemTapped += AgendaView_ItemTapped;
+            CircularView.ItemTapped += CircularView_ItemTapped;
 
-            var itemTemplate = CreateCircularItemTemplate();
-            CircularView.ItemTemplate = itemTemplate;
+            CircularView.ItemTemplate = CreateCircularItemTemplate();
 
-            var groupHeaderTemplate = DateItemTemplate;
-            CircularView.GroupHeaderTemplate = groupHeaderTemplate;
+            CircularView.GroupHeaderTemplate = DateItemTemplate;
             listStack.Children.Add(CircularView);
 
             nolist = new Label

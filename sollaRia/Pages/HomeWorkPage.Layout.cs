@@ -95,7 +95,7 @@ namespace sollaRia.Pages
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
                 IsPullToRefreshEnabled = true,
-                RefreshCommand = new Command(op),
+                RefreshCommand = new Command(RefreshHomeWork),
                 SelectionMode = ListViewSelectionMode.Single,
                 SeparatorVisibility = SeparatorVisibility.None,
                 BackgroundColor = pageBackground,
@@ -103,11 +103,11 @@ namespace sollaRia.Pages
                 IsGroupingEnabled = true,
                 GroupDisplayBinding = new Binding("Date"),
                 SelectedItem = "0",
-                ItemTemplate = DataTemplate(),
+                ItemTemplate = CreateHomeWorkItemTemplate(),
                 GroupHeaderTemplate = CreateDateHeaderTemplate()
             };
             HomeWorkView.ItemSelected += HomeWorkView_ItemSelected;
-            HomeWorkView.ItemTapped += AgendaView_ItemTapped;
+            HomeWorkView.ItemTapped += HomeWorkView_ItemTapped;
             listLayout.Children.Add(HomeWorkView);
 
             nolist = new Label
@@ -499,7 +499,7 @@ namespace sollaRia.Pages
         /// name, so renaming a model property silently blanks that part of the card instead of
         /// failing.
         /// </summary>
-        DataTemplate DataTemplate()
+        DataTemplate CreateHomeWorkItemTemplate()
         {
             // The factory runs once per realized cell, so every card gets its own controls and its
             // own Clicked handlers.
@@ -512,43 +512,43 @@ namespace sollaRia.Pages
                 pGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
                 pGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
 
-                var PrnnameFrame = new StackLayout { HorizontalOptions = LayoutOptions.EndAndExpand, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Start };
-                Grid.SetRow(PrnnameFrame, 0);
-                var AccNo = new Views.ResizeableFontLabel { LineNumber = 1, LineBreakMode = LineBreakMode.WordWrap, MaxLines = 1, Margin = new Thickness(0, 5, 5, 0), TextColor = Color.Green, VerticalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "Center"), HorizontalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "End"), HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Start,
+                var datesRow = new StackLayout { HorizontalOptions = LayoutOptions.EndAndExpand, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Start };
+                Grid.SetRow(datesRow, 0);
+                var uploadDateLabel = new Views.ResizeableFontLabel { LineNumber = 1, LineBreakMode = LineBreakMode.WordWrap, MaxLines = 1, Margin = new Thickness(0, 5, 5, 0), TextColor = Color.Green, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.End, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Start,
                     FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
                 };
                 // The upload date is shown only when allowDownload is true, so a hidden upload
                 // date leaves the due date alone at the end of the row.
-                AccNo.SetBinding(VisualElement.IsVisibleProperty, new Binding("allowDownload"));
-                AccNo.SetBinding(Label.TextProperty, new Binding("homework_upload_date"));
-                var admissionFee = new Views.ResizeableFontLabel { LineNumber = 1, Margin = new Thickness(0, 5, 5, 0), HorizontalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "End"), HorizontalOptions = LayoutOptions.EndAndExpand, TextColor = Color.Red, VerticalOptions = LayoutOptions.Start, VerticalTextAlignment = (TextAlignment)Enum.Parse(typeof(TextAlignment), "Center"),
+                uploadDateLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("allowDownload"));
+                uploadDateLabel.SetBinding(Label.TextProperty, new Binding("homework_upload_date"));
+                var dueDateLabel = new Views.ResizeableFontLabel { LineNumber = 1, Margin = new Thickness(0, 5, 5, 0), HorizontalTextAlignment = TextAlignment.End, HorizontalOptions = LayoutOptions.EndAndExpand, TextColor = Color.Red, VerticalOptions = LayoutOptions.Start, VerticalTextAlignment = TextAlignment.Center,
                     FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
                 };
-                admissionFee.SetBinding(Label.TextProperty, new Binding("DueDate"));
-                PrnnameFrame.Children.Add(AccNo);
-                PrnnameFrame.Children.Add(admissionFee);
-                pGrid.Children.Add(PrnnameFrame);
+                dueDateLabel.SetBinding(Label.TextProperty, new Binding("DueDate"));
+                datesRow.Children.Add(uploadDateLabel);
+                datesRow.Children.Add(dueDateLabel);
+                pGrid.Children.Add(datesRow);
 
                 // Reads the AlternateTheme resource while the template is built; building a cell
                 // throws if the application resources lack that key.
-                var Name = new Views.ResizeableFontLabel { LineNumber = 1, FontAttributes = (FontAttributes)Enum.Parse(typeof(FontAttributes), "Bold"), HorizontalOptions = LayoutOptions.Start, LineBreakMode = LineBreakMode.TailTruncation, TextColor = (Color)Application.Current.Resources["AlternateTheme"], VerticalOptions = LayoutOptions.Center,
+                var titleLabel = new Views.ResizeableFontLabel { LineNumber = 1, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.Start, LineBreakMode = LineBreakMode.TailTruncation, TextColor = (Color)Application.Current.Resources["AlternateTheme"], VerticalOptions = LayoutOptions.Center,
                     FontSize = new OnIdiom<double> { Default = 16, Tablet = 16, Phone = 14 }
                 };
-                Grid.SetRow(Name, 1);
-                Name.SetBinding(Label.TextProperty, new Binding("Title"));
-                pGrid.Children.Add(Name);
+                Grid.SetRow(titleLabel, 1);
+                titleLabel.SetBinding(Label.TextProperty, new Binding("Title"));
+                pGrid.Children.Add(titleLabel);
                 // The text is rendered as HTML but cut to one line, so long bodies show only their
                 // start here.
-                var Class = new HtmlLabel
+                var textLabel = new HtmlLabel
                 {
                     LineBreakMode = LineBreakMode.TailTruncation,
                     Margin = new Thickness(0, 0, 0, 10),
                     MaxLines = 1, HorizontalOptions = LayoutOptions.Start, TextColor = Color.Black, VerticalOptions = LayoutOptions.Center,
                     FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
                 };
-                Grid.SetRow(Class, 2);
-                Class.SetBinding(Label.TextProperty, new Binding("Text"));
-                pGrid.Children.Add(Class);
+                Grid.SetRow(textLabel, 2);
+                textLabel.SetBinding(Label.TextProperty, new Binding("Text"));
+                pGrid.Children.Add(textLabel);
 
 
                 // The ProvideValue call is given null for the service provider, so ImageExtension
@@ -560,7 +560,7 @@ namespace sollaRia.Pages
                     Margin = new Thickness(2),
                     HeightRequest = 35,
                     WidthRequest = 35,
-                    Source = (ImageSource)((IMarkupExtension)new sollaRia.Extensions.ImageExtension { Source = "Assets.attach.png" }).ProvideValue(null),
+                    Source = (ImageSource)new sollaRia.Extensions.ImageExtension { Source = "Assets.attach.png" }.ProvideValue(null),
                     BackgroundColor = Color.Transparent
 
                 };
@@ -594,7 +594,7 @@ namespace sollaRia.Pages
                 // homework the upload belongs to.
                 btnUpload.SetBinding(Button.CommandParameterProperty, new Binding("homework_id"));
                 btnUpload.SetBinding(VisualElement.IsVisibleProperty, new Binding("allowUpload"));
-                btnUpload.Clicked += ImageButton_Clicked_1;
+                btnUpload.Clicked += Upload_Clicked;
                 pGrid.Children.Add(btnUpload);
 
                 var cardCol = new Label
@@ -607,8 +607,8 @@ namespace sollaRia.Pages
                     BackgroundColor = Color.LightCyan,
 
                     TextColor = Color.Black,
-                    FontAttributes = (FontAttributes)Enum.Parse(typeof(FontAttributes), "Italic"),
-                    TextDecorations = (TextDecorations)Enum.Parse(typeof(TextDecorations), "Underline"),
+                    FontAttributes = FontAttributes.Italic,
+                    TextDecorations = TextDecorations.Underline,
                     MaxLines = 1,
                     VerticalOptions = LayoutOptions.Center,
                     FontSize = new OnIdiom<double> { Default = 13, Tablet = 13, Phone = 11 }
@@ -643,12 +643,11 @@ namespace sollaRia.Pages
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
                 badgeAppIssues.SetBinding(Syncfusion.XForms.BadgeView.SfBadgeView.BadgeTextProperty, new Binding { Path = "newone" });
-                var viewCell = new ViewCell
+                return new ViewCell
                 {
                     View = badgeAppIssues
 
                 };
-                return viewCell;
             });
 
 

@@ -37,7 +37,7 @@ namespace sollaRia.Pages
             LoadUserData();
         }
 
-        private async void op()
+        private async void RefreshHomeWork()
         {
             // Clears the pull-down spinner first, so it is hidden while the list reloads.
             HomeWorkView.IsRefreshing = false;
@@ -276,8 +276,8 @@ namespace sollaRia.Pages
                     homeWorks.Data.Add(cur);
                 }
 
-                List<HomeWork_ViewModel> asd = homeWorks.Data;
-                sorted = asd.OrderByDescending(d => d.sortDate).ToList();
+                List<HomeWork_ViewModel> allHomeWork = homeWorks.Data;
+                sorted = allHomeWork.OrderByDescending(d => d.sortDate).ToList();
                 // Distinct keeps the first-seen order, so groups come out newest day first because
                 // they are taken from the sorted list.
                 IEnumerable<string> myUniqueDates = sorted.Select(d => d.Date).Distinct();
@@ -287,7 +287,7 @@ namespace sollaRia.Pages
                     var group = new GroupedHomeWork_Model { Date = date };
                     // Items within a day are taken from the unsorted list, so their order within a
                     // group follows the server order.
-                    var Itemsd = asd.Where(d => d.Date == date).ToList();
+                    var Itemsd = allHomeWork.Where(d => d.Date == date).ToList();
                     foreach (var per in Itemsd)
                     {
                         group.Add(per);
@@ -307,8 +307,8 @@ namespace sollaRia.Pages
                 // an earlier list.
                 HomeWorkView.SelectedItem = 0;
 
-                // Pull-to-refresh runs op.
-                HomeWorkView.RefreshCommand = new Command(op);
+                // Pull-to-refresh runs RefreshHomeWork.
+                HomeWorkView.RefreshCommand = new Command(RefreshHomeWork);
             }
             catch (Exception)
             {
@@ -528,7 +528,7 @@ namespace sollaRia.Pages
             {
             }
         }
-        private async void ImageButton_Clicked_1(object sender, EventArgs e)
+        private async void Upload_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -536,7 +536,7 @@ namespace sollaRia.Pages
 
                 // The row's homework id arrives through the button's CommandParameter; the file
                 // picker is opened only after a matching row has been found.
-                var homeworkID = sorted.First(item => item.homework_id == (sender as Button).CommandParameter.ToString());
+                var homework = sorted.First(item => item.homework_id == (sender as Button).CommandParameter.ToString());
 
                 FileData file = await CrossFilePicker.Current.PickFile();
                 if (file != null)
@@ -547,7 +547,7 @@ namespace sollaRia.Pages
                         {
                             // SubmitHomeWork is async void and is not awaited; its own catch
                             // reports upload errors.
-                            SubmitHomeWork(homeworkID.homework_id, file, homeworkID.work_id);
+                            SubmitHomeWork(homework.homework_id, file, homework.work_id);
                         }
                         else
                         {
@@ -653,7 +653,7 @@ namespace sollaRia.Pages
             }
         }
 
-        private void AgendaView_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void HomeWorkView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             try
             {

@@ -84,8 +84,8 @@ namespace sollaRia.Pages
             InitializeComponent();
             videopath = videopaths;
             timeTableList = timeTableList1;
-            // App.GlobalDuration is a seconds offset added to the device clock. The countdown at
-            // line 135 uses the same offset, so the date shown here and the remaining time agree.
+            // App.GlobalDuration is a seconds offset added to the device clock. The countdown in
+            // OnAppearing uses the same offset, so the date shown here and the remaining time agree.
             DateTime dateTime = DateTime.Now.AddSeconds(App.GlobalDuration);
             classtitle.Text = "Class Lesson of " + dateTime.ToString("dd MMMM, yyyy");
             st.Text = timeTableList.start_time;
@@ -266,7 +266,7 @@ namespace sollaRia.Pages
                     var VideoView = new VideoView();
 
                     // The full video URL is videopath followed by the lesson's videoLink. The
-                    // full-screen page at line 214 receives the same concatenation.
+                    // full-screen page opened by the label below receives the same concatenation.
                     VideoView.Source = (videopath + timeTableList.videoLink);
                     VideoView.HorizontalOptions = LayoutOptions.FillAndExpand;
                     VideoView.VerticalOptions = LayoutOptions.FillAndExpand;
@@ -429,8 +429,8 @@ namespace sollaRia.Pages
                         {
                             if (onlineLesson.Status.ToLower().Equals("success"))
                             {
-                                // An empty path becomes "N/A", and file URLs built at line 516 use
-                                // this stored value.
+                                // An empty path becomes "N/A", and file URLs built in DataGrid_GridTapped
+                                // use this stored value.
                                 if (String.IsNullOrEmpty(onlineLesson.path))
                                 {
                                     onlineLesson.path = "N/A";
@@ -825,7 +825,7 @@ namespace sollaRia.Pages
         /// Tick handler. It returns liveclass, so the result turns false once time is over and
         /// stays false after that.
         /// </summary>
-        private bool si()
+        private bool CountdownTick()
         {
             try
             {
@@ -837,10 +837,10 @@ namespace sollaRia.Pages
                         // Shifts the local clock by App.GlobalDuration seconds before comparing it
                         // with the timetable.
                         now = now.AddSeconds(App.GlobalDuration);
-                        double sec = Helpers.Helpers.TimeConvertToSec(now.ToString("HH:mm:ss"));
+                        double timeSec = Helpers.Helpers.TimeConvertToSec(now.ToString("HH:mm:ss"));
                         // end_time carries no seconds, so ":00" is appended. For example, "10:30"
                         // gives 37800 s; at 10:28:45 (37725 s) dt is 75.
-                        double dt = Helpers.Helpers.TimeConvertToSec(timeTableList.end_time + ":00") - sec;
+                        double dt = Helpers.Helpers.TimeConvertToSec(timeTableList.end_time + ":00") - timeSec;
                         if (dt > 0)
                         {
                             rt.Text = Helpers.Helpers.SecondsToTimeConvert(dt);
