@@ -187,7 +187,7 @@ namespace sollaRia
                     var NP = new NavigationPage(page);
                     NP.BarTextColor = Color.White;
                     NP.BarBackgroundColor = sollaRia.Common.Palette.MainTheme;
-                    Detail = NP as Page;
+                    Detail = NP;
                 }
 
                 DependencyService.Get<IUserInterface>().SetStatusBar(Palette.MainTheme, false);

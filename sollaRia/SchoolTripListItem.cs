@@ -268,7 +268,7 @@ namespace sollaRia
 				countLabel.HorizontalTextAlignment = TextAlignment.Center;
 				countLabel.LineNumber = 1;
 				countLabel.Style = Resource<Style>("SelectSchoolValue");
-				((Label)countLabel).TextColor = color;
+				countLabel.TextColor = color;
 				countLabel.VerticalOptions = LayoutOptions.Fill;
 				countLabel.VerticalTextAlignment = TextAlignment.Center;
 				countLabel.SetValue(Label.FontSizeProperty, (double)countSize);

@@ -304,8 +304,7 @@ namespace sollaRia.Pages
             // The tapped item, including "All Categories" with id 0, is passed to LibraryPage.
             var catagory = e.ItemData as Catagory;
 
-            var libraryPage = new LibraryPage(catagory);
-            Navigation.PushAsync(libraryPage);
+            Navigation.PushAsync(new LibraryPage(catagory));
         }
 
         private void History_Clicked(object sender, EventArgs e)

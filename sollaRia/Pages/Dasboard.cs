@@ -561,8 +561,7 @@ namespace sollaRia.Pages
                                     // The grid gets a sorted copy, not liveClassModels itself.
                                     // Because start_time is sorted as text, "9:00" sorts after
                                     // "10:00" unless the times are zero-padded.
-                                    var ol = liveClassModels.OrderBy(x => x.start_time).ToList();
-                                    dataGrid.ItemsSource = ol;
+                                    dataGrid.ItemsSource = liveClassModels.OrderBy(x => x.start_time).ToList();
                                     nolist1.IsVisible = false;
                                     // The loader is visible only during the first load, so columns
                                     // are added once and not again on each refresh.
@@ -747,8 +746,7 @@ namespace sollaRia.Pages
                             }
                             once = false;
                             dataGrid.IsVisible = true;
-                            var ol = liveClassModels.OrderBy(x => x.start_time).ToList();
-                            dataGrid.ItemsSource = ol;
+                            dataGrid.ItemsSource = liveClassModels.OrderBy(x => x.start_time).ToList();
                             nolist1.IsVisible = false;
                             if (dataGrid.Columns.Count == 0)
                             {

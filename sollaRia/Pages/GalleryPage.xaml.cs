@@ -135,8 +135,7 @@ namespace sollaRia.Pages
             {
                 // IndexOf returns -1 when the tapped data is not an Album in the list; an
                 // exception from setting that position is swallowed.
-                int position = galleryPageModes.IndexOf(e.ItemData as Album);
-                photocarouselView.Position = position;
+                photocarouselView.Position = galleryPageModes.IndexOf(e.ItemData as Album);
             }
             catch (Exception)
             {

@@ -426,8 +426,7 @@ namespace sollaRia.Pages
                 {
                     popupLayout.Dismiss();
                 }
-                Book book = books.First(item => item.id == int.Parse((sender as Button).CommandParameter.ToString()));
-                selected_book = book;
+                selected_book = books.First(item => item.id == int.Parse((sender as Button).CommandParameter.ToString()));
                 ReturnDate_DateSelected(null, null);
             }
         }

@@ -245,7 +245,7 @@ namespace sollaRia.Pages.Attachment
             strtitle = src.Remove(0, src.LastIndexOf('/') + 1);
 
             string filename = Path.Combine(FileSystem.AppDataDirectory, strtitle);
-            File.WriteAllBytes(filename, (stream as MemoryStream).ToArray());
+            File.WriteAllBytes(filename, stream.ToArray());
 
             var x = new ShareFileRequest
             {
