@@ -88,15 +88,14 @@ namespace sollaRia
                         studentInfo.password = Manager.SessionManager.getPassword();
                     }
 
-                    MainMenuMasterPage mainMenutype = new MainMenuMasterPage();
-                    var mainPageNavType = new NavigationPage(new Dasboard());
+                    MainMenuMasterPage master = new MainMenuMasterPage();
+                    var detail = new NavigationPage(new Dasboard());
 
-                    var fmainPageType = new MainMenuPage
+                    this.MainPage = new MainMenuPage
                     {
-                        Master = mainMenutype,
-                        Detail = mainPageNavType
+                        Master = master,
+                        Detail = detail
                     };
-                    this.MainPage = fmainPageType;
                 }
                 else
                 {

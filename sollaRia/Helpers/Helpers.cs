@@ -281,8 +281,7 @@ namespace sollaRia.Helpers
             // Only the hour, minute and second parts are printed; days are not shown, so 90000
             // seconds (25 h) prints "01:00:00".
             var t = TimeSpan.FromSeconds(sec);
-            var answerAsD = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
-            return answerAsD;
+            return string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
         }
 
         public static string SecondsToTimeConvertText(double sec)
@@ -466,16 +465,16 @@ namespace sollaRia.Helpers
             return typeof(App).GetTypeInfo().Assembly;
         }
 
-        public static void ShowToast(string v1, Color altTheme, Color white, int v2)
+        public static void ShowToast(string message, Color backgroundColor, Color textColor, int duration)
         {
-            ToastConfig config = new Acr.UserDialogs.ToastConfig(v1);
+            ToastConfig config = new Acr.UserDialogs.ToastConfig(message);
             // A first toast is shown and disposed at once before the styled one is shown.
             Acr.UserDialogs.UserDialogs.Instance.Toast(config).Dispose();
-            config = new Acr.UserDialogs.ToastConfig(v1);
-            config.SetBackgroundColor(altTheme);
-            config.SetMessageTextColor(white);
+            config = new Acr.UserDialogs.ToastConfig(message);
+            config.SetBackgroundColor(backgroundColor);
+            config.SetMessageTextColor(textColor);
             config.SetPosition(Acr.UserDialogs.ToastPosition.Bottom);
-            config.SetDuration(v2);
+            config.SetDuration(duration);
             Acr.UserDialogs.UserDialogs.Instance.Toast(config);
         }
 

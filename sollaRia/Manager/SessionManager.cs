@@ -27,9 +27,9 @@ namespace sollaRia.Manager
         }
 
         //Save Remember State
-        public static void setIsRemember(string isLogedIn)
+        public static void setIsRemember(string isRemember)
         {
-            PersistentStorage.Save(IS_REMEMBER, isLogedIn);
+            PersistentStorage.Save(IS_REMEMBER, isRemember);
         }
 
         //Get Remember State

@@ -187,8 +187,7 @@ namespace sollaRia.Pages
             {
                 if (!string.IsNullOrEmpty(PersistentStorage.Load("Agenda")))
                 {
-                    var array = PersistentStorage.Load("Agenda");
-                    var resp = JsonConvert.DeserializeObject<Agenda_Model>(array);
+                    var resp = JsonConvert.DeserializeObject<Agenda_Model>(PersistentStorage.Load("Agenda"));
                     if (resp != null)
                     {
                         if (resp.Status.Equals("success"))
@@ -285,10 +284,10 @@ namespace sollaRia.Pages
                     file_name = item.file_name
                 });
             }
-            var sortedresult = agenda.Data;
+            var allAgenda = agenda.Data;
 
             // Descending sort by sortDate puts the newest day first.
-            sorted = sortedresult.OrderByDescending(c => c.sortDate).ToList();
+            sorted = allAgenda.OrderByDescending(c => c.sortDate).ToList();
 
             // Distinct keeps the first occurrence of each value, so the group headers follow the
             // newest-first order of sorted.
@@ -305,7 +304,7 @@ namespace sollaRia.Pages
                 // Entries are taken from the unsorted list. That is harmless for the day order
                 // because every entry in a group has the same Date1 value, but within a day they
                 // keep the server's order.
-                var singlegroup = sortedresult.Where(x => x.Date1 == g).ToList();
+                var singlegroup = allAgenda.Where(x => x.Date1 == g).ToList();
 
                 foreach (var item in singlegroup)
                 {

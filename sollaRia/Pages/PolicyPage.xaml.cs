@@ -30,10 +30,10 @@ namespace sollaRia.Pages
             // Split() with no arguments splits on whitespace. For example, "Ann Marie Lee" gives 3
             // parts and is shown as "Ann Marie - <school_id>". Names of one or two words are shown
             // whole.
-            string[] array = App.studentInfo.name.Split();
-            if (array.Count() > 2)
+            string[] nameParts = App.studentInfo.name.Split();
+            if (nameParts.Count() > 2)
             {
-                UserName.Text = array[0] + " " + array[1] + " - " + App.studentInfo.school_id;
+                UserName.Text = nameParts[0] + " " + nameParts[1] + " - " + App.studentInfo.school_id;
             }
             else
             {

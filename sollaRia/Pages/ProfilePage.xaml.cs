@@ -176,11 +176,11 @@ namespace sollaRia.Pages
 		void changePasswordDialog_myClickEvent(object sender, EventArgs e)
 		{
 			// The dialog passes the new password as the sender; a non-string sender becomes null.
-			string id = sender as string;
-			ChangePassword(id);
+			string password = sender as string;
+			ChangePassword(password);
 		}
 
-		async void ChangePassword(string id)
+		async void ChangePassword(string password)
 		{
 			// First checks the network host, then the remote host on port 443 with a 5 second
 			// timeout, each only when IsConnected is false. The two failures show different
@@ -202,7 +202,7 @@ namespace sollaRia.Pages
 					UserDialogs.Instance.ShowLoading("Please Wait ... ", MaskType.Black);
 					try
 					{
-						var res = await Services.Services.ChangePasswordService(id);
+						var res = await Services.Services.ChangePasswordService(password);
 						UserDialogs.Instance.HideLoading();
 						if (res != null)
 						{
@@ -221,8 +221,8 @@ namespace sollaRia.Pages
 								catch { }
 								// The new password is kept both in memory and in the session so
 								// later sign-ins use it.
-								App.studentInfo.password = id;
-								SessionManager.setPassword(id);
+								App.studentInfo.password = password;
+								SessionManager.setPassword(password);
 							}
 							await DisplayAlert(res.Status, res.Message, "OK!");
 						}

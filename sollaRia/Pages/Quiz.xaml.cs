@@ -36,14 +36,14 @@ namespace sollaRia.Pages
         double counter = 0;
         int indexer = 0;
         int totalQuestions = 0;
-        double attempts = 0;
+        double attemptedMarks = 0;
         StackLayout horizontalStack = new StackLayout() { Orientation = StackOrientation.Horizontal };
         List<Question> questionModels = new List<Question>();
         QuizList quizListModels = new QuizList();
         ObservableCollection<ImagesQuestionModel> imagesQuestionModels = new ObservableCollection<ImagesQuestionModel>();
         bool shiftstart = true;
         ObservableCollection<questionCountModel> questionCounts = new ObservableCollection<questionCountModel>();
-        StackLayout a;
+        StackLayout optionRow;
 
         public Quiz()
         {
@@ -228,7 +228,7 @@ namespace sollaRia.Pages
                     {
                         questionModels[i - 1].Done = true;
                         attempted++;
-                        attempts += double.Parse(questionModels[i - 1].marks, CultureInfo.InvariantCulture);
+                        attemptedMarks += double.Parse(questionModels[i - 1].marks, CultureInfo.InvariantCulture);
                         questionCounts.Add(new questionCountModel { id = i, Question = i.ToString(), Color = "#00ff00", ChangeColor = "#00ff00" });
                     }
                 }
@@ -343,9 +343,9 @@ namespace sollaRia.Pages
                 notAttempt.Text = notAttempted.ToString();
                 if (!questionModels[indexer].Done)
                 {
-                    attempts = attempts + double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
+                    attemptedMarks = attemptedMarks + double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
                 }
-                quizObtainedMarks.Text = "Attemped Marks: " + attempts.ToString();
+                quizObtainedMarks.Text = "Attemped Marks: " + attemptedMarks.ToString();
                 questionModels[indexer].Done = true;
                 // A correct answer is recorded as status "1" and a wrong one as "0", and both are
                 // sent with the answer to the server.
@@ -652,13 +652,13 @@ namespace sollaRia.Pages
                 notAttempt.Text = notAttmVal.ToString();
                 if (!questionModels[indexer].Done)
                 {
-                    attempts += Double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
+                    attemptedMarks += Double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
                 }
-                quizObtainedMarks.Text = ("Attemped Marks: " + attempts.ToString());
+                quizObtainedMarks.Text = ("Attemped Marks: " + attemptedMarks.ToString());
                 questionModels[indexer].Done = true;
                 for (int i = 0; i < questionModels[indexer].choices.Count; i++)
                 {
-                    if ((e.CurrentItem as Syncfusion.XForms.Buttons.ToggleButton).Text.Equals(questionModels[indexer].choices[i]))
+                    if (e.CurrentItem.Text.Equals(questionModels[indexer].choices[i]))
                     {
                         questionModels[indexer].useranswer = questionModels[indexer].options_ids[i];
                         changeAnswer = true;
@@ -686,10 +686,10 @@ namespace sollaRia.Pages
         {
             try
             {
-                ObservableCollection<questionCountModel> tmpQ = new ObservableCollection<questionCountModel>();
+                ObservableCollection<questionCountModel> questionCountsCopy = new ObservableCollection<questionCountModel>();
                 foreach (questionCountModel q in questionCounts)
                 {
-                    tmpQ.Add(q);
+                    questionCountsCopy.Add(q);
                 }
                 questionListView.ItemsSource = questionCounts;
             }
@@ -709,8 +709,7 @@ namespace sollaRia.Pages
                     {
                         SubmitAnswer();
                     }
-                    int index = int.Parse((questionListView.SelectedItem as questionCountModel).Question) - 1;
-                    indexer = index;
+                    indexer = int.Parse((questionListView.SelectedItem as questionCountModel).Question) - 1;
                     loadQuestion();
                 }
             }
@@ -731,8 +730,8 @@ namespace sollaRia.Pages
                     int notAttmVal = totalQuestions - attempted;
                     notAttempt.Text = notAttmVal.ToString();
                     questionModels[indexer].Done = false;
-                    attempts -= Double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
-                    quizObtainedMarks.Text = ("Attemped Marks: " + attempts.ToString());
+                    attemptedMarks -= Double.Parse(questionModels[indexer].marks, CultureInfo.InvariantCulture);
+                    quizObtainedMarks.Text = ("Attemped Marks: " + attemptedMarks.ToString());
                     questionModels[indexer].useranswer = "0";
                     questionModels[indexer].status = "0";
                     if (questionModels[indexer].review)
@@ -1101,14 +1100,14 @@ namespace sollaRia.Pages
                         // checked, so a revisited question shows the earlier answer.
                         if (questionModels[indexer].useranswer.Equals(questionModels[indexer].options_ids[v]))
                         {
-                            a = new StackLayout { TabIndex = v, Orientation = StackOrientation.Horizontal };
+                            optionRow = new StackLayout { TabIndex = v, Orientation = StackOrientation.Horizontal };
                             SfRadioButton rb = new SfRadioButton { IsChecked = true };
                             rb.StateChanged += Rb_StateChanged;
                             // The button text is the one-based choice number; TabIndex keeps the
                             // zero-based index of the choice.
                             rb.Text = (v + 1).ToString();
                             rb.TabIndex = v;
-                            a.Children.Add(rb);
+                            optionRow.Children.Add(rb);
                             ImageButton img = new ImageButton { HeightRequest = 80, WidthRequest = 80, BackgroundColor = Color.Transparent };
                             img.Source = new UriImageSource
                             {
@@ -1118,7 +1117,7 @@ namespace sollaRia.Pages
                             };
                             img.IsEnabled = true;
                             img.Clicked += OpImg_Clicked;
-                            a.Children.Add(img);
+                            optionRow.Children.Add(img);
                             imagesQuestionModels.Add(new ImagesQuestionModel()
                             {
                                 number = (v + 1).ToString(),
@@ -1133,12 +1132,12 @@ namespace sollaRia.Pages
                         }
                         else
                         {
-                            a = new StackLayout { TabIndex = v, Orientation = StackOrientation.Horizontal };
+                            optionRow = new StackLayout { TabIndex = v, Orientation = StackOrientation.Horizontal };
                             SfRadioButton rb = new SfRadioButton { IsChecked = false };
                             rb.StateChanged += Rb_StateChanged;
                             rb.Text = (v + 1).ToString();
                             rb.TabIndex = v;
-                            a.Children.Add(rb);
+                            optionRow.Children.Add(rb);
                             ImageButton img = new ImageButton { HeightRequest = 80, WidthRequest = 80, BackgroundColor = Color.Transparent };
                             img.Source = new UriImageSource
                             {
@@ -1148,7 +1147,7 @@ namespace sollaRia.Pages
                             };
                             img.IsEnabled = true;
                             img.Clicked += OpImg_Clicked;
-                            a.Children.Add(img);
+                            optionRow.Children.Add(img);
 
                             imagesQuestionModels.Add(new ImagesQuestionModel()
                             {
@@ -1166,11 +1165,11 @@ namespace sollaRia.Pages
                         // choices 1, 3, 5 sit left and 2, 4, 6 right.
                         if (v % 2 == 0)
                         {
-                            optionline1.Children.Add(a);
+                            optionline1.Children.Add(optionRow);
                         }
                         else
                         {
-                            optionline2.Children.Add(a);
+                            optionline2.Children.Add(optionRow);
                         }
                     }
                     await Task.Delay(500);

@@ -227,13 +227,13 @@ namespace sollaRia.Services
 			}
 		}
 
-		public static async Task<Response> SeenHomework(string circular_id, string student_id)
+		public static async Task<Response> SeenHomework(string homework_id, string student_id)
 		{
 			try
 			{
 				var formContent = new FormUrlEncodedContent(new[]
 				{
-					new KeyValuePair<string, string>("homework_id", circular_id),
+					new KeyValuePair<string, string>("homework_id", homework_id),
 					new KeyValuePair<string, string>("student_id", student_id)
 				});
 
@@ -318,13 +318,13 @@ namespace sollaRia.Services
 			}
 		}
 
-		public static async Task<Response> SeenAgenda(string circular_id, string student_id)
+		public static async Task<Response> SeenAgenda(string agenda_id, string student_id)
 		{
 			try
 			{
 				var formContent = new FormUrlEncodedContent(new[]
 				{
-					new KeyValuePair<string, string>("agenda_id", circular_id),
+					new KeyValuePair<string, string>("agenda_id", agenda_id),
 					new KeyValuePair<string, string>("student_id", student_id)
 				});
 
@@ -955,9 +955,7 @@ namespace sollaRia.Services
 					return null;
 				}
 
-				var data = JsonConvert.DeserializeObject<Response>(resultJson);
-
-				return data;
+				return JsonConvert.DeserializeObject<Response>(resultJson);
 			}
 			catch (Exception)
 			{
