@@ -33,14 +33,13 @@ namespace renlelio.Droid.Services {
             if((ContextCompat.CheckSelfPermission(Android.App.Application.Context,
                 Manifest.Permission.WriteExternalStorage)== Permission.Granted))
             {               
-                ContentValues e = new ContentValues();
+                ContentValues values = new ContentValues();
                 string directory = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/Download/";
                 var fileNumber = 1;
                 var name = fileName;
                 // The extension keeps its dot and is taken from the last dot, so "notes.v2.pdf"
                 // gives ".pdf". A name with no dot gives "".
                 var extension = name.LastIndexOf('.') >= 0 ? name.Remove(0, name.LastIndexOf('.')) : "";
-                name = fileName;
                 if (extension.Length > 0)
                     name = name.Remove(fileName.LastIndexOf('.'), extension.Length);
                 var fileOriginalName = name;
@@ -60,14 +59,14 @@ namespace renlelio.Droid.Services {
                 fileName = name + extension;
               
                 ContentResolver curRes = global::Android.App.Application.Context.ContentResolver;
-                e.Put(MediaStore.IMediaColumns.DisplayName, fileName);
+                values.Put(MediaStore.IMediaColumns.DisplayName, fileName);
                 // The Data column gives the full path, so the entry lands in Download under
                 // exactly the unique name chosen above.
-                e.Put(MediaStore.IMediaColumns.Data, directory + fileName);
-                e.Put(MediaStore.MediaColumns.Title, fileName);
+                values.Put(MediaStore.IMediaColumns.Data, directory + fileName);
+                values.Put(MediaStore.MediaColumns.Title, fileName);
                 // The MIME type comes from the final name's extension. Unknown extensions are
                 // stored as application/octet-stream.
-                e.Put(MediaStore.IMediaColumns.MimeType, GetMimeType(fileName));
+                values.Put(MediaStore.IMediaColumns.MimeType, GetMimeType(fileName));
 
 
                 Android.Net.Uri saveTo = null;
@@ -77,7 +76,7 @@ namespace renlelio.Droid.Services {
                     // The generic "external" Files table is used so that non-media types such as
                     // PDF or DOCX can be inserted too.
                     var contentUri = MediaStore.Files.GetContentUri("external");
-                    saveTo = curRes.Insert(contentUri, e);
+                    saveTo = curRes.Insert(contentUri, values);
                     // No entry could be created: nothing is saved.
                     if (saveTo == null)
                         return null;
@@ -89,10 +88,10 @@ namespace renlelio.Droid.Services {
                         if (pfd != null)
                         {
                             Java.IO.FileOutputStream os = new Java.IO.FileOutputStream(pfd.FileDescriptor);
-                            var blob = os.Channel;
+                            var channel = os.Channel;
                             // Truncating to zero makes sure no bytes from earlier content remain
                             // past the end of the new data.
-                            blob.Truncate(0);
+                            channel.Truncate(0);
                             var buffer = new byte[4096];
                             int bytesRead; 
                             // Copying starts at the stream's current position in 4096-byte chunks,
@@ -116,7 +115,7 @@ namespace renlelio.Droid.Services {
                     }
 
 
-                    e.Clear();
+                    values.Clear();
                   return  saveTo.Path;
                 }
                 catch (IOException ex)
