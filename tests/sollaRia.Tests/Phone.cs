@@ -22,6 +22,11 @@ namespace sollaRia.Tests
         public Phone(string language = null)
         {
             this.language = language;
+            // The portal's data counts days from today and its all-day classes end at 23:59, so a
+            // test does not start in the day's last two minutes; it starts once the next day has.
+            var left = TimeSpan.FromDays(1) - DateTime.Now.TimeOfDay;
+            if (left < TimeSpan.FromMinutes(2))
+                System.Threading.Thread.Sleep(left + TimeSpan.FromSeconds(1));
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             var port = ((IPEndPoint)l.LocalEndpoint).Port;
